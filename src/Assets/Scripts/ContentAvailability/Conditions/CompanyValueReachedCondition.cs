@@ -1,0 +1,39 @@
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
+using Evrivik.Core.ContentAvailabilityManager;
+using System;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.ContentAvailability.Conditions
+{
+    public class CompanyValueReachedCondition : BaseContentUnlockCondition
+    {
+        public CompanyValueReachedCondition(ILockableContent lockableContent) : base(lockableContent)
+        {
+            Evrivik.Core.Events.EventRelay.Register(this, typeof(CityStatsEvent));
+        }
+
+        public override bool IsContentAvailable
+        {
+            get { return CurrentValue >= UnlockValue; }
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Evrivik.Core.Events.EventRelay.Unregister(this, typeof(CityStatsEvent));
+        }
+
+        public override void HandleEvent(IComparable gameEvent, object data)
+        {
+            base.HandleEvent(gameEvent, data);
+
+            if (gameEvent is CityStatsEvent && (CityStatsEvent)gameEvent == CityStatsEvent.CompanyValueChanged)
+            {
+                var stats = CityManager.CityStats;
+                var companyValue = (int)data;
+
+                CurrentValue = companyValue;
+            }
+        }
+    }
+}

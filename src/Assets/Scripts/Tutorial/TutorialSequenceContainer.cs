@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial
+{
+    public class TutorialSequenceContainer : ScriptableObject
+    {
+        [SerializeField]
+        public List<TutorialSequence> tutorialSequences = null;
+    }
+}

@@ -1,0 +1,17 @@
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Paths.Curve
+{
+    public class DirectionalPathCurve : PathCurve
+    {
+        public DirectionalPathCurve(ControlPoints cp, DirectionType incoming, DirectionType outgoing)
+            : base(cp)
+        {
+            Incoming = incoming;
+            Outgoing = outgoing;
+        }
+
+        public DirectionType Incoming { get; set; }
+        public DirectionType Outgoing { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Vehicles
+{
+    public class RailMovementController
+    {
+    }
+}

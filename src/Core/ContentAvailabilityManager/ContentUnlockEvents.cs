@@ -1,0 +1,9 @@
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
+
+namespace Evrivik.Core.ContentAvailabilityManager
+{
+    public enum ContentUnlockEvent
+    {
+        ContentUnlocked
+    }
+}

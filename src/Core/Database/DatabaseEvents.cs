@@ -1,0 +1,12 @@
+namespace Evrivik.Core.Database
+{
+		public enum DatabaseEvent
+		{
+				ServiceVersionLoadComplete,
+				JsonServiceLoadComplete,
+				SystemServiceLoadComplete,
+				LocalLoadComplete,
+				NewDatabaseLoadComplete,
+				ForceUpdate
+		}
+}

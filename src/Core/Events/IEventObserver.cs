@@ -1,0 +1,9 @@
+using System;
+
+namespace Evrivik.Core.Events
+{
+		public interface IEventObserver
+		{
+				void HandleEvent(IComparable gameEvent, object data);
+		}
+}

@@ -1,0 +1,7 @@
+namespace UPool
+{
+    public interface IGenerator
+    {
+        IPoolable CreateInstance();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evrivik.Core.L10N
+{
+		public enum LocalizationEvent
+		{
+				LanguageChanged
+		}
+}

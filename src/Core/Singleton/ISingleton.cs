@@ -1,0 +1,11 @@
+namespace Evrivik.Core.Singleton
+{
+    public interface ISingleton
+    {
+        bool IsInitialized { get; }
+
+        void Initialize();
+
+        void DestroySingleton();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evrivik.Core.Time
+{
+	public interface ITimer
+	{
+		void Tick(float deltaTime);
+	}
+}

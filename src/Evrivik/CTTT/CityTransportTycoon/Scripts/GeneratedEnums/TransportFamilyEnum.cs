@@ -1,0 +1,30 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums
+{
+	public enum TransportFamilyEnum
+	{
+		None,
+		Bus,
+		Tram,
+		RefrigeratedTruck,
+		BoxTruck,
+		WasteTruck,
+		SuspensionTruck,
+		FlatbedTruck,
+		TwoDecker,
+		Amphi,
+		Limo,
+		CommTrain,
+		DistanceTrain,
+		SteamTrain,
+		BoxCargoTrain,
+		ContainterTrain,
+		HighSpeedTrain,
+		Hyperloop,
+		PassPlane,
+		CargoPlane,
+		PassShip,
+		CargoShip,
+		PassSpace,
+		CargoSpace
+	}
+}

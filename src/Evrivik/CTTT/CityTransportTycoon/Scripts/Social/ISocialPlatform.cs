@@ -1,0 +1,10 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Social
+{
+	public enum SocialPlatformsEnum
+	{
+		Facebook,
+		GooglePlay,
+		GameCenter,
+		None
+	}
+}

@@ -1,0 +1,6 @@
+using Evrivik.Core.Services.ViewService;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs
+{
+    public delegate void GameDialogCallback(object data = null);
+}

@@ -1,0 +1,9 @@
+namespace Evrivik.Core.ApplicationState
+{
+    public enum ApplicationStateEvent
+    {
+        ApplicationPaused,
+        ApplicationResumed,
+        ApplicationQuit
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Evrivik.Core.ConnectionMonitor
+{
+    public enum ConnectionEvent
+    {
+        ConnectionEstablished,
+        ConnectionLost,
+				RequestReconnect
+    }
+}

@@ -1,0 +1,17 @@
+using TinyJSON;
+
+namespace Evrivik.Core.SaveSystem
+{
+		public enum LoadType
+		{
+				JSON,
+				Service
+		}
+
+		public enum SaveEvent
+		{
+				ServiceLoadComplete,
+				LocalLoadComplete,
+				NewGamesLoadComplete
+		}
+}

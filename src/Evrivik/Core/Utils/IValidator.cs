@@ -1,0 +1,7 @@
+namespace Evrivik.Core.Utils
+{
+	public interface IValidator
+	{
+		bool IsValid(params object[] parameters);
+	}
+}

@@ -1,0 +1,8 @@
+namespace Evrivik.Core.Command
+{
+		public enum CommandCenterEvents
+		{
+				CommandExecutionCompleted,
+				CommandKilled
+		}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial
+{
+		public enum TutorialEventEnum
+		{
+				TutorialElementRegistered,
+				TutorialElementUnregistered
+		}
+}

@@ -1,0 +1,11 @@
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.VideoServices;
+using UnityEngine;
+using Evrivik.Core.Events;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.VideoServices
+{
+    public enum VideoServiceEvents
+    {
+        PlayVideoFromHUD
+    }
+}

@@ -1,0 +1,20 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Card.Pack
+{
+    using System.Collections.Generic;
+    using Evrivik.Core.SaveSystem;
+    using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
+
+    public class PackInventorySaveData : ISerializedData
+	{
+        public PackInventorySaveData()
+        {
+            Packs = new Queue<CardPack>();
+        }
+
+        public Queue<CardPack> Packs
+        {
+            get;
+            set;
+        }
+	}
+}
