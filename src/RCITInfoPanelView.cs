@@ -6,7 +6,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils.Extensions;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Enums;
 using Evrivik.Core.Debugging;
 using Evrivik.Core.Events;

@@ -1,4 +1,3 @@
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.VideoServices;
 using UnityEngine;
 using Evrivik.Core.Events;
 

@@ -4,6 +4,7 @@ namespace Evrivik.Core.ContentAvailabilityManager
 {
     public enum ContentUnlockEvent
     {
-        ContentUnlocked
+        ContentUnlocked,
+        MapBlockUnlocked
     }
 }

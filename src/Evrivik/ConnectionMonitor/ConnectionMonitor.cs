@@ -5,7 +5,7 @@ using System.Collections;
 using System.IO;
 using System.Net;
 using System.Threading;
-using Copper.Utils;
+using Evrivik.Core.Utils;
 using UnityEngine;
 
 namespace Evrivik.Core.ConnectionMonitor
@@ -36,6 +36,8 @@ namespace Evrivik.Core.ConnectionMonitor
 
         // Server URLs for internet connection checks
         static readonly string[] URL_TO_CHECK_CONNECTION = new string[] { "http://www.google.com", "https://www.google.com", "http://t.co/", "https://twitter.com/", "https://www.facebook.com/" };
+        // Environment variable naming the one URL to check instead, e.g. a file:// URL on this machine
+        const string CONNECTION_CHECK_URL_VARIABLE = "CTT_CONNECTION_CHECK_URL";
 
         static readonly string[] URL_DEBUG_SHORT_GAP = new string[] { "http://www.google.com", "https://www.google.com", "http://t.co/", "https://twitter.com/", "https://www.facebook.com/", string.Empty, string.Empty, string.Empty };
         static readonly string[] URL_DEBUG_LARGE_GAP = new string[] { "http://www.google.com", "http://t.co/", "https://www.facebook.com/", "http://t.co/", "https://www.facebook.com/", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
@@ -330,7 +332,8 @@ namespace Evrivik.Core.ConnectionMonitor
                             result = ConnectionMonitor.URL_DEBUG_LARGE_GAP;
                         break;
                     default:
-                        result = ConnectionMonitor.URL_TO_CHECK_CONNECTION;
+                        string localCheckUrl = Environment.GetEnvironmentVariable(CONNECTION_CHECK_URL_VARIABLE);
+                        result = string.IsNullOrEmpty(localCheckUrl) ? ConnectionMonitor.URL_TO_CHECK_CONNECTION : new string[] { localCheckUrl };
                         break;
                 }
             }

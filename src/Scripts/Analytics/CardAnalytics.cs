@@ -1,6 +1,7 @@
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Analytics
 {
 	using DeltaDNA;
+	using GameEvent = DeltaDNA.GameEvent;
 	using Evrivik.Core.Singleton;
 	using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 	using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;

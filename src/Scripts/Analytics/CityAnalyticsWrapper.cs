@@ -2,13 +2,14 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Analytics
 {
 	using System;
 	using DeltaDNA;
+	using GameEvent = DeltaDNA.GameEvent;
 	using Evrivik.Core.Events;
 	using Evrivik.Core.Singleton;
 	using Evrivik.Core.Social.Playfab;
 	using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 	using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 	using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Pack;
-	using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule.Player;
+	using static Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule.Player;
 	using PlayFab;
 	using UnityEngine;
     using Evrivik.Core.SaveSystem;

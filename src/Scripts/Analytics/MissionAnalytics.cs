@@ -1,6 +1,7 @@
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Analytics
 {
 	using DeltaDNA;
+	using GameEvent = DeltaDNA.GameEvent;
 	using GeneratedEnums;
 	using Evrivik.Core.Singleton;
 	using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;

@@ -3,7 +3,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Audio
 	using System;
 	using Core.Audio;
 	using Core.Events;
-	using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Components;
 	using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 	using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
 

@@ -1,9 +1,8 @@
 using Evrivik.Core.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Bubbles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.Dynamic;
 using UnityEngine;
 using UPool;
 using Object = UnityEngine.Object;

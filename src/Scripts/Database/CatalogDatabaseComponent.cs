@@ -22,9 +22,16 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Database
             get => Data as CatalogDatabaseFile;
         }
 
+        public override string Filename => throw new NotImplementedException();
+
         public override LoadType LoadType
         {
             get => LoadType.Service;
+        }
+
+        public override bool LoadFromJSON(string jsonString)
+        {
+            throw new NotImplementedException();
         }
 
         protected override Type DataType

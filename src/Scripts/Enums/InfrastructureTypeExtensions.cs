@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Utilities;
 using Evrivik.Core.Debugging;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums {

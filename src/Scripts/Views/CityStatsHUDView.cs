@@ -3,7 +3,7 @@ using Evrivik.Core.Events;
 using Evrivik.Core.L10N;
 using Evrivik.Core.Singleton;
 using Evrivik.Core.Utils;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager.CityStats;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
@@ -15,6 +15,7 @@ using System.Collections;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.FX;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
@@ -139,7 +140,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             {
                 switch ((CityEvent)gameEvent)
                 {
-                    case CityEvent.NewBuildingPlaced:
+                    case CityEvent.BuildingPlaced:
                     case CityEvent.BuildingRemoved:
                         UpdateBuildingLimitUI();
                         break;
@@ -369,7 +370,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         private void UpdateCityValueUI()
         {
-            cityValueValue.text = CompanyValueCalculator.TotalCompanyValue.ToString();
+            cityValueValue.text = CityStats.CompanyValueCalculator.TotalCompanyValue.ToString();
         }
 
         private void UpdatePeepsUI()
@@ -488,12 +489,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         private void OnAddCoinsClicked()
         {
-            ViewManager.Instance.AddView(ViewID.PAYMENT);
+            ViewManager.Instance.AddView(View.StoreView);
         }
 
         private void OnAddCreditClicked()
         {
-            ViewManager.Instance.AddView(ViewID.PAYMENT);
+            ViewManager.Instance.AddView(View.StoreView);
         }
 
         private void OnSettingsButtonPressed()
@@ -584,7 +585,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             var generator = ((GameObject) fx).GetComponent<HomingObjectGenerator>();
             if (generator != null)
             {
-                if (ViewManager.Instance.IsActiveView((int) ViewID.MISSION_MANAGER))
+                if (ViewManager.Instance.IsActiveView(View.MissionView))
                 {
                     var view = FindObjectOfType<MissionView>();
                     generator.transform.parent = view.transform.parent;

@@ -4,13 +4,13 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils.Enums;
 using Evrivik.Core.PauseSystem;
 using Evrivik.Core.SaveSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Evrivik.Core.Singleton;
 using Evrivik.Core.Social.Playfab;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
@@ -93,7 +93,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
         private void OnExportClicked()
         {
             string text = TinyJSON.JSON.Dump(CityManager.CitySettings);
-            ViewManager.Instance.AddView(WindowViews.DesignToolsExportDialog, text);
+            ViewManager.Instance.AddView(View.DesignToolsExportDialog, text);
             SaveSettings();
         }
 
@@ -110,7 +110,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         private void SaveSettings()
         {
-            Settings.DesignSettings.SaveSettings();
+            Data.StaticData.Settings.DesignSettings.SaveSettings();
         }
         #endregion
     }

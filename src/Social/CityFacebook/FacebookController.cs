@@ -11,6 +11,7 @@ using Copper.Module.ViewManagerSystem;
 using TinyJSON;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Social.CityFacebook
 {
@@ -109,7 +110,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Social.CityFacebook
             IsAttemptingLogin = false;
             if (!FB.IsLoggedIn && result != null && !string.IsNullOrEmpty(result.Error))
             {
-                ViewManager.Instance.AddView(GameDialogDescriptors.FailedLoginToFacebook);
+                ViewManager.Instance.AddView(View.GameDialog, GameDialogDescriptors.FailedLoginToFacebook);
             }
             else
             {

@@ -13,7 +13,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City {
     public class DepotInfoBubble : MonoBehaviour, IEventObserver {
         private const string MISSING_TEXT_ERROR = "DepotInfoBubble - Missing Text Component";
 
-        private Camera cam;
+        private UnityEngine.Camera cam;
         [SerializeField]
         private Text capacityText;
         private Depot depot;

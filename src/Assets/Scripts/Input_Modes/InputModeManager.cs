@@ -5,6 +5,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.Core.Events;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 {
@@ -53,10 +54,10 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
                         CityManager.CityStats.CountInfrastructureTiles();
                         CityManager.CityStats.CountOccupiedTiles();
                         CityManager.CityStats.CountOccupiedTilesPercentage();
-                        ViewManager.Instance.AddView(ViewId.DesignTools, null);
+                        ViewManager.Instance.AddView(View.DesignToolsView, null);
                         break;
                     case CityStateEvent.OpenSettingsView:
-                        ViewManager.Instance.AddView(ViewId.Settings, null);
+                        ViewManager.Instance.AddView(View.SettingsView, null);
                         break;
                 }
             }

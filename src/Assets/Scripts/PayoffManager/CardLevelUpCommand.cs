@@ -1,12 +1,11 @@
 using System;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.Command;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.CityMVC.UpgradeTree;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.OpenCard.ChestOpen;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
 {
@@ -39,14 +38,14 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
             this.onCommandExecuted = onCommandExecuted;
             WasKilled = false;
             ViewManager.Instance.onViewClosed += OnViewClosed;
-            ViewManager.Instance.AddView(CardViewIdEnum.ShowMaxLevel, cardData);
+            ViewManager.Instance.AddView(View.CardUpgradeView, cardData);
         }
 
         public bool Kill()
         {
-            if (ViewManager.Instance.IsActiveView(CardViewIdEnum.ShowMaxLevel))
+            if (ViewManager.Instance.IsActiveView(View.CardUpgradeView))
             {
-                ViewManager.Instance.RemoveView(CardViewIdEnum.ShowMaxLevel, null, true);
+                ViewManager.Instance.RemoveView(View.CardUpgradeView, null, true);
                 WasKilled = true;
             }
 
@@ -59,7 +58,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
         
         private void OnViewClosed(IComparable viewId)
         {
-            if (((CardViewIdEnum) viewId) == CardViewIdEnum.ShowMaxLevel)
+            if (((int) viewId) == View.CardUpgradeView)
             {
                 ViewManager.Instance.onViewClosed -= OnViewClosed;
                 if (!this.WasKilled)

@@ -1,8 +1,8 @@
 using System;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.Command;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.OpenCard.ChestOpen;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
 {
@@ -29,9 +29,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
 
         public bool Kill()
         {
-            if (ViewManager.Instance.IsActiveView(ChestViewIdEnum.CardFrame))
+            if (ViewManager.Instance.IsActiveView(View.CardOpening))
             {
-                ViewManager.Instance.RemoveView(ChestViewIdEnum.CardFrame, null, true);
+                ViewManager.Instance.RemoveView(View.CardOpening, null, true);
                 WasKilled = true;
             }
 
@@ -44,7 +44,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
             this.onCommandExecuted = onCommandExecuted;
             WasKilled = false;
             ViewManager.Instance.onViewClosed += OnViewClosed;
-            ViewManager.Instance.AddView(ChestViewIdEnum.CardFrame, packData);
+            ViewManager.Instance.AddView(View.CardOpening, packData);
         }
 
         #endregion
@@ -53,7 +53,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
 
         private void OnViewClosed(IComparable viewId)
         {
-            if (((ChestViewIdEnum) viewId) == ChestViewIdEnum.CardFrame)
+            if (((int) viewId) == View.CardOpening)
             {
                 ViewManager.Instance.onViewClosed -= OnViewClosed;
                 if (!this.WasKilled)

@@ -1,8 +1,8 @@
 using System;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.Command;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.LevelUp;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
 {
@@ -32,14 +32,14 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
             this.onCommandExecuted = onCommandExecuted;
             WasKilled = false;
             ViewManager.Instance.onViewClosed += OnViewClosed;
-            ViewManager.Instance.AddView(WindowIDEnum.LevelUp, null);
+            ViewManager.Instance.AddView(View.LevelupCeremony, null);
         }
 
         public bool Kill()
         {
-            if (ViewManager.Instance.IsActiveView(WindowIDEnum.LevelUp))
+            if (ViewManager.Instance.IsActiveView(View.LevelupCeremony))
             {
-                ViewManager.Instance.RemoveView(WindowIDEnum.LevelUp, null, true);
+                ViewManager.Instance.RemoveView(View.LevelupCeremony, null, true);
                 WasKilled = true;
             }
 
@@ -52,7 +52,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
         
         private void OnViewClosed(IComparable viewId)
         {
-            if (((WindowIDEnum) viewId) == WindowIDEnum.LevelUp)
+            if (((int) viewId) == View.LevelupCeremony)
             {
                 ViewManager.Instance.onViewClosed -= OnViewClosed;
                 if (!this.WasKilled)

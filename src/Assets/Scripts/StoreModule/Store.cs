@@ -9,6 +9,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule
 {
@@ -79,7 +80,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule
         public void OnPurchaseFail(string errorMessage)
         {
             GameDialogData dialogData = GameDialogDescriptors.FailedToPurchase;
-            ViewManager.Instance.AddView((int)ViewType.DIALOG, dialogData);
+            ViewManager.Instance.AddView(View.GameDialog, dialogData);
         }
 
         public void Dispose()

@@ -1,5 +1,4 @@
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Upgrade;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.TransactionMetaData

@@ -1,5 +1,4 @@
 using Evrivik.Core.SaveSystem;
-using Evrivik.Core.Storage;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.TransactionMetaData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using System;

@@ -11,7 +11,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial
 
     public class TutorialManager : MonoBehaviour, ISerializedModule<BaseSaveComponent>
     {
-        public Camera WorldCamera { get; set; }
+        public UnityEngine.Camera WorldCamera { get; set; }
 
         private static TutorialManager instance = null;
 

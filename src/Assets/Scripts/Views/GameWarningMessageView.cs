@@ -19,6 +19,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         ViewTransitionComplete onOutComplete;
 
+        public enum GameWarningType
+        {
+            Limit = WarningMessageViewId
+        }
+
         public void Start()
         {
         }

@@ -11,6 +11,7 @@ using UPool;
 using UnityEngine;
 using UnityEngine.UI;
 using Copper.Module.ViewManagerSystem;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
@@ -135,7 +136,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         private void CloseLevelupCeremony()
         {
-            ViewManager.Instance.RemoveView(ViewManager.Views.levelupView);
+            ViewManager.Instance.RemoveView(View.LevelupCeremony);
         }
 
         private void SetupCardUnlockedImage(CardData cardData)
@@ -149,7 +150,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         private void OnViewOpened(System.IComparable viewID)
         {
-            if (((int)viewID) != ViewManager.Views.levelupView)
+            if (((int)viewID) != View.LevelupCeremony)
             {
                 CloseLevelupCeremony();
             }

@@ -4,7 +4,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Analytics;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Audio;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Bubbles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Infrastructure;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.InfoPanel;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes;
@@ -15,12 +15,10 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Connection;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.ContentAvailability;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Settings;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Upgrades;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Database;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Particles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.RewardsSystem;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Storey;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.VideoServices;
@@ -42,11 +40,12 @@ using Evrivik.Core.SaveSystem;
 using Evrivik.Core.Singleton;
 using Evrivik.Core.Social.Playfab;
 using Evrivik.Core.Time;
-using Copper.Utils;
+using Evrivik.Core.Utils;
 using DG.Tweening;
 using SaveSystem = Evrivik.Core.SaveSystem.SaveSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts
 {
@@ -371,7 +370,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
             CityCamera.SetBoundingBox2D(City.City.Instance.TileCollection.CollectionSize);
             yield return null;
 
-            Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(ViewIDS.SWIPE_PARTICLE_VIEW);   
+            Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(View.SwipeParticleView);   
+            Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(View.CityStatsHUDView);
             GC.Collect();
             yield return null;
 
@@ -382,7 +382,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
                 yield break;
             }
             
-            CityManager.CityManager.GameLoadedAndInitialized = true;
+            CityManager.GameLoadedAndInitialized = true;
             
             //create singletons that depend on everything else to work
             BaseSingleton<Store>.InstantiateAndInitialize();
@@ -396,12 +396,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
             EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.Overview);
             yield return null;
             
-            Copper.Module.ViewManagerSystem.ViewManager.Instance.RemoveView(ViewIDS.LOADING_VIEW);
+            Copper.Module.ViewManagerSystem.ViewManager.Instance.RemoveView(View.InterstitialLoadingView);
         }
 
         private IEnumerator UnloadGameSystems()
         {
-            CityManager.CityManager.GameLoadedAndInitialized = false;
+            CityManager.GameLoadedAndInitialized = false;
             EventRelay.Dispatch(GameEvent.DoKillAsyncOperations, null);
             yield return null;
 
@@ -430,12 +430,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
         
         private void InitializeBuildingAssets()
         {
-            ScriptableObjects.RCITBuildingAssets.Initialize();
+            Common.ScriptableObjects.RCITBuildingAssets.Initialize();
         }
 
         private void DestroyBuildingAssets()
         {
-            ScriptableObjects.RCITBuildingAssets.Destroy();
+            Common.ScriptableObjects.RCITBuildingAssets.Destroy();
         }
 
         private IEnumerator InitializeGameSystems()
@@ -462,13 +462,13 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
             
             yield return BaseSingleton<City.City>.Instance.Initialize();
             
-            RewardsSystem.InitializeRewardsSystem();
+            RewardsSystem.RewardsSystem.InitializeRewardsSystem();
         }
 
 
         private void ShutdownGameSystems()
         {
-            RewardsSystem.DestroyRewardSystem();
+            RewardsSystem.RewardsSystem.DestroyRewardSystem();
             BaseSingleton<City.City>.DestroyInstance();
             ParticleManager.Destroy();
             BaseSingleton<DepotProblemPanelManager>.DestroyInstance();
@@ -499,7 +499,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
             splashTimerDone = false;
 
             ViewManager.Instance.onViewClosed += OnViewClosed;
-            ViewManager.Instance.AddView(ViewIDS.SPLASH_VIEW);
+            ViewManager.Instance.AddView(View.SplashView);
 
             Evrivik.Core.Time.Timer.Start(splashTimeout, TryCloseSplash, 0, null);
         }
@@ -517,7 +517,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
                 yield return new WaitForSeconds(0.1f);
             }
             //Remove splash view. This also triggers loading, see OnViewClosed
-            ViewManager.Instance.RemoveView(ViewIDS.SPLASH_VIEW);
+            ViewManager.Instance.RemoveView(View.SplashView);
         }
         
         //
@@ -526,7 +526,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
         
         private void OnViewClosed(IComparable ID)
         {
-            if (ID.Equals(ViewIDS.SPLASH_VIEW))
+            if (ID.Equals(View.SplashView))
             {
                 if (!ShowDesignViewOnLaunch)
                 {
@@ -534,10 +534,10 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
                 }
                 else
                 {
-                    ViewManager.Instance.AddView(ViewIDS.DESIGN_PANEL);                    
+                    ViewManager.Instance.AddView(View.DesignToolsView);                    
                 }
             }
-            else if (ID.Equals(ViewIDS.DESIGN_PANEL))
+            else if (ID.Equals(View.DesignToolsView))
             {
                 ShowLoadingView();
                 CoroutineRunner.RunCoroutine(BeginLoad());
@@ -546,11 +546,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
 
         private IEnumerator UpdateLoadingView()
         {
-            while (!CityManager.CityManager.GameLoadedAndInitialized)
+            while (!CityManager.GameLoadedAndInitialized)
             {
-                if (ViewManager.Instance.IsActiveView(ViewIDS.LOADING_VIEW))
+                if (ViewManager.Instance.IsActiveView(View.InterstitialLoadingView))
                 {
-                    ViewManager.Instance.UpdateView(ViewIDS.LOADING_VIEW, (float)currentLoadingStep/ MAX_LOADING_STEPS);
+                    ViewManager.Instance.UpdateView(View.InterstitialLoadingView, (float)currentLoadingStep/ MAX_LOADING_STEPS);
                 }
                 yield return null;
             }
@@ -558,7 +558,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
 
         private void ShowLoadingView()
         {
-            ViewManager.Instance.AddView(ViewIDS.LOADING_VIEW, (float)currentLoadingStep/MAX_LOADING_STEPS);
+            ViewManager.Instance.AddView(View.InterstitialLoadingView, (float)currentLoadingStep/MAX_LOADING_STEPS);
             ViewManager.Instance.onViewClosed -= OnViewClosed;
         }
     }

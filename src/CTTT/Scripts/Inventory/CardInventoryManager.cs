@@ -2,7 +2,7 @@ using Evrivik.Core.Debugging;
 using Evrivik.Core.Events;
 using Evrivik.Core.SaveSystem;
 using Evrivik.Core.Singleton;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;

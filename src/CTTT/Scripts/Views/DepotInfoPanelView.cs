@@ -7,10 +7,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.TransportMode;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.TransportMode.Data;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.UserInteraction;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Utility.Extensions;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Panels;
 using Evrivik.Core.Debugging;
@@ -20,7 +16,6 @@ using Evrivik.Core.Singleton;
 using Evrivik.Core.Time;
 using UnityEngine;
 using UnityEngine.UI;
-using Utility.Extensions;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {

@@ -17,6 +17,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
@@ -197,11 +198,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
                 Depot depot = City.City.Instance.SelectionManager.SelectedEntity as Depot;
                 if (depot != null)
                 {
-                    ViewManager.Instance.AddOrUpdateView(ViewIds.ASSIGN_VEHICLE_TO_ROUTE_VIEW_ID, depot);
+                    ViewManager.Instance.AddOrUpdateView(View.VehiclesHUDView, depot);
                 }
                 else
                 {
-                    ViewManager.Instance.AddOrUpdateView(ViewIds.VEHICLES_LIST_VIEW_ID, null);
+                    ViewManager.Instance.AddOrUpdateView(View.VehiclesListView, null);
                 }
             }
         }
@@ -221,7 +222,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
                 }
                 else if (cardData.TransportVehicleData != null)
                 {
-                    ViewManager.Instance.AddOrUpdateView(ViewIds.ASSIGN_VEHICLE_TO_ROUTE_VIEW_ID, card.cardData);
+                    ViewManager.Instance.AddOrUpdateView(View.VehiclesHUDView, card.cardData);
                 }
             }
         }

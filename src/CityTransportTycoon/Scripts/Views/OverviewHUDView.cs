@@ -18,6 +18,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
@@ -181,7 +182,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 				switch (missionEventType)
 				{
 					case MissionEvent.MissionCompleted:
-						if (ViewManager.Instance.IsActiveView((int)ViewName.MissionView) == false)
+						if (ViewManager.Instance.IsActiveView(View.MissionView) == false)
 						{
 							missionCompleteCheckmark.SetActive(true);
 							missionCompleteQueue.Enqueue(data as Mission.Mission);
@@ -212,7 +213,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 		}
 
 		private void Update() {
-            if (missionCompleteQueue.Count > 0 && !missionCompleteWidget.gameObject.activeSelf && ViewManager.Instance.IsActiveView((int)ViewName.MissionCompletePopup)) {
+            if (missionCompleteQueue.Count > 0 && !missionCompleteWidget.gameObject.activeSelf && ViewManager.Instance.IsActiveView(View.OverviewHUDView)) {
                 Mission.Mission mission = missionCompleteQueue.Dequeue();
 				StartCoroutine(ShowMissionCompleteWidget(mission));
 			}
@@ -270,7 +271,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
 		private void OnMissionsButtonPressed()
 		{
-			ViewManager.Instance.AddView((int)ViewName.MissionView);	
+			ViewManager.Instance.AddView(View.MissionView);	
 			EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.WorldLocked);
 
 			missionCompleteCheckmark.SetActive(false);
@@ -282,13 +283,13 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
 		private void OnTransportLinesButtonPressed()
 		{
-			ViewManager.Instance.AddView((int)ViewName.TransportLinesView);	
+			ViewManager.Instance.AddView(View.TransportLinesHUDView);	
 			EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.SelectBuilding);
 		}
 
 		private void OnDepotsAndBuildingsButtonPressed()
 		{
-			ViewManager.Instance.AddView((int)ViewName.UnitSelectionView);	
+			ViewManager.Instance.AddView(View.DepotsAndBuildingsHUDView);	
 			EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.SelectBuilding);
 		}
 
@@ -299,19 +300,19 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
 		private void OnBuildingsButtonPressed()
 		{
-			ViewManager.Instance.AddView((int)ViewName.BuildingView);	
+			ViewManager.Instance.AddView(View.DepotsAndBuildingsHUDView);	
 			EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.SelectBuilding);
 		}
 
 		private void OnStoreButtonPressed()
 		{
-			ViewManager.Instance.AddView((int)ViewName.StoreView);
+			ViewManager.Instance.AddView(View.StoreView);
 			EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.WorldLocked);
 		}
 
 		private void OnHeatmapButtonPressed()
 		{
-			ViewManager.Instance.AddView((int)ViewName.HeatmapView);
+			ViewManager.Instance.AddView(View.HeatmapHUDView);
 			EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.Heatmap);
 		}
 

@@ -6,6 +6,7 @@ namespace Evrivik.Core.ConnectionMonitor
     {
         ConnectionEstablished,
         ConnectionLost,
+        ConnectionRegained,
 				RequestReconnect
     }
 }

@@ -21,7 +21,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Payload;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Particles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial.Analysis.Behaviors;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,7 +91,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 			{
 				switch (coinEvents)
 				{
-					case CoinGenerationEvent.Updated:
+					case CoinGenerationEvent.UpdateCoinCount:
 						UpdateCoinCount();
 						break;
 				}
@@ -112,7 +111,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 			{
 				switch (transportLineResolutionEvents)
 				{
-					case TransportLineResolutionEvents.NeedsResolve:
+					case TransportLineResolutionEvents.NeedsUpdated:
 						NeedsResolveObjectivePayload payload = (NeedsResolveObjectivePayload) data;
 						if (payload.depot == this)
 						{
@@ -302,7 +301,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 		{
 			UpdateCoinCount();
 			SaveData.CurrentRevenue = CalculateRevenue();
-			EventRelay.Dispatch(DepotEvent.UpdatedRevenue, SaveData.GetDisplayedRevenue());
+			EventRelay.Dispatch(DepotEvent.RevenueUpdated, SaveData.GetDisplayedRevenue());
 		}
 
 		public void CollectCoins(bool playSfx = true)
@@ -517,9 +516,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 			switch (GetCompatibleInfrastructureType())
 			{
 				case InfrastructureCompositeType.Rail:
-					return (HasInfrastructureConnection(InfrastructureCompositeType.Rail) ? DepotNotification.NoNotification : DepotNotification.NoRail);
+					return (HasInfrastructureConnection(InfrastructureCompositeType.Rail) ? DepotNotification.NoNotification : DepotNotification.NoRails);
 				case InfrastructureCompositeType.Road:
-					return (HasInfrastructureConnection(InfrastructureCompositeType.Road) ? DepotNotification.NoNotification : DepotNotification.NoRoad);
+					return (HasInfrastructureConnection(InfrastructureCompositeType.Road) ? DepotNotification.NoNotification : DepotNotification.NoRoads);
 				default:
 					return DepotNotification.NoNotification;
 			}
@@ -528,7 +527,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 		private DepotNotification EvaluateNoTransportLine()
 		{
 			if (TransportLine.Segments.Count == 0)
-				return DepotNotification.NoTransportLine;
+				return DepotNotification.NoTransportLineDrawn;
 			return DepotNotification.NoNotification;
 		}
 

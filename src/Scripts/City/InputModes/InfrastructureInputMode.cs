@@ -6,8 +6,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
 {
     using Core.Singleton;
     using Core.Utils;
-    using Views.World;
-    using Views.LocationInformation;
     using Views.Dialogs;
     using Camera;
     using CityTransportTycoon.Scripts.City.Buildings;
@@ -20,6 +18,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
     using Common.Events;
     using Core.SaveSystem;
     using Copper.Module.ViewManagerSystem;
+    using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
     public class InfrastructureInputMode : BaseInputMode, IEventObserver
     {
@@ -121,7 +120,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             InputSystem.onTouchEnd += OnTouchEnd;
             InputSystem.onMultiTouchEnd += OnMultiTouchEnd;
 
-            ViewManager.Instance.AddView(ViewId.InfrastructureCounts);
+            ViewManager.Instance.AddView(View.InfrastructureHUDView);
             editor.UpdateInfrastructureCounts(InfrastructureCompositeType.AllInfrastructure, 0);
 
             EventRelay.Dispatch<CityStateEvent>(CityStateEvent.InfrastructureStateEntered);
@@ -270,9 +269,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
         /// </summary>
         private void FinalizePlacement()
         {
-            if (ViewManager.Instance.IsActiveView(ViewId.WorldInfrastructureIcons))
+            if (ViewManager.Instance.IsActiveView(View.HintAssetView))
             {
-                ViewManager.Instance.RemoveView(ViewId.WorldInfrastructureIcons);
+                ViewManager.Instance.RemoveView(View.HintAssetView);
             }
 
             if (!editor.HasEdited)
@@ -288,7 +287,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
                 dialogData.closeButtonCallback = (data) => {
                     RevertChanges();
                 };
-                ViewManager.Instance.AddView(ViewId.GameDialog, dialogData);
+                ViewManager.Instance.AddView(View.GameDialog, dialogData);
             }
             else
             {

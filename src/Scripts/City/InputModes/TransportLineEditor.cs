@@ -7,7 +7,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.ColorCodes;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.ColorCodes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.Core.Debugging;

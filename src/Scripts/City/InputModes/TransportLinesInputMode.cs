@@ -7,7 +7,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Enums;
 using Evrivik.Core;
-using Evrivik.Core.BuildingBigfoot;
 using Evrivik.Core.Events;
 using Evrivik.Core.InputSystem;
 using Evrivik.Core.L10N;
@@ -16,6 +15,7 @@ using Evrivik.Core.Singleton;
 using Evrivik.Core.StateMachine;
 using Evrivik.Core.Types;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
 {
@@ -93,7 +93,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
                 title = Localization.Instance.GetLocalizedString(INFOPANEL_EDIT_TITLE_KEY),
                 stateId = InfoPanelViewStateID.EditTransportLine
             };
-            ViewManager.Instance.AddOrUpdateView(InfoPanelView.VIEW_ID, param);
+            ViewManager.Instance.AddOrUpdateView(View.InfopanelView, param);
 
             EventRelay.Dispatch(TransportLineEvent.DepotLineUpdated, TransportLineEditor.Instance.SelectedDepot);
 
@@ -226,7 +226,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             {
                 if(TransportLineEditor.Instance.SelectedDepot.TransportVehicleDatas.Count == 0)
                 {
-                    ViewManager.Instance.AddOrUpdateView(TransportVehicleConfigView.VIEW_ID, TransportLineEditor.Instance.SelectedDepot);
+                    ViewManager.Instance.AddOrUpdateView(View.VehiclesHUDView, TransportLineEditor.Instance.SelectedDepot);
                     EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.WorldLocked);
                 }
                 else
@@ -236,7 +236,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             }
             else
             {
-                ViewManager.Instance.AddView(WarningView.VIEW_ID, Localization.Instance.GetLocalizedString(ERROR_MULTIPLE_LINES_KEY));
+                ViewManager.Instance.AddView(View.GameWarningMessageView, Localization.Instance.GetLocalizedString(ERROR_MULTIPLE_LINES_KEY));
             }
         }
 

@@ -1,14 +1,11 @@
 using UnityEngine;
 using Evrivik.Core.Singleton;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.City.BuildingMarkers;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.InfoPanel;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.InfoPanel.Pool;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Particles;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial.HintSystem;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors
 {

@@ -287,7 +287,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Stats
 
                 switch (cardActionEvent)
                 {
-                    case CardActionEvent.OnUpgradeCard:
+                    case CardActionEvent.CardUpgraded:
                         {
                             CardData cardData = (CardData)data;
 

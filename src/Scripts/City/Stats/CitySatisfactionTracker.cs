@@ -5,7 +5,6 @@ using Evrivik.Core.Singleton;
 using Evrivik.Core.Utils;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.City.TrafficManagement.SearchSystem;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Vehicles;

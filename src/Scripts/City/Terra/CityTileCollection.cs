@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Infrastructure;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra.TileSystem;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.GeneratedScripts.Constants;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.MapSections;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Infrastructure;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;

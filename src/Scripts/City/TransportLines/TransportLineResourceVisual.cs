@@ -27,7 +27,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines
         private Sector sector;
         private Color backDropColor;
         private Dictionary<ResourceTypeEnum, GameObject> iconToResourceMap;
-        private Camera cam;
+        private UnityEngine.Camera cam;
 
         private AbstractPool owner;
 

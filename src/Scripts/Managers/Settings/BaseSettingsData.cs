@@ -1,7 +1,6 @@
 using PlayFab.ClientModels;
 using Evrivik.Core.Singleton;
 using Evrivik.Core.Data;
-using Evrivik.Core.Managers.Services.Service.DataService;
 
 namespace Evrivik.Core.Data
 {

@@ -2,7 +2,6 @@ using System;
 using PlayFab.ClientModels;
 using Evrivik.Core.Database;
 using Evrivik.Core.Singleton;
-using Evrivik.Core.Managers.Services.Service.DataService;
 using Evrivik.Core.Data;
 
 namespace Evrivik.Core.Data

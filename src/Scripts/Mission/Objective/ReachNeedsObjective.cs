@@ -25,7 +25,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective
 			{
 				switch ((TransportLineResolutionEvents)gameEvent)
 				{
-					case TransportLineResolutionEvents.ResolutionComplete:
+					case TransportLineResolutionEvents.NeedsUpdated:
 						if (data != null && data is NeedsResolveObjectivePayload)
 						{
 							var payload = data as NeedsResolveObjectivePayload;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Data;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule.Player;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule.Player;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective
 {

@@ -1,17 +1,11 @@
 using DG.Tweening;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Data;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Reactions;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Reactions.CoinAcceptor;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Stickers;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Entities;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Interaction;
 using Evrivik.Core.Events;
 using Evrivik.Core.L10N;
-using Evrivik.Core.Localization;
 using Evrivik.Core.Singleton;
 using System.Collections.Generic;
 using UnityEngine;

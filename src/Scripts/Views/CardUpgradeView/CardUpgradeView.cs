@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Data;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
@@ -9,7 +8,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using Evrivik.Core.Events;
 using Evrivik.Core.L10N;
-using Evrivik.Core.RateUs;
 using Evrivik.Core.Singleton;
 using UnityEngine;
 using UnityEngine.UI;

@@ -31,5 +31,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants
         public const int RCITBuildingsDebugView = 1374228053;
         public const int MessageOfTheDayView = -857621138;
         public const int DepotsAndBuildingsHUDView = -1783294059;
+        public const int SwipeParticleView = -1459117304;
+        public const int VehiclesListView = 1756302741;
+        public const int CardLibraryView = -912447683;
+        public const int TileMapVisibilityView = 383910526;
     }
 }

@@ -2,16 +2,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Infrastructure.GameInitializationSystem;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils;
-using Evrivik.Core.Patcher;
 using TinyJSON;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils.Enums;
 using UnityEngine.Profiling;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.DesignTools
 {
@@ -173,7 +171,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.DesignTools
 
             File.WriteAllText(finalPath, text);
 
-            ViewManager.Instance.AddView(WindowViews.DesignToolsExportDialog, text);
+            ViewManager.Instance.AddView(View.DesignToolsExportDialog, text);
         }
         #endregion
     }

@@ -3,11 +3,10 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils;
 using Copper.Module.ViewManagerSystem;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils.Enums;
-using Evrivik.Core.Patcher;
 using Evrivik.Core.Singleton;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.DesignTools
 {
@@ -120,7 +119,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.DesignTools
         private void OnToggleRoadEditing(bool isOn)
         {
             BaseSingleton<ContentAvailabilityManager>.Instance.DebugEnableRoadEditing = isOn;
-            ViewManager.Instance.AddOrUpdateView(WindowViews.TileMapVisibility, isOn);
+            ViewManager.Instance.AddOrUpdateView(View.TileMapVisibilityView, isOn);
         }
         #endregion
         #endregion

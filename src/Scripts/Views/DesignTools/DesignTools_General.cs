@@ -1,6 +1,5 @@
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Citizen;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
@@ -12,7 +11,6 @@ using Evrivik.Core.UI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Citizen.Experiment;
 using Evrivik.Core;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.DesignTools

@@ -2,7 +2,6 @@ using Evrivik.Core.ConnectionMonitor;
 using Evrivik.Core.Events;
 using Evrivik.Core.L10N;
 using Evrivik.Core.Singleton;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Gameplay.Services.IAP;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Social;
 using UnityEngine;
 

@@ -1,18 +1,13 @@
 using System.Linq;
 using Copper.Module.ViewManagerSystem;
-using Copper.Module.ViewManagerSystem.Interfaces;
-using Copper.Test.View;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Config;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Vehicles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Extensions;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Generated.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
@@ -25,6 +20,7 @@ using Evrivik.Core.L10N;
 using Evrivik.Core.SaveSystem;
 using Evrivik.Core.Singleton;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 {
@@ -63,8 +59,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 				if (showError && TutorialManager.Instance.IsTutorialCompleted)
 				{
 					var dialogData = GameDialogDescriptors.NoCardLeftDialog;
-					dialogData.acceptButtonCallback = data => ViewManager.Instance.AddView(ViewIdTest.CardLibrary, null);
-					ViewManager.Instance.AddView(ViewIdTest.GameDialog, dialogData);
+					dialogData.acceptButtonCallback = data => ViewManager.Instance.AddView(View.CardLibraryView, null);
+					ViewManager.Instance.AddView(View.GameDialog, dialogData);
 				}
 
 				return false;
@@ -73,7 +69,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 			if (cardData.CardType == CardTypeEnum.Depot && !AnyVehicleAvailableForDepot(cardData))
 			{
 				if (showError)
-					ViewManager.Instance.AddView(ViewIdTest.ErrorDialog, Localization.Instance.GetLocalizedString("card__build__error__depot_needs_vehicles"));
+					ViewManager.Instance.AddView(View.GameWarningMessageView, Localization.Instance.GetLocalizedString("card__build__error__depot_needs_vehicles"));
 
 				return false;
 			}
@@ -86,7 +82,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 			if (buildingCount >= buildingLimit)
 			{
 				if (showError)
-					ViewManager.Instance.AddView(ViewIdTest.ErrorDialog, Localization.Instance.GetLocalizedString("card__build__error__building_limit_reached"));
+					ViewManager.Instance.AddView(View.GameWarningMessageView, Localization.Instance.GetLocalizedString("card__build__error__building_limit_reached"));
 
 				return false;
 			}
@@ -105,8 +101,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 				if (showError && TutorialManager.Instance.IsTutorialCompleted)
 				{
 					var dialogData = GameDialogDescriptors.NoCardLeftDialog;
-					dialogData.acceptButtonCallback = data => ViewManager.Instance.AddView(ViewIdTest.CardLibrary, null);
-					ViewManager.Instance.AddView(ViewIdTest.GameDialog, dialogData);
+					dialogData.acceptButtonCallback = data => ViewManager.Instance.AddView(View.CardLibraryView, null);
+					ViewManager.Instance.AddView(View.GameDialog, dialogData);
 				}
 
 				return false;
@@ -128,7 +124,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 				if (showError)
 				{
 					var errorKey = GetMessageByUnlockCondition(cardData.contentUnlockCondition);
-					ViewManager.Instance.AddView(ViewIdTest.ErrorDialog, Localization.Instance.GetLocalizedString(errorKey));
+					ViewManager.Instance.AddView(View.GameWarningMessageView, Localization.Instance.GetLocalizedString(errorKey));
 				}
 
 				return false;
@@ -139,8 +135,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 				if (showError)
 				{
 					var dialogData = GameDialogDescriptors.CardNotOwnedDialog;
-					dialogData.acceptButtonCallback = data => ViewManager.Instance.AddView(ViewIdTest.CardLibrary, null);
-					ViewManager.Instance.AddView(ViewIdTest.GameDialog, dialogData);
+					dialogData.acceptButtonCallback = data => ViewManager.Instance.AddView(View.CardLibraryView, null);
+					ViewManager.Instance.AddView(View.GameDialog, dialogData);
 				}
 
 				return false;
@@ -158,7 +154,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 				stateId = InfoPanelViewStateID.PlaceNewBuilding,
 			};
 			
-			ViewManager.Instance.AddView(ViewIdTest.InfoPanel, infoPanelData);
+			ViewManager.Instance.AddView(View.InfopanelView, infoPanelData);
 			
 			var inputData = new BuildingInputMode.BuildingInputMixedData
 			{
@@ -229,7 +225,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 
 			if (upgradeData == null || cardData.IsMaxLevel())
 			{
-				ViewManager.Instance.AddView(ViewIdTest.ErrorDialog, Localization.Instance.GetLocalizedString("card__upgrade__error__max_level_reached"));
+				ViewManager.Instance.AddView(View.GameWarningMessageView, Localization.Instance.GetLocalizedString("card__upgrade__error__max_level_reached"));
 				return;
 			}
 
@@ -237,7 +233,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
 
 			if (ownedCard.AmountAvailable < amountOfCardsToMerge)
 			{
-				ViewManager.Instance.AddView(ViewIdTest.ErrorDialog, Localization.Instance.GetLocalizedString("card__upgrade__error__not_enough_cards"));
+				ViewManager.Instance.AddView(View.GameWarningMessageView, Localization.Instance.GetLocalizedString("card__upgrade__error__not_enough_cards"));
 				return;
 			}
 			

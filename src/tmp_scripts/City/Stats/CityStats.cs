@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Player.Stats;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Vehicles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Entities;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;

@@ -17,7 +17,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra.TileSystem;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Vehicles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Transport;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils;
@@ -35,7 +34,7 @@ using Evrivik.Core.Singleton;
 using Evrivik.Core.Social.Playfab;
 using Evrivik.Core.Types;
 
-using Copper.Utils;
+using Evrivik.Core.Utils;
 
 using PlayFab;
 using PlayFab.ClientModels;
@@ -46,6 +45,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MessageOfTheDay;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Particles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Bubbles;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 {
@@ -348,7 +348,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 				DebugTools.LogError("Localization not initialized yet so \"No Internet Connection\" dialog can't get its contents");
 			}
 
-			ViewManager.Instance.AddView(ConstantIndexer.VIEW_GAME_DIALOG, gameDialog);
+			ViewManager.Instance.AddView(View.GameDialog, gameDialog);
 
 			//Game must be reseted after popup, otherwise PopupView can be disposed unexpectedly
 			if (CityManager.GameLoadedAndInitialized == true)
@@ -422,7 +422,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 			// Cleanup lines
 			if (TransportLineRendererManager != null)
 			{
-				TransportLineRendererManager.Dispose();
+				TransportLineRendererManager.Destroy();
 				TransportLineRendererManager = null;
 			}
 
@@ -515,7 +515,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 		/// <returns>Coroutine handling this process</returns>
 		private IEnumerator WaitForUIAndTriggerAction(Action action)
 		{
-			while (ViewManager.Instance.IsActiveView(ConstantIndexer.VIEW_OVERLAY_UI) == false)
+			while (ViewManager.Instance.IsActiveView(View.CityStatsHUDView) == false)
 			{
 				yield return new WaitForEndOfFrame();
 			}

@@ -1,4 +1,3 @@
-using Evrivik.Core.Input;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
 {

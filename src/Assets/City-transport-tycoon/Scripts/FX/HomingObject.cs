@@ -1,4 +1,3 @@
-using Evrivik.Core.Extensions;
 using UPool;
 using System;
 using UnityEngine;

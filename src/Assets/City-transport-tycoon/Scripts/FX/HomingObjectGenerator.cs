@@ -1,7 +1,6 @@
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.Core.Events;
-using Evrivik.Core.Input;
 using Evrivik.Core.Singleton;
 using System;
 using UnityEngine;

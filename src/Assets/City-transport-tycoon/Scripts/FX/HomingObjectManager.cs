@@ -6,7 +6,6 @@ using Evrivik.Core.Singleton;
 using System;
 using UnityEngine;
 using UPool;
-using Evrivik.Core.Extensions;
 using DG.Tweening;
 
 /// <summary>

@@ -21,6 +21,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Particles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Enums;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
 {
@@ -266,7 +267,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             if (isNewEntity)
             {
                 BaseSingleton<CardInventoryManager>.Instance.PlaceCard(editingBuilding.StaticData.CardData);
-                EventRelay.Dispatch(CityEvent.NewBuildingPlaced, editingBuilding);
+                EventRelay.Dispatch(CityEvent.BuildingPlaced, editingBuilding);
 
                 if (!(editingBuilding is RCITBuilding))
                 {
@@ -287,11 +288,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
                         stateId = InfoPanelViewStateID.PlaceNewTransportLine,
                     };
 
-                    ViewManager.Instance.AddOrUpdateView(ViewID.InfoPanelView, infoPanelParamsView);
+                    ViewManager.Instance.AddOrUpdateView(View.InfopanelView, infoPanelParamsView);
                 }
                 else if (depot.TransportVehicleDatas.Count == 0)
                 {
-                    ViewManager.Instance.AddOrUpdateView(ViewID.TransportVehicleSelectionView, depot);
+                    ViewManager.Instance.AddOrUpdateView(View.VehiclesHUDView, depot);
                     EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.WorldLocked);
                 }
                 else

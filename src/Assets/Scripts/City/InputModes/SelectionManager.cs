@@ -9,9 +9,9 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.City;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Enums;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 {
@@ -137,7 +137,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 
             SelectedEntity.SetSelected(false);
             SelectedEntity = null;
-            ViewManager.Instance.AddView((int)SceneViews.Root, null);
+            ViewManager.Instance.AddView(View.OverviewHUDView, null);
         }
 
         public void SelectRCITAndSector()
@@ -159,7 +159,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 				title = selectedBuilding.SaveData.NumberedName,
 				stateId = InfoPanelViewStateID.SelectedRCIT
 			};
-			ViewManager.Instance.AddOrUpdateView((int)CityViews.InfoPanelView, infoParam);
+			ViewManager.Instance.AddOrUpdateView(View.RCITInfoPanelView, infoParam);
         }
 
         public void CycleDepotSelection (int indexChange)
@@ -203,7 +203,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
                 errors = selectedDepot.NotificationFlags,
                 type = selectedDepot.StaticData.TransportFamily
             };
-            ViewManager.Instance.AddOrUpdateView((int)CityViews.DepotInfoPanelView, infoParam);
+            ViewManager.Instance.AddOrUpdateView(View.DepotInfoPanelView, infoParam);
         }
 
         private void SelectNonEditable()
@@ -213,7 +213,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 				title = City.Instance.SelectionManager.SelectedEntity.SaveData.NumberedName,
 				stateId = InfoPanelViewStateID.SelectedNonEditable
 			};
-			ViewManager.Instance.AddOrUpdateView((int)CityViews.InfoPanelView, infoParam);
+			ViewManager.Instance.AddOrUpdateView(View.InfopanelView, infoParam);
         }
 
         private void PlayBuildingSelectSFX()

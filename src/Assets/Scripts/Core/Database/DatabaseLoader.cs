@@ -12,7 +12,6 @@ using Evrivik.Core.SaveSystem;
 using Evrivik.Core.Social.Playfab;
 using Evrivik.Core.Utils;
 
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Controller;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 
 using TinyJSON;
@@ -137,7 +136,7 @@ namespace Evrivik.Core.Database
                 {
                     KeyValuePair<string, BaseDatabaseComponent> kvp = iterator.Current;
 
-                    executionTime = Time.time;
+                    executionTime = UnityEngine.Time.time;
                     filename = kvp.Value.Filename;
 
                     string jsonString = LoadLocalFile(kvp.Value.Filename);

@@ -1,6 +1,6 @@
 #region Using Directives
 
-using Copper.Utils;
+using Evrivik.Core.Utils;
 using Evrivik.Core.Database;
 using Evrivik.Core.Singleton;
 using System;

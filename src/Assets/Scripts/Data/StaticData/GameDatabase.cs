@@ -16,7 +16,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Goods;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.MapSections;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule.Player;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using UnityEngine;
 using Evrivik.Core.Singleton;
 using Evrivik.Core.Utils;
@@ -589,11 +589,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData
 
         public int GetCurrentBuildingLimit()
         {
-            int currentLevel = PlayerLevel.CurrentLevelData.currentLevel;
+            int currentLevel = Player.PlayerLevel.CurrentLevelData.currentLevel;
             
             int currentBuildingLimit = 0;
             if (BuildingLimitData.ContainsKey(currentLevel))
-                return BuildingLimitData[PlayerLevel.CurrentLevelData.currentLevel];
+                return BuildingLimitData[Player.PlayerLevel.CurrentLevelData.currentLevel];
             
             // fallback, try getting building limit data from earlier levels
             for (int i = currentLevel - 1; i >= 0; i--)

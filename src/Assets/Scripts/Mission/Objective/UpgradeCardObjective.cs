@@ -21,7 +21,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective
         {
             if (gameEvent is CardActionEvent)
             {
-                if ((CardActionEvent) gameEvent == CardActionEvent.LevelUp)
+                if ((CardActionEvent) gameEvent == CardActionEvent.CardUpgraded)
                 {
                     CardData cardData = (CardData) eventData;
                     HandlePossibleGoals(cardData);
@@ -85,13 +85,13 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective
                     }
                     break;
                 case MissionGoalEnum.Seasonal:
-                    Debug.LogError("Seasonal events are not in the game yet, make sure this mission's isLive == false");
+                    UnityEngine.Debug.LogError("Seasonal events are not in the game yet, make sure this mission's isLive == false");
                     throw new NotImplementedException();
                 case MissionGoalEnum.Infrastructure:
-                    Debug.LogError("Bridges and Interchanges are not in the game yet, make sure this mission's isLive == false");
+                    UnityEngine.Debug.LogError("Bridges and Interchanges are not in the game yet, make sure this mission's isLive == false");
                     throw new NotImplementedException();
                 case MissionGoalEnum.ModularBuildings:
-                    Debug.LogError("Modular Buildings are not in the game yet, make sure this mission's isLive == false");
+                    UnityEngine.Debug.LogError("Modular Buildings are not in the game yet, make sure this mission's isLive == false");
                     throw new NotImplementedException();
             }
         }

@@ -5,6 +5,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tools.ViewLauncher
 {
@@ -17,7 +18,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tools.ViewLauncher
         public void OpenView()
         {
             BaseSingleton<GameDatabase>.Instance.InitializeDatabases();
-            ViewManager.Instance.AddView((int)ViewType.CARD_UPGRADE, CreateCardData());
+            ViewManager.Instance.AddView(View.CardUpgradeView, CreateCardData());
         }
 
         private CardData CreateCardData()

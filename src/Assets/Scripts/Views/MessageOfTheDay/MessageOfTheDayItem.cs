@@ -1,6 +1,5 @@
 using Evrivik.Core.L10N;
 using Evrivik.Core.Singleton;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UIElements;
 using PlayFab.ClientModels;
 using System;
 using TinyJSON;

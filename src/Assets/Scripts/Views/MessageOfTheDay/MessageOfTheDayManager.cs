@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TinyJSON;
 using UnityEngine;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MessageOfTheDay
 {
@@ -48,7 +49,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MessageOfTheDay
 
             if (motdQueue.Count > 0)
             {
-                ViewManager.Instance.AddView(ViewManager.Views.motdView, motdQueue);
+                ViewManager.Instance.AddView(View.MessageOfTheDayView, motdQueue);
                 ViewManager.Instance.onViewClosed += OnViewClosed;
             }
             else
@@ -89,7 +90,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MessageOfTheDay
 
         private void OnViewClosed(System.IComparable ID)
         {
-            if ((int)ID == ViewManager.Views.motdView) 
+            if ((int)ID == View.MessageOfTheDayView) 
             {
                 OnShowMessagesComplete.SafeInvoke();
                 ViewManager.Instance.onViewClosed -= OnViewClosed;

@@ -14,6 +14,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MissionUI
 {
@@ -52,7 +53,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MissionUI
 
         public int Id { get; set; }
 
-        public Mission CurrentMission { get; set; }
+        public Mission.Mission CurrentMission { get; set; }
 
         public void OnEnable()
         {
@@ -93,18 +94,18 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MissionUI
 
                     data.acceptButtonCallback += OnNotEnoughCreditsDialog;
 
-                    ViewManager.Instance.AddView(ViewType.Dialog, data);
+                    ViewManager.Instance.AddView(View.GameDialog, data);
                 }
             }
         }
 
         void OnNotEnoughCreditsDialog(object data)
         {
-            ViewManager.Instance.RemoveView(ViewType.Mission);
+            ViewManager.Instance.RemoveView(View.MissionView);
 
             EventRelay.Dispatch(MissionUIEvent.ExitedMissionView);
 
-            ViewManager.Instance.AddView(ViewType.MissionButton);
+            ViewManager.Instance.AddView(View.StoreView);
 
             EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.WorldLocked);
         }
@@ -122,7 +123,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MissionUI
             };
 
             data.acceptButtonCallback += OnSkipConfirmed;
-            ViewManager.Instance.AddView(ViewType.Dialog, data);
+            ViewManager.Instance.AddView(View.GameDialog, data);
         }
 
         void OnSkipConfirmed(object data = null)
@@ -146,7 +147,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MissionUI
             }
         }
 
-        public void InitializeView(Mission mission, int id)
+        public void InitializeView(Mission.Mission mission, int id)
         {
             Id = id;
             CurrentMission = mission;

@@ -12,6 +12,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Mission;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MissionUI
 {
@@ -100,7 +101,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MissionUI
 
         void OnExitView()
         {
-            ViewManager.Instance.RemoveView(ViewType.Mission);
+            ViewManager.Instance.RemoveView(View.MissionView);
 
             EventRelay.Dispatch(MissionUIEvent.ExitedMissionView);
 

@@ -1,4 +1,4 @@
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Camera.CityCamera;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.Camera.CityCamera;
 using UnityEngine;
 using UnityEngine.UI;
 

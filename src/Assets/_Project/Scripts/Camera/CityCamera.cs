@@ -8,7 +8,6 @@ using Evrivik.Core.Types;
 using Evrivik.Core.Utils;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events.UI;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Settings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.UI;

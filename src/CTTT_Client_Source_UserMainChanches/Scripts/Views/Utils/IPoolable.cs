@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using Copper.Module.VFX;
 using DG.Tweening;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Animations;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Animation;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using UnityEngine;

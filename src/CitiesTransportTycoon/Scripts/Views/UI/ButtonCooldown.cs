@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Text;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Managers;
-using Evrivik.Core.Debug;
 using Evrivik.Core.L10N;
 using Evrivik.Core.Time;
 using Evrivik.Core.Utils;

@@ -28,13 +28,13 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
         private void OnEnable()
         {
             button.onClick.AddListener(OnClick);
-            InputSystem.InputSystem.onDrag += OnDrag;
+            InputSystem.onDrag += OnDrag;
         }
 
         private void OnDisable()
         {
             button.onClick.RemoveListener(OnClick);
-            InputSystem.InputSystem.onDrag -= OnDrag;
+            InputSystem.onDrag -= OnDrag;
         }
 
         private void OnDrag(Vector2 previousPos, Vector2 currentPos)
@@ -43,7 +43,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
                 && EventSystem.current.currentSelectedGameObject == gameObject;
             if (isTouchedAndDragged)
             {
-                float yPos = InputSystem.InputSystem.CurrentDragPos.y;
+                float yPos = InputSystem.CurrentDragPos.y;
                 if (yPos > CityManager.CitySettings.CardDragLine)
                 {
                     bool canPlay = CardFlowSelector.CanPlayCard(CardData, GetAvailableAmount(), true);
@@ -55,7 +55,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
                         }
                         EventRelay.Dispatch(AudioEvents.CardDragged);
                     }
-                    InputSystem.InputSystem.ResetSelectedGameObject();
+                    InputSystem.ResetSelectedGameObject();
                 }
                 else
                 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Paths;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Paths.Nodes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Paths.Pathfinding;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines;
 using UnityEngine;

@@ -2,8 +2,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
 {
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Camera;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
-    using Evrivik.CTTT.CityTransportTycoon.Scripts.Currency;
-    using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticDTO;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
@@ -11,7 +9,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
     using System;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Audio;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Views;
-    using Data.Static;
     using Evrivik.Core.InputSystem;
     using Evrivik.Core.Singleton;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
@@ -26,6 +23,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
     using Evrivik.Core.L10N;
 
     using UnityEngine;
+    using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
     public class OverviewInputMode : BaseInputMode, IEventObserver
     {
@@ -106,7 +104,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             }
             else
             {
-                Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(ViewId.DefaultBottomToolbar);
+                Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(View.OverviewHUDView);
             }
 
             CityManager.CityCamera.ChangeCameraConstraints(CityCamera.CameraSettings.DefaultConstraints, CameraSettingsMode.Overview, false);
@@ -216,7 +214,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             }
             else if (City.Instance.SelectionManager.SelectedEntity != null)
             {   // user deselected the building
-                Copper.Module.ViewManagerSystem.ViewManager.Instance.AddOrUpdateView(ViewId.DefaultBottomToolbar);
+                Copper.Module.ViewManagerSystem.ViewManager.Instance.AddOrUpdateView(View.OverviewHUDView);
                 DeselectEntity();
             }
         }
@@ -237,7 +235,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
 
             if (TutorialManager.Instance.IsTutorialCompleted || BaseSingleton<CardInventoryManager>.Instance.CanUpgradeCard(entity.StaticData.CardData))
             {
-                Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(ViewId.CardUpgrade, entity.StaticData.CardData);
+                Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(View.CardUpgradeView, entity.StaticData.CardData);
                 EventRelay.Dispatch<CityStateEvent>(CityStateEvent.ChangeState, InputModeId.WorldLocked);
             }
         }
@@ -247,7 +245,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             InfoPanelView.InfoPanelViewParam infoPanelViewParams = default(InfoPanelView.InfoPanelViewParam);
             infoPanelViewParams.title = BaseSingleton<Localization>.Instance.GetLocalizedString("building_placement__info_panel_instructions");
             infoPanelViewParams.stateId = InfoPanelViewStateID.EditBuilding;
-            Copper.Module.ViewManagerSystem.ViewManager.Instance.AddOrUpdateView(ViewId.InfoPanel, infoPanelViewParams);
+            Copper.Module.ViewManagerSystem.ViewManager.Instance.AddOrUpdateView(View.InfopanelView, infoPanelViewParams);
 
             EventRelay.Dispatch<CityStateEvent>(CityStateEvent.ChangeState, InputModeId.Building);
         }
@@ -260,7 +258,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
         private void OnInfoPanelVehiclePressed()
         {
             var depot = City.Instance.SelectionManager.SelectedEntity as Depot;
-            Copper.Module.ViewManagerSystem.ViewManager.Instance.AddOrUpdateView(ViewId.ManageVehiclesView, depot);
+            Copper.Module.ViewManagerSystem.ViewManager.Instance.AddOrUpdateView(View.VehiclesHUDView, depot);
 
             EventRelay.Dispatch<CityStateEvent>(CityStateEvent.ChangeState, InputModeId.WorldLocked);
         }

@@ -1,9 +1,7 @@
 using System;
 using Evrivik.Core.Events;
 using PlayFab.ClientModels;
-using Evrivik.Core.Managers.Cloud;
 using Evrivik.Core.Debugging;
-using Evrivik.Core.Managers.Services.Service;
 using PlayFab;
 
 namespace Evrivik.Core.Database

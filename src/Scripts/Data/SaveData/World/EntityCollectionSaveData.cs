@@ -1,7 +1,6 @@
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World
 {
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Entities;
-    using Evrivik.CTTT.CityTransportTycoon.Scripts.Debug;
     using System;
     using System.Collections;
     using System.Collections.Generic;

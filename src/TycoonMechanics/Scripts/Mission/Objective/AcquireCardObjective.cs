@@ -72,15 +72,15 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective {
                     break;
 
                 case MissionGoalEnum.Seasonal:
-                    Debug.LogError("Seasonal events are not in the game yet, make sure this mission's isLive == false");
+                    UnityEngine.Debug.LogError("Seasonal events are not in the game yet, make sure this mission's isLive == false");
                     break;
 
                 case MissionGoalEnum.Infrastructure:
-                    Debug.LogError("Bridges and Interchanges are not in the game yet, make sure this mission's isLive == false");
+                    UnityEngine.Debug.LogError("Bridges and Interchanges are not in the game yet, make sure this mission's isLive == false");
                     break;
 
                 case MissionGoalEnum.ModularBuildings:
-                    Debug.LogError("Modular Buildings are not in the game yet, make sure this mission's isLive == false");
+                    UnityEngine.Debug.LogError("Modular Buildings are not in the game yet, make sure this mission's isLive == false");
                     break;
             }
         }

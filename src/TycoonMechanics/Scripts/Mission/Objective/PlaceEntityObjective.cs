@@ -19,7 +19,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective {
 
         public override void HandleEvent(IComparable gameEvent, object eventData) {
             if (gameEvent is CityEvent &&
-                (CityEvent) gameEvent == CityEvent.PlaceBuilding) {
+                (CityEvent) gameEvent == CityEvent.BuildingPlaced) {
                 CityEntity entity = (CityEntity) eventData;
                 HandlePossibleGoals(entity);
             }
@@ -66,11 +66,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective {
                     break;
 
                 case MissionGoalEnum.Infrastructure:
-                    Debug.LogError("Bridges and Interchanges are not in the game yet, make sure this mission's isLive == false");
+                    UnityEngine.Debug.LogError("Bridges and Interchanges are not in the game yet, make sure this mission's isLive == false");
                     break;
 
                 case MissionGoalEnum.ModularBuildings:
-                    Debug.LogError("Modular Buildings are not in the game yet, make sure this mission's isLive == false");
+                    UnityEngine.Debug.LogError("Modular Buildings are not in the game yet, make sure this mission's isLive == false");
                     break;
             }
         }

@@ -1,5 +1,4 @@
 using Evrivik.Core.Debugging;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Debugging;
 using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Debug

@@ -5,7 +5,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Infrastructur
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Paths;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using UnityEngine;
-using UnityEngine.Assertions;
 using System;
 using System.Collections.Generic;
 

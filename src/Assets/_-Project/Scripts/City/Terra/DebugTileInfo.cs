@@ -1,5 +1,4 @@
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.ColorCodes;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.Colors;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.ColorCodes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using UPool;
 using UnityEngine;

@@ -7,8 +7,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.Highlight;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.ColorCodes;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.ColorCode;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.ColorCodes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Sector;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
@@ -481,7 +480,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors {
         private void HighlightConnectedSectors(Depot depot) {
             foreach (Sector sector in depot.TransportLine.AdjacentSectors) {
                 if (sector.AllResourceTypesInSector.Intersect(depot.StaticData.ResourcesItCanCarry).Any()) {
-                    HighlightSector(sector, LineColorCodeData.LoadedData.GetLineColor(depot.SaveData.ColorCode));
+                    HighlightSector(sector, LoadedData.GetLineColor(depot.SaveData.ColorCode));
                 }
             }
         }

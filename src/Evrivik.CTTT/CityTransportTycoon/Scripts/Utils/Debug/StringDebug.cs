@@ -20,7 +20,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Infrastructure.Debug {
 
             if (!CityManager.GameLoadedAndInitialized || City.Instance.TileCollection == null) { return; }
 
-            Camera cityCamera = (Camera) CityManager.CityCamera;
+            UnityEngine.Camera cityCamera = CityManager.CityCamera;
 
             float percentOfScreenRectLeft = 0.35f;
             float percentOfScreenRectRight = 0.65f;

@@ -1,7 +1,7 @@
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Infrastructure
 {
     using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
-    using Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
+    using static Evrivik.CTTT.CityTransportTycoon.Scripts.City.CityManager;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Paths;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;

@@ -47,7 +47,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Entitie
 
         public abstract Type SaveDataType { get; }
 
-        public Scripts.Data.StaticData.Card.CardData CardData { get { return Scripts.Database.GameDatabase.Instance.GetCardByUid(cardId); } }
+        public Scripts.Data.StaticData.Card.CardData CardData { get { return Scripts.Data.StaticData.GameDatabase.Instance.GetCardByUid(cardId); } }
         public abstract string GetAssetPath();
 
         public void SetupCardId(int id)

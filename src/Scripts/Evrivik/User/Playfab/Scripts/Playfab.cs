@@ -9,7 +9,6 @@ namespace Evrivik.Core.Social.Playfab
     using Evrivik.Core.Dispatcher;
     using Evrivik.Core.Events;
     using Evrivik.Core.Singleton;
-    using Evrivik.Core.Util;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Social;

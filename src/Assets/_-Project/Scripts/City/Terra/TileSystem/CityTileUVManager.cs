@@ -1,8 +1,7 @@
 using DG.Tweening;
 using Evrivik.Core.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.Colors;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.ColorCodes;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects.ColorCodes;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using System;
 using System.Collections.Generic;

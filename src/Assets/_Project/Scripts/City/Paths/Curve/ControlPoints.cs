@@ -10,11 +10,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Paths.Curve
 
         public Vector2 p0, p1, p2;
 
-        public ControlPoints(Vector2 p0, Vector2 p1, Vector2 p2)
+        public ControlPoints(Vector2 whereTheLineIsSrc, Vector2 whereTheCurveShouldStartPull, Vector2 whereTheLineIsDest)
         {
-            this.p0 = p0;
-            this.p1 = p1;
-            this.p2 = p2;
+            this.p0 = whereTheLineIsSrc;
+            this.p1 = whereTheCurveShouldStartPull;
+            this.p2 = whereTheLineIsDest;
         }
 
         public Vector2 Position(float t)

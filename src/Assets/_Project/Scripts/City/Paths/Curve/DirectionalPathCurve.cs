@@ -4,8 +4,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Paths.Curve
 {
     public class DirectionalPathCurve : PathCurve
     {
-        public DirectionalPathCurve(ControlPoints cp, DirectionType incoming, DirectionType outgoing)
-            : base(cp)
+        public DirectionalPathCurve(ControlPoints controlPoints, DirectionType incoming, DirectionType outgoing)
+            : base(controlPoints)
         {
             Incoming = incoming;
             Outgoing = outgoing;

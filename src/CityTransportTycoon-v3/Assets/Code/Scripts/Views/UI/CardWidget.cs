@@ -261,7 +261,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI {
 
             if (UnlockConditionTextField != null && UnlockConditionTextField.gameObject.activeSelf) {
                 if (!cardData.IsUnlocked()) {
-                    switch (cardData.contentUnlockCondition) {
+                    switch ((ContentUnlockConditionEnum)cardData.contentUnlockCondition) {
                         case ContentUnlockConditionEnum.Level:
                             uCondition = Localization.Instance.GetLocalizedString("CardStat_Level_Required", cardData.unlockValue);
                             break;

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI.MenuAddons;
-using Evrivik.Core.UI.Prefabs;
 using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI {

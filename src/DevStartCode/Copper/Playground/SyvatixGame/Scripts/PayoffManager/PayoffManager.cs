@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Evrivik.Core.Command;
-using Evrivik.Core.Commands;
 using Evrivik.Core.Debugging;
 using Evrivik.Core.Events;
 using Evrivik.Core.Player;
@@ -91,7 +90,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
                 var commandEvents = (CommandCenterEvents) gameEvent;
                 switch (commandEvents)
                 {
-                    case CommandCenterEvents.CommandCompleted:
+                    case CommandCenterEvents.CommandExecutionCompleted:
                         if (IsDataTypeAValidCommand(data))
                         {
                             TriggerPayoffSequence();

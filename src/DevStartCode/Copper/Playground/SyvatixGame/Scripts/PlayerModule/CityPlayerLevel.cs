@@ -45,7 +45,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule
             if (fireXPEvent)
             {
                 Scripts.Enums.CurrencyType currencyType = Scripts.Enums.CurrencyType.XP;
-                BaseSingleton<PlayfabManager>.Instance.AddCurrency(currencyType, amount);
+                BaseSingleton<PlayfabManager>.Instance.AddCurrency(currencyType, amount, null, null);
             }
         }
     }

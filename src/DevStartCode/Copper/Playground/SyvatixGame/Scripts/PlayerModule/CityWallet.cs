@@ -13,7 +13,6 @@ using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule
 {

@@ -5,7 +5,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Wallet;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Toaster;
 using PlayFab.ClientModels;
 using System;
 using Copper.Module.ViewManagerSystem;

@@ -6,7 +6,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Rewards;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.TinyJsonClasses;
-using Evrivik.Core.ContentAvailabilityManager.ContentAvailabilitySaveData;
+using static Evrivik.Core.ContentAvailabilityManager.ContentAvailabilitySaveData;
 using Evrivik.Core.Types;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Evrivik.Core.Services.ViewService;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs
 {

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Entities;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Region;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.Core;
 using Evrivik.Core.Debugging;

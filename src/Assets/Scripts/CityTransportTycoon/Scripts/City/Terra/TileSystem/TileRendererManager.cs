@@ -46,7 +46,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra.TileSystem {
                 return;
             }
             
-            var cityCamera = CityManager.CityCamera;
+            UnityEngine.Camera cityCamera = CityManager.CityCamera;
             if (cityCamera == null) {
                 return;
             }

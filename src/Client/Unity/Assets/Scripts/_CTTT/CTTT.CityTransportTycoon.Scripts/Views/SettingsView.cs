@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 using Copper.Module;
 using Copper.Module.ViewManagerSystem;
-using Copper.Utils;
+using Evrivik.Core.Utils;
 using Evrivik.Core.Audio;
 using Evrivik.Core.Events;
 using Evrivik.Core.HelpshiftImplementation;
@@ -13,12 +13,13 @@ using Evrivik.Core.Social.Playfab;
 using Evrivik.Core.Singleton;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule.Player;
+using static Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule.Player;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Social;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using PlayFab;
 using UnityEngine;
 using UnityEngine.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
@@ -279,7 +280,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         private void OnFacebookLoginPressed()
         {
-            ViewManager.Instance.RemoveView(Views.SETTINGS_VIEW, null, false);
+            ViewManager.Instance.RemoveView(View.SettingsView, null, false);
             BaseSingleton<Evrivik.CTTT.CityTransportTycoon.Scripts.Social.SocialPlatformManager>.Instance.Login();
         }
 

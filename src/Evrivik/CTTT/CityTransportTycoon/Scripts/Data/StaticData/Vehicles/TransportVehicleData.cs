@@ -46,7 +46,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Vehicles
 
         public override string VehicleAssetPath { get { return TRANSPORT_VEHICLES_ASSET_PATH; } }
 
-        public Scripts.Data.StaticData.Card.CardData CardData { get { return Scripts.Database.GameDatabase.Instance.GetCardByUid(cardId); } }
+        public Scripts.Data.StaticData.Card.CardData CardData { get { return Scripts.Data.StaticData.GameDatabase.Instance.GetCardByUid(cardId); } }
 
         /// <summary>
         /// Returns the infrastructure type needed by this vehicle to drive around the city

@@ -11,6 +11,7 @@ using Evrivik.Core.Singleton;
 using Evrivik.Core.Social.Playfab;
 using System;
 using System.Collections.Generic;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Database {
     public class DatabaseLoaderHandler : IEventObserver {
@@ -113,12 +114,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Database {
         }
 
         private void ShowConnectionErrorPopup() {
-            ViewManager.Instance.AddView(Ids.View.FailedToConnectToBackend, GameDialogDescriptors.FailedToConnectToBackend);
+            ViewManager.Instance.AddView(View.GameDialog, GameDialogDescriptors.FailedToConnectToBackend);
         }
 
         private void ShowAppVersionTooLowErrorPopup() {
-            GameDialogData gameDialogData = new GameDialogData {
-                bodyString = BaseSingleton<Localization>.Instance.GetLocalizedString("error__app_version_too_low_description"),
+            GameDialogData gameDialogData = new GameDialogData(null) {
+                message = BaseSingleton<Localization>.Instance.GetLocalizedString("error__app_version_too_low_description"),
                 title = BaseSingleton<Localization>.Instance.GetLocalizedString("error__app_version_too_low_title"),
                 acceptButtonString = BaseSingleton<Localization>.Instance.GetLocalizedString("error__app_version_too_low_button"),
                 acceptButtonCallback = data => {
@@ -130,7 +131,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Database {
                 closeButtonEnabled = false
             };
 
-            ViewManager.Instance.AddView(Ids.View.FailedToConnectToBackend, gameDialogData);
+            ViewManager.Instance.AddView(View.GameDialog, gameDialogData);
         }
     }
 }

@@ -1,0 +1,6 @@
+public enum FPSResult
+{
+    Invalid,
+    Normal,
+    Low
+}

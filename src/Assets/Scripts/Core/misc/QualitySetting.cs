@@ -1,0 +1,5 @@
+public enum QualitySetting
+{
+    Normal,
+    Low
+}

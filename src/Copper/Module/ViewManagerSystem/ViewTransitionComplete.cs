@@ -1,0 +1,7 @@
+namespace Copper.Module.ViewManagerSystem
+{
+    /// <summary>
+    /// Called by a view when its transition has finished.
+    /// </summary>
+    public delegate void ViewTransitionComplete();
+}

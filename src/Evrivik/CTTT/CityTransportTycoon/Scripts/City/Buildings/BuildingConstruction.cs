@@ -1,0 +1,26 @@
+using Evrivik.Core.Types;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Entities;
+using UnityEngine;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
+{
+    /// <summary>
+    /// A building site occupying the footprint of the building it becomes.
+    /// </summary>
+    public class BuildingConstruction : MonoBehaviour
+    {
+        public EntityData BuildingData { get; private set; }
+
+        public Point GridPos { get; private set; }
+
+        public void StopConstruction()
+        {
+            StopAllCoroutines();
+        }
+
+        public void Recycle()
+        {
+            Destroy(gameObject);
+        }
+    }
+}

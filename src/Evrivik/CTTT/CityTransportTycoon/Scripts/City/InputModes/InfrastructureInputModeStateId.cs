@@ -1,0 +1,10 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
+{
+    public enum InfrastructureInputModeStateId
+    {
+        PlaceRoads,
+        DeleteRoads,
+        MoveCamera,
+        QuickCameraPan
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
+{
+    public enum TransportLinesInputModeStateId
+    {
+        DrawRoute,
+        EraseRoute
+    }
+}

@@ -1,0 +1,33 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra.TileSystem
+{
+    public enum TileInfrastructureId
+    {
+        Grass,
+        Tarmac,
+        Road_2Lanes_Deadend,
+        Road_2Lanes_Straight,
+        Road_2Lanes_Corner,
+        Road_2Lanes_T,
+        Road_2Lanes_4Way,
+        Road_2_4Lanes_Merge,
+        Road_4Lanes_Deadend,
+        Road_4Lanes_Straight,
+        Road_4Lanes_Corner,
+        Road_4Lanes_T,
+        Road_4Lanes_4Way,
+        Road_4_6Lanes_Merge,
+        Road_6Lanes_Deadend,
+        Road_6Lanes_Straight,
+        Road_6Lanes_Corner,
+        Road_6Lanes_4Way,
+        Rail_Deadend,
+        Rail_Straight,
+        Rail_Corner,
+        Rail_T,
+        Rail_4Way,
+        Rail_Cross_2Lanes,
+        Rail_Cross_4Lanes,
+        Rail_Cross_6Lanes_Straight,
+        Rail_Cross_6Lanes_4Way
+    }
+}

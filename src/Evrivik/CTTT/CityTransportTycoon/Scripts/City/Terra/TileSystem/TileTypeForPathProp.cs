@@ -1,0 +1,7 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra.TileSystem
+{
+    public enum TileTypeForPathProp
+    {
+        None
+    }
+}

@@ -1,0 +1,42 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events
+{
+    public enum AudioEvents
+    {
+        Error,
+        Negation,
+        PopIn,
+        CardClicked,
+        CardDragged,
+        CardSlide,
+        CardUpgradeCeremony,
+        CardUpgradeValueFill,
+        PackOpeningCeremony,
+        PackOpeningCardFlip,
+        PackOpeningCardCollect,
+        CoinsCollectShort,
+        CoinsCollectNormal,
+        CoinsCollectLong,
+        CoinsCollectBig,
+        CreditsCollect,
+        StartXpBarFill,
+        StopXpBarFill,
+        LevelUp,
+        BuildingLifted,
+        BuildingDropped,
+        BuildingConstructionInProgress,
+        BuildingConstructionCompleted,
+        ResidentialSelected,
+        CommercialSelected,
+        IndustrialSelected,
+        ParkSelected,
+        DepotSelected,
+        DepotError,
+        RoadPlaced,
+        RoadRemoved,
+        TransportLineDrawing,
+        TransportLineErasing,
+        VehicleAssigned,
+        NeedsMetPartial,
+        NeedsMetFull
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events
+{
+    public enum CardPackEvent
+    {
+        AcquireCard,
+        OpenPack,
+        CardPackConsumed,
+        HasPackReadyToOpen
+    }
+}

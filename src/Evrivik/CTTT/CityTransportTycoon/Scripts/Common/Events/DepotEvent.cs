@@ -1,0 +1,8 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events
+{
+    public enum DepotEvent
+    {
+        RevenueUpdated,
+        CollectedCoins
+    }
+}

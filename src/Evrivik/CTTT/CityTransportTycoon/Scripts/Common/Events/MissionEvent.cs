@@ -1,0 +1,10 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events
+{
+    public enum MissionEvent
+    {
+        MissionProgressChanged,
+        MissionCompleted,
+        MissionClaimed,
+        MissionSkipped
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events
+{
+    public enum MissionUIEvent
+    {
+        ExitedMissionView
+    }
+}

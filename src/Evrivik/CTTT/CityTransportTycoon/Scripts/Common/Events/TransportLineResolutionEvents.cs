@@ -1,0 +1,9 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events
+{
+    public enum TransportLineResolutionEvents
+    {
+        NeedsUpdated,
+        CapacityUpdated,
+        ResolvedLines
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events
+{
+    public enum WalletEvent
+    {
+        Coin,
+        SetCoins,
+        WalletUpdatedCoins
+    }
+}

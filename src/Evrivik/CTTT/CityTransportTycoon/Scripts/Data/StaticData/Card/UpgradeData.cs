@@ -1,0 +1,22 @@
+using System;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Entities;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card
+{
+    /// <summary>
+    /// One card level of a rarity: the cards to merge and the XP given to reach the next level.
+    /// </summary>
+    [Serializable]
+    public class UpgradeData
+    {
+        public CardRarityEnum CardRarity;
+        public int XpGiven;
+        public int CardsToMerge;
+
+        public int GetRelativeAmountOfCardsToMerge(EntityData entityData)
+        {
+            return CardsToMerge;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
+{
+    public enum AnimatedSpriteType
+    {
+        Coin,
+        Star,
+        CreditCard
+    }
+}

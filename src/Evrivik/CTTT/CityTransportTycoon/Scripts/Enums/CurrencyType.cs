@@ -1,0 +1,12 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
+{
+    /// <summary>
+    /// The PlayFab virtual currency codes.
+    /// </summary>
+    public enum CurrencyType
+    {
+        CO,
+        CR,
+        XP
+    }
+}

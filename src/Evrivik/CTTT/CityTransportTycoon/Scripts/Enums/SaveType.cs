@@ -1,0 +1,14 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
+{
+    public enum SaveType
+    {
+        Missions,
+        PackInventory,
+        Player,
+        Sectors,
+        TransactionsMetaData,
+        Wallet,
+        WorldEntities,
+        WorldInfrastructure
+    }
+}

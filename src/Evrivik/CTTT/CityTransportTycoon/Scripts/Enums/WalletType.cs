@@ -1,0 +1,8 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
+{
+    public enum WalletType
+    {
+        Coin,
+        Credit
+    }
+}

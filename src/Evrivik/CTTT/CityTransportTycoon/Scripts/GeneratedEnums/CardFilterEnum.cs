@@ -1,0 +1,31 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums
+{
+	public enum CardFilterEnum
+	{
+		None,
+		Residential,
+		Commercial,
+		Industrial,
+		Touristic,
+		Park,
+		Bus,
+		Tram,
+		TwoDecker,
+		Limo,
+		Amphi,
+		RefrigeratedTruck,
+		BoxTruck,
+		FlatbedTruck,
+		SuspensionTruck,
+		Waste,
+		CommTrain,
+		DistanceTrain,
+		SteamTrain,
+		BoxCargoTrain,
+		ContainerTrain,
+		TrainStation,
+		Airport,
+		Seaport,
+		LaunchPad
+	}
+}

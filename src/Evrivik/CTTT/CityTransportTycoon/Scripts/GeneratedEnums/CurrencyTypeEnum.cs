@@ -1,0 +1,9 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums
+{
+	public enum CurrencyTypeEnum
+	{
+		Coin,
+		Credit,
+		Dollar
+	}
+}

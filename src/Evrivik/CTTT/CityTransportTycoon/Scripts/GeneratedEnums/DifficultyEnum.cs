@@ -1,0 +1,9 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums
+{
+	public enum DifficultyEnum
+	{
+		Easy,
+		Medium,
+		Hard
+	}
+}

@@ -1,0 +1,10 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums
+{
+	public enum InfrastructureGroupEnum
+	{
+		Road,
+		Rail,
+		Tram,
+		Special
+	}
+}

@@ -1,0 +1,7 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums
+{
+	public enum MapSectionsEnum
+	{
+		None
+	}
+}

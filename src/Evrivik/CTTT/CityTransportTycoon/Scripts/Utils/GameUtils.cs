@@ -1,0 +1,28 @@
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Utils
+{
+    /// <summary>
+    /// Small game-wide conversions.
+    /// </summary>
+    public static class GameUtils
+    {
+        /// <summary>
+        /// The rotation around the up axis, in degrees, that a <see cref="RotationAngle"/> stands for.
+        /// </summary>
+        public static float GetEulerAngle(RotationAngle angle)
+        {
+            switch (angle)
+            {
+                case RotationAngle.Rotated_90:
+                    return 90f;
+                case RotationAngle.Rotated_180:
+                    return 180f;
+                case RotationAngle.Rotated_270:
+                    return 270f;
+                default:
+                    return 0f;
+            }
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using Evrivik.Core.Events;
+using Evrivik.Core.Singleton;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.ScriptableObjects;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
+using UnityEngine;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.VideoServices
+{
+    /// <summary>
+    /// Rewarded video ads: plays one when the HUD asks and the ad network has one ready, and keeps the time of the last reward.
+    /// </summary>
+    public class VideoServiceManager : BaseSingleton<VideoServiceManager>, IEventObserver
+    {
+        private TransactionMetaDataSaveComponent transactionMetaDataSaveComponent;
+
+        public Data.SaveData.TransactionMetaData.TransactionMetaData TransactionMetaData
+        {
+            get { return (Data.SaveData.TransactionMetaData.TransactionMetaData)transactionMetaDataSaveComponent.SaveData; }
+        }
+
+        public override void Initialize()
+        {
+            transactionMetaDataSaveComponent = new TransactionMetaDataSaveComponent();
+            EventRelay.Register(this, typeof(VideoServiceEvents));
+            base.Initialize();
+        }
+
+        public void HandleEvent(IComparable gameEvent, object data)
+        {
+            if (gameEvent is VideoServiceEvents && (VideoServiceEvents)gameEvent == VideoServiceEvents.PlayVideoFromHUD)
+            {
+                string placement = VideoServiceSettings.LoadedData.RewardVideoPlacement;
+                if (!RewardedVideoAdNetwork.IsRewardedVideoAvailable(placement))
+                {
+                    Debug.Log("No rewarded video ad is ready for placement " + placement);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
+{
+    /// <summary>
+    /// A small bubble showing a description.
+    /// </summary>
+    public class BaseTooltip : MonoBehaviour
+    {
+        [SerializeField]
+        private Text descriptionText;
+
+        public void Show(string description)
+        {
+            descriptionText.text = description;
+            gameObject.SetActive(true);
+        }
+
+        public void Hide()
+        {
+            gameObject.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
+using UnityEngine;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
+{
+    /// <summary>
+    /// A list of cards shown as pooled <see cref="CardButton"/>s under this object, relaying their clicks and drags.
+    /// </summary>
+    public class CardScrollList : MonoBehaviour
+    {
+        public event CardButton.CardTouchedEventHandler onAnyCardClicked;
+        public event CardButton.CardTouchedEventHandler onAnyCardDragged;
+
+        private List<CardData> items;
+        private List<CardButton> buttons;
+
+        public void Initialize()
+        {
+            items = new List<CardData>();
+            buttons = new List<CardButton>();
+        }
+
+        public void AddItem(CardData card)
+        {
+            items.Add(card);
+        }
+
+        public void ClearItems()
+        {
+            items.Clear();
+            Hide();
+        }
+
+        /// <summary>
+        /// Shows one card button per added card, in the order they were added.
+        /// </summary>
+        public void RefreshDisplay()
+        {
+            Hide();
+            foreach (CardData card in items)
+            {
+                CardButton button = CardButtonPool.AcquireCard();
+                button.transform.SetParent(transform, false);
+                button.InitData(card);
+                button.onCardClicked += OnCardClicked;
+                button.onCardDragged += OnCardDragged;
+                buttons.Add(button);
+            }
+        }
+
+        /// <summary>
+        /// Gives the shown card buttons back to their pool.
+        /// </summary>
+        public void Hide()
+        {
+            foreach (CardButton button in buttons)
+            {
+                button.onCardClicked -= OnCardClicked;
+                button.onCardDragged -= OnCardDragged;
+                CardButtonPool.Recycle(button);
+            }
+
+            buttons.Clear();
+        }
+
+        private void OnCardClicked(CardWidget card)
+        {
+            onAnyCardClicked?.Invoke(card);
+        }
+
+        private void OnCardDragged(CardWidget card)
+        {
+            onAnyCardDragged?.Invoke(card);
+        }
+    }
+}

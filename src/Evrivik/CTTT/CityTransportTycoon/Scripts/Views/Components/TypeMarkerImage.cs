@@ -1,0 +1,20 @@
+using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
+{
+    /// <summary>
+    /// The small icon on a card telling what kind of thing it places.
+    /// </summary>
+    [RequireComponent(typeof(Image))]
+    public class TypeMarkerImage : MonoBehaviour
+    {
+        private const string ICON_PATH = "Sprites/Cards/Img_UI_Icon";
+
+        public void SetIcon(IdentifierIconEnum icon)
+        {
+            GetComponent<Image>().sprite = Resources.Load<Sprite>(ICON_PATH + icon);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Panels
+{
+    /// <summary>
+    /// The info panel's detail sheet about the selected entity: its name and card level.
+    /// </summary>
+    public class DetailedInfoPanel : BasePanel
+    {
+        [SerializeField]
+        private Text nameText;
+
+        [SerializeField]
+        private Text levelText;
+
+        /// <summary>
+        /// Refreshes the content if the panel is open, for a new selection.
+        /// </summary>
+        public void ResetContent()
+        {
+            if (gameObject.activeSelf)
+            {
+                UpdateContent();
+            }
+        }
+
+        public override void UpdateContent()
+        {
+            SelectionManager selectionManager = City.City.Instance.SelectionManager;
+            if (selectionManager.SelectedEntity == null)
+            {
+                return;
+            }
+
+            nameText.text = selectionManager.EntityName;
+            levelText.text = selectionManager.SelectedEntity.StaticData.CardData.LevelUid.ToString();
+        }
+    }
+}

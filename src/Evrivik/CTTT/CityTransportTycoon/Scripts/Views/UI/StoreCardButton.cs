@@ -1,0 +1,73 @@
+using Evrivik.Core.Singleton;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
+using UnityEngine;
+using UnityEngine.UI;
+using UPool;
+
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
+{
+    /// <summary>
+    /// A store article; pressing it buys the article through the <see cref="Store"/>.
+    /// </summary>
+    [RequireComponent(typeof(Button))]
+    public class StoreCardButton : MonoBehaviour, IPoolable
+    {
+        [SerializeField]
+        private Image iconImage;
+        [SerializeField]
+        private Text title;
+        [SerializeField]
+        private Text price;
+
+        private StoreItem storeItem;
+        private AbstractPool owner;
+
+        private void Awake()
+        {
+            GetComponent<Button>().onClick.AddListener(OnClick);
+        }
+
+        public void Init(StoreItem item)
+        {
+            storeItem = item;
+            iconImage.sprite = item.GetGraphic();
+            title.text = item.DisplayName;
+            price.text = item.Price.ToString();
+        }
+
+        public void Recycle()
+        {
+            owner.Recycle(this);
+        }
+
+        private void OnClick()
+        {
+            if (storeItem != null)
+            {
+                BaseSingleton<Store>.Instance.PurchaseItem(storeItem);
+            }
+        }
+
+        #region Poolable Interface
+        void IPoolable.Init(AbstractPool owner)
+        {
+            this.owner = owner;
+        }
+
+        void IPoolable.OnAllocate()
+        {
+        }
+
+        void IPoolable.OnDeallocate()
+        {
+            storeItem = null;
+        }
+
+        void IPoolable.Destroy()
+        {
+            owner = null;
+            Destroy(gameObject);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evrivik.Core.Database
+{
+    /// <summary>
+    /// Marks the decoded content of a database file.
+    /// </summary>
+    public interface IDatabaseData
+    {
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Evrivik.Core.UI
+{
+    /// <summary>
+    /// A button with two states: each press flips the state and calls the callback of the state entered.
+    /// </summary>
+    [RequireComponent(typeof(Button))]
+    public class ToggleButton : MonoBehaviour
+    {
+        [SerializeField]
+        private GameObject primaryVisual;
+
+        [SerializeField]
+        private GameObject secondaryVisual;
+
+        /// <summary>
+        /// False in the primary state, true in the secondary state.
+        /// </summary>
+        public bool isToggled;
+
+        public Action primaryStateEnteredCallBack;
+        public Action secondaryStateEnteredCallback;
+
+        private Button button;
+
+        public bool Interactable
+        {
+            set { button.interactable = value; }
+        }
+
+        private void Awake()
+        {
+            button = GetComponent<Button>();
+            button.onClick.AddListener(OnClick);
+            UpdateVisuals();
+        }
+
+        public void UpdateVisuals()
+        {
+            primaryVisual.SetActive(!isToggled);
+            secondaryVisual.SetActive(isToggled);
+        }
+
+        private void OnClick()
+        {
+            isToggled = !isToggled;
+            UpdateVisuals();
+            (isToggled ? secondaryStateEnteredCallback : primaryStateEnteredCallBack).SafeInvoke();
+        }
+    }
+}

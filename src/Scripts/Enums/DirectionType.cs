@@ -1,0 +1,12 @@
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
+{
+    public enum DirectionType
+    {
+        None,
+        West,
+        North,
+        East,
+        South,
+        Capital
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace UPool
+{
+    /// <summary>
+    /// A pool of reusable objects: plain <see cref="IPoolable"/> classes, or components instantiated from a prefab.
+    /// </summary>
+    public class Pool<T> : AbstractPool where T : class, IPoolable
+    {
+        private readonly Func<T> create;
+        private readonly Transform parent;
+        private readonly bool toggleActive;
+
+        private readonly Stack<T> available = new Stack<T>();
+        private readonly HashSet<T> allocated = new HashSet<T>();
+
+        /// <summary>
+        /// A pool of plain objects built with their parameterless constructor.
+        /// </summary>
+        public Pool(int initialSize) : this(initialSize, () => Activator.CreateInstance<T>(), null, false)
+        {
+        }
+
+        /// <summary>
+        /// A pool of <typeparamref name="T"/> components instantiated from <paramref name="prefab"/> under <paramref name="parent"/>.
+        /// When <paramref name="toggleActive"/> is set, objects are activated on acquire and deactivated on recycle.
+        /// </summary>
+        public Pool(int initialSize, GameObject prefab, Transform parent = null, bool toggleActive = false)
+            : this(initialSize, () => Object.Instantiate(prefab, parent).GetComponent<T>(), parent, toggleActive)
+        {
+        }
+
+        private Pool(int initialSize, Func<T> create, Transform parent, bool toggleActive)
+        {
+            this.create = create;
+            this.parent = parent;
+            this.toggleActive = toggleActive;
+
+            for (int i = 0; i < initialSize; i++)
+            {
+                available.Push(CreateItem());
+            }
+        }
+
+        public T Acquire()
+        {
+            T item = available.Count > 0 ? available.Pop() : CreateItem();
+            allocated.Add(item);
+            SetActive(item, true);
+            item.OnAllocate();
+            return item;
+        }
+
+        public void Recycle(T item)
+        {
+            if (!allocated.Remove(item))
+            {
+                return;
+            }
+
+            item.OnDeallocate();
+            SetActive(item, false);
+
+            if (item is Component component)
+            {
+                component.transform.SetParent(parent, false);
+            }
+
+            available.Push(item);
+        }
+
+        public override void Recycle(IPoolable item)
+        {
+            Recycle((T)item);
+        }
+
+        /// <summary>
+        /// Destroys the pooled objects, and the ones still in use when <paramref name="includeAllocated"/> is set.
+        /// </summary>
+        public void Destroy(bool includeAllocated)
+        {
+            foreach (T item in available)
+            {
+                item.Destroy();
+            }
+
+            available.Clear();
+
+            if (includeAllocated)
+            {
+                foreach (T item in allocated)
+                {
+                    item.Destroy();
+                }
+
+                allocated.Clear();
+            }
+        }
+
+        private T CreateItem()
+        {
+            T item = create();
+            item.Init(this);
+            SetActive(item, false);
+            return item;
+        }
+
+        private void SetActive(T item, bool active)
+        {
+            if (toggleActive && item is Component component)
+            {
+                component.gameObject.SetActive(active);
+            }
+        }
+    }
+}

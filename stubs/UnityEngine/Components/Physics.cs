@@ -1,0 +1,327 @@
+// Stand-in for UnityEngine physics queries: colliders, rigidbodies, layer masks and ray casts computed against the colliders of active objects.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction
+    {
+        UseGlobal = 0,
+        Ignore = 1,
+        Collide = 2
+    }
+
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2,
+        FreezePositionY = 4,
+        FreezePositionZ = 8,
+        FreezePosition = 14,
+        FreezeRotationX = 16,
+        FreezeRotationY = 32,
+        FreezeRotationZ = 64,
+        FreezeRotation = 112,
+        FreezeAll = 126
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; internal set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+    }
+
+    [Serializable]
+    public struct LayerMask
+    {
+        private static readonly string[] LayerNames = { "Default", "TransparentFX", "Ignore Raycast", string.Empty, "Water", "UI" };
+
+        private int m_Mask;
+
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
+
+        public static string LayerToName(int layer)
+        {
+            return layer >= 0 && layer < LayerNames.Length ? LayerNames[layer] : string.Empty;
+        }
+
+        public static int NameToLayer(string layerName)
+        {
+            return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(LayerNames, layerName);
+        }
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string layerName in layerNames)
+            {
+                int layer = NameToLayer(layerName);
+                if (layer != -1)
+                {
+                    mask |= 1 << layer;
+                }
+            }
+            return mask;
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
+        public RigidbodyConstraints constraints { get; set; }
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+        public void MovePosition(Vector3 position)
+        {
+            transform.position = position;
+        }
+
+        public void MoveRotation(Quaternion rot)
+        {
+            transform.rotation = rot;
+        }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            if (!Intersect(ray, out float distance, out Vector3 normal) || distance > maxDistance)
+            {
+                return false;
+            }
+            hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = this };
+            return true;
+        }
+
+        public Vector3 ClosestPointOnBounds(Vector3 position)
+        {
+            return bounds.ClosestPoint(position);
+        }
+
+        internal virtual bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        {
+            normal = -ray.direction;
+            return bounds.IntersectRay(ray, out distance);
+        }
+
+        internal static bool IntersectLocalBox(Transform transform, Vector3 center, Vector3 size, Ray ray, out float distance, out Vector3 normal)
+        {
+            Matrix4x4 toLocal = transform.worldToLocalMatrix;
+            Vector3 localOrigin = toLocal.MultiplyPoint3x4(ray.origin);
+            Vector3 localDirection = toLocal.MultiplyVector(ray.direction);
+            Bounds box = new Bounds(center, size);
+            normal = Vector3.zero;
+            distance = 0f;
+            if (!box.IntersectRay(new Ray(localOrigin, localDirection), out float localDistance))
+            {
+                return false;
+            }
+            Vector3 localPoint = localOrigin + localDirection.normalized * localDistance;
+            Vector3 offset = localPoint - center;
+            Vector3 extents = size * 0.5f;
+            int axis = 0;
+            float best = -1f;
+            for (int i = 0; i < 3; i++)
+            {
+                float closeness = extents[i] > 0f ? Math.Abs(offset[i]) / extents[i] : 1f;
+                if (closeness > best)
+                {
+                    best = closeness;
+                    axis = i;
+                }
+            }
+            Vector3 localNormal = Vector3.zero;
+            localNormal[axis] = Math.Sign(offset[axis]);
+            Matrix4x4 toWorld = transform.localToWorldMatrix;
+            distance = Vector3.Distance(ray.origin, toWorld.MultiplyPoint3x4(localPoint));
+            normal = toLocal.transpose.MultiplyVector(localNormal).normalized;
+            return true;
+        }
+
+        internal static Bounds WorldBounds(Transform transform, Vector3 center, Vector3 size)
+        {
+            Matrix4x4 toWorld = transform.localToWorldMatrix;
+            Vector3 extents = size * 0.5f;
+            Bounds result = new Bounds(toWorld.MultiplyPoint3x4(center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = center + new Vector3((i & 1) == 0 ? -extents.x : extents.x, (i & 2) == 0 ? -extents.y : extents.y, (i & 4) == 0 ? -extents.z : extents.z);
+                result.Encapsulate(toWorld.MultiplyPoint3x4(corner));
+            }
+            return result;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+
+        public override Bounds bounds { get { return WorldBounds(transform, center, size); } }
+
+        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        {
+            return IntersectLocalBox(transform, center, size, ray, out distance, out normal);
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+
+        private float WorldRadius
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return radius * Mathf.Max(Math.Abs(s.x), Mathf.Max(Math.Abs(s.y), Math.Abs(s.z)));
+            }
+        }
+
+        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * WorldRadius * 2f); } }
+
+        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        {
+            Vector3 worldCenter = transform.TransformPoint(center);
+            float r = WorldRadius;
+            Vector3 m = ray.origin - worldCenter;
+            float b = Vector3.Dot(m, ray.direction);
+            float c = Vector3.Dot(m, m) - r * r;
+            float discriminant = b * b - c;
+            distance = 0f;
+            normal = Vector3.zero;
+            if ((c > 0f && b > 0f) || discriminant < 0f)
+            {
+                return false;
+            }
+            distance = Math.Max(0f, -b - (float)Math.Sqrt(discriminant));
+            normal = (ray.GetPoint(distance) - worldCenter).normalized;
+            return true;
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public int direction { get; set; } = 1;
+
+        private Vector3 LocalSize
+        {
+            get
+            {
+                Vector3 s = new Vector3(radius * 2f, radius * 2f, radius * 2f);
+                s[direction] = Mathf.Max(height, radius * 2f);
+                return s;
+            }
+        }
+
+        public override Bounds bounds { get { return WorldBounds(transform, center, LocalSize); } }
+
+        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        {
+            return IntersectLocalBox(transform, center, LocalSize, ray, out distance, out normal);
+        }
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+
+        public override Bounds bounds { get { return WorldBounds(transform, Vector3.zero, Vector3.one); } }
+
+        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        {
+            return IntersectLocalBox(transform, Vector3.zero, Vector3.one, ray, out distance, out normal);
+        }
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = -5;
+        public const int IgnoreRaycastLayer = 4;
+        public const int AllLayers = -1;
+
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static bool queriesHitTriggers { get; set; } = true;
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return Raycast(new Ray(origin, direction), out RaycastHit _, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return Raycast(ray, out RaycastHit _, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask, queryTriggerInteraction);
+            hitInfo = hits.Length > 0 ? hits.OrderBy(h => h.distance).First() : new RaycastHit();
+            return hits.Length > 0;
+        }
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            bool hitTriggers = queryTriggerInteraction == QueryTriggerInteraction.Collide || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            List<RaycastHit> hits = new List<RaycastHit>();
+            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+            {
+                if (!collider.enabled || !collider.gameObject.activeInHierarchy || (collider.isTrigger && !hitTriggers) || ((1 << collider.gameObject.layer) & layerMask) == 0)
+                {
+                    continue;
+                }
+                if (collider.Raycast(ray, out RaycastHit hit, maxDistance))
+                {
+                    hits.Add(hit);
+                }
+            }
+            return hits.ToArray();
+        }
+
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask, queryTriggerInteraction);
+            int count = Math.Min(hits.Length, results.Length);
+            Array.Copy(hits, results, count);
+            return count;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for UnityEngine.Time: the clock the frame loop advances.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+
+        public static float deltaTime { get; private set; }
+
+        public static float unscaledTime { get; private set; }
+
+        public static float unscaledDeltaTime { get; private set; }
+
+        public static float realtimeSinceStartup { get; private set; }
+
+        public static float timeSinceLevelLoad
+        {
+            get { return time; }
+        }
+
+        public static int frameCount { get; private set; }
+
+        public static float timeScale { get; set; } = 1f;
+
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        internal static void Advance(float delta)
+        {
+            frameCount++;
+            unscaledDeltaTime = delta;
+            deltaTime = delta * timeScale;
+            unscaledTime += delta;
+            realtimeSinceStartup += delta;
+            time += deltaTime;
+        }
+
+        internal static void ResetState()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+    }
+}
