@@ -89,7 +89,7 @@ namespace CityTransportTycoon.Tests
             BaseSingleton<CommandCenter>.DestroyInstance();
             Assert.False(center.IsInitialized);
             Assert.NotSame(center, CommandCenter.Instance);
-            Assert.False(CommandCenter.Instance.IsInitialized);
+            Assert.True(CommandCenter.Instance.IsInitialized);
         }
 
         [Fact]

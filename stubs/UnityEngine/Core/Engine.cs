@@ -52,7 +52,6 @@ namespace UnityEngine
             Coroutines.Resume(false);
             Broadcast("LateUpdate");
             Coroutines.Resume(true);
-            Input.EndFrame();
             foreach (KeyValuePair<Object, float> pending in pendingDestroys.Where(p => p.Value <= Time.time).ToArray())
             {
                 pendingDestroys.Remove(pending);
@@ -175,9 +174,12 @@ namespace UnityEngine
                 }
             }
             Component component = CreateComponent(go, type);
-            if (fillBlanks && go.isAsset)
+            if (go.isAsset)
             {
-                Serializer.FillBlanks(component);
+                if (fillBlanks)
+                {
+                    Serializer.FillBlanks(component);
+                }
             }
             else if (component is MonoBehaviour behaviour)
             {

@@ -15,7 +15,7 @@ namespace Evrivik.Core.Player
         /// <summary>Raised with the XP earned in the current level.</summary>
         public static event Action<int> OnXPChanged;
 
-        protected PlayerLevelSaveData currentLevelSaveData;
+        protected PlayerLevelSaveData currentLevelSaveData = new PlayerLevelSaveData();
 
         private List<PlayerLevelData> levels;
 

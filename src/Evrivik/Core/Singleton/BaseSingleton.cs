@@ -12,13 +12,16 @@ namespace Evrivik.Core.Singleton
         #region Static access
 
         /// <summary>
-        /// The instance, built (without being initialized) on first access.
+        /// The instance, built and initialized on first access (singletons that nothing initializes rely on this).
         /// </summary>
         public static T Instance
         {
             get
             {
-                Instantiate();
+                if (instance == null)
+                {
+                    InstantiateAndInitialize();
+                }
                 return instance;
             }
         }
@@ -35,11 +38,15 @@ namespace Evrivik.Core.Singleton
         }
 
         /// <summary>
-        /// Builds the instance if needed, then initializes it.
+        /// Builds the instance if needed, then initializes it unless it already is.
         /// </summary>
         public static void InstantiateAndInitialize()
         {
-            Instance.Initialize();
+            Instantiate();
+            if (!instance.IsInitialized)
+            {
+                instance.Initialize();
+            }
         }
 
         /// <summary>
