@@ -23,6 +23,9 @@ namespace CityTransportTycoon.Example
         public const string CityScene = "City";
         public const float FrameTime = 1f / 30f;
 
+        /// <summary>The reward bundle the boot scene's tutorial completion hands out (the starter pack).</summary>
+        private const int TutorialRewardBundleId = 1;
+
         /// <summary>The canvas the view manager opens its views under.</summary>
         public static Canvas ViewCanvas { get; private set; }
 
@@ -50,7 +53,9 @@ namespace CityTransportTycoon.Example
             TutorialManager tutorialManager = tutorialObject.AddComponent<TutorialManager>();
             tutorialManager.TutorialSequenceManager = Resources.Load<TutorialSequenceManager>("ScriptableObjects/TutorialSequenceManager");
             tutorialManager.OnTutorialCompleted = new OnTutorialCompletedEvent();
-            tutorialManager.OnTutorialCompleted.AddListener(tutorialObject.AddComponent<CTTOnTutorialCompletion>().OnTutorialCompleted);
+            CTTOnTutorialCompletion completion = tutorialObject.AddComponent<CTTOnTutorialCompletion>();
+            SetField(completion, "tutorialCompletionRewardBundleId", TutorialRewardBundleId);
+            tutorialManager.OnTutorialCompleted.AddListener(completion.OnTutorialCompleted);
             tutorialObject.SetActive(true);
 
             GameObject initObject = new GameObject("GameInit");

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using CityTransportTycoon.Example;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Xunit;
 
 namespace CityTransportTycoon.Tests
@@ -23,7 +24,7 @@ namespace CityTransportTycoon.Tests
             Assert.True(game.ReachedOverview);
             string screen = GameHost.Screen();
             Assert.Contains("[CityStatsHUDView]", screen);
-            Assert.Contains("coinTotalValue: 1000", screen);
+            Assert.Contains("coinTotalValue: " + Player.Wallet.GetCoinBalance(), screen);
             Assert.Contains("(OverviewHUDView/infrastructureButton)", screen);
             Assert.DoesNotContain("[InterstitialLoadingView]", screen);
         }

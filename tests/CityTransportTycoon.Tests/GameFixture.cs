@@ -1,7 +1,10 @@
 using System;
 using CityTransportTycoon.Example;
 using Copper.Module.ViewManagerSystem;
+using Evrivik.Core.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 using Xunit;
 
@@ -17,6 +20,13 @@ namespace CityTransportTycoon.Tests
         }
 
         public bool ReachedOverview { get; private set; }
+
+        /// <summary>Puts the game back into Overview, as leaving any mode does, so that each test starts from there.</summary>
+        public void ReturnToOverview()
+        {
+            EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.Overview);
+            GameHost.RunFrames(10);
+        }
 
         public static bool IsInOverview()
         {

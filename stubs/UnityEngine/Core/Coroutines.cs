@@ -251,6 +251,10 @@ namespace UnityEngine
                     Finish(coroutine);
                     return;
                 }
+                if (coroutine.done)
+                {
+                    return;
+                }
                 if (!moved)
                 {
                     coroutine.stack.Pop();

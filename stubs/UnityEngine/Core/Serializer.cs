@@ -136,6 +136,11 @@ namespace UnityEngine
 
         internal static ScriptableObject LoadScriptableObject(Type type, JObject json, string name)
         {
+            if (json["$type"] != null)
+            {
+                type = ResolveType((string)json["$type"]);
+                json.Remove("$type");
+            }
             ScriptableObject asset = ScriptableObject.CreateInert(type);
             asset.name = name;
             FillFields(asset, json, null);

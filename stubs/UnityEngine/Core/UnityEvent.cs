@@ -14,10 +14,47 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
+    /// <summary>A listener set in a prefab: a parameterless method (or, in mode 3, a method taking the stored int) of the target, or of the target's component of the named type.</summary>
+    [Serializable]
+    internal class PersistentCall
+    {
+        private const int IntMode = 3;
+
+        [SerializeField]
+        private Object m_Target;
+        [SerializeField]
+        private string m_TargetAssemblyTypeName;
+        [SerializeField]
+        private string m_MethodName;
+        [SerializeField]
+        private int m_Mode;
+        [SerializeField]
+        private ArgumentCache m_Arguments;
+
+        internal void Invoke()
+        {
+            GameObject owner = m_Target as GameObject ?? (m_Target as Component)?.gameObject;
+            Object target = owner != null && !string.IsNullOrEmpty(m_TargetAssemblyTypeName) ? owner.GetComponent(Serializer.ResolveType(m_TargetAssemblyTypeName)) : m_Target;
+            bool intCall = m_Mode == IntMode;
+            target.GetType().GetMethod(m_MethodName, intCall ? new[] { typeof(int) } : Type.EmptyTypes).Invoke(target, intCall ? new object[] { m_Arguments.m_IntArgument } : null);
+        }
+    }
+
+    /// <summary>The argument a persistent call passes.</summary>
+    [Serializable]
+    internal class ArgumentCache
+    {
+        [SerializeField]
+        internal int m_IntArgument;
+    }
+
     [Serializable]
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> listeners = new List<Delegate>();
+
+        [SerializeField]
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         public void RemoveAllListeners()
         {
@@ -26,7 +63,12 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount()
         {
-            return 0;
+            return m_PersistentCalls.Count;
+        }
+
+        protected void InvokePersistentCalls()
+        {
+            m_PersistentCalls.ForEach(call => call.Invoke());
         }
 
         protected void Add(Delegate call)
@@ -67,6 +109,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistentCalls();
             foreach (UnityAction call in Calls<UnityAction>())
             {
                 call();

@@ -157,6 +157,7 @@ namespace UnityEngine.UI
         {
         }
 
+        [SerializeField]
         private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get { return _onClick; } set { _onClick = value; } }

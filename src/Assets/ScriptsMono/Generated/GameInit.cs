@@ -558,7 +558,10 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
 
         private void ShowLoadingView()
         {
-            ViewManager.Instance.AddView(View.InterstitialLoadingView, (float)currentLoadingStep/MAX_LOADING_STEPS);
+            if (!CityManager.GameLoadedAndInitialized)
+            {
+                ViewManager.Instance.AddView(View.InterstitialLoadingView, (float)currentLoadingStep/MAX_LOADING_STEPS);
+            }
             ViewManager.Instance.onViewClosed -= OnViewClosed;
         }
     }

@@ -170,7 +170,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 				CardPackEvent cardPackEventType = (CardPackEvent)gameEvent;
 				switch (cardPackEventType)
 				{
-					case CardPackEvent.CardPackConsumed:
+					case CardPackEvent.HasPackReadyToOpen:
 						packButton.gameObject.SetActive(true);
 						watchVideoButton.gameObject.SetActive(false);
 						break;

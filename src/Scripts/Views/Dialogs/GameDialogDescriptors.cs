@@ -51,6 +51,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs
             NoInternetConnectionDescriptor.acceptButtonCallback = delegate(object data) { EventRelay.Dispatch(ConnectionEvent.RequestReconnect, null); };
             NoInternetConnectionDescriptor.closeButtonEnabled = false;
             NoInternetConnectionDescriptor.shouldDismissOnAcceptClicked = false;
+            NoInternetConnectionDescriptor.viewId = Constants.View.GameDialog;
 
             string NO_CONNECTION_DESCRIPTION = local.GetLocalizedString("error__no_playfab_connection_description");
             string NO_CONNECTION_TITLE = local.GetLocalizedString("error__no_playfab_connection_title");

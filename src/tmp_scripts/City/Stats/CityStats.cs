@@ -87,6 +87,10 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Stats {
 				satisfactionTracker.Dispose();
 				satisfactionTracker = null;
 			}
+			entityCountById = new CountByTypeDictionary<int>();
+			vehicleCountById = new CountByTypeDictionary<int>();
+			TotalDepots = TotalRCIT = TotalResidential = TotalCommercial = TotalIndustrial = TotalTouristic = TotalParks = TotalLandmarks = TotalCityEntities = 0;
+			TotalDecorationVehicles = TotalTransportVehicles = TotalCityVehicles = TotalWorkers = TotalShoppers = TotalTourists = 0;
 		}
 
 		public void IncrementEntityCount(CityEntity entity) {

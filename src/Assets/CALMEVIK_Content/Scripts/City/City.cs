@@ -348,13 +348,13 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 				DebugTools.LogError("Localization not initialized yet so \"No Internet Connection\" dialog can't get its contents");
 			}
 
-			ViewManager.Instance.AddView(View.GameDialog, gameDialog);
-
-			//Game must be reseted after popup, otherwise PopupView can be disposed unexpectedly
+			//Game must be reseted before popup, otherwise the reset removes the PopupView
 			if (CityManager.GameLoadedAndInitialized == true)
 			{
 				GameManager.ResetGame();
 			}
+
+			ViewManager.Instance.AddView(View.GameDialog, gameDialog);
 		}
 
 		#region CityManagement

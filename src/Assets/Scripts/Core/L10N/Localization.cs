@@ -168,7 +168,7 @@ namespace Evrivik.Core.L10N
 
 				// Always load English first
 				var component = localizationComponentMap[GetLanguageCode(Language.English)];
-                localizedValues = component.TypedData;
+                localizedValues = new Dictionary<String, String>(component.TypedData);
 				
 				yield return null;
 				

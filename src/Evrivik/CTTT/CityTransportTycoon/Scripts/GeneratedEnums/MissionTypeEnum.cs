@@ -2,6 +2,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums
 {
 	public enum MissionTypeEnum
 	{
+		None,
 		Tutorial
 	}
 }

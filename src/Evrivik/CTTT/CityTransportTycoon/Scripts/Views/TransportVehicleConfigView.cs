@@ -130,7 +130,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             if (vehicles.Count < depot.StaticData.VehicleSlots && CardFlowSelector.CanPlayCard(cardData, GetAvailableAmount(cardData)))
             {
                 vehicles.Add(cardData.TransportVehicleData);
-                EventRelay.Dispatch(AudioEvents.VehicleAssigned);
+                EventRelay.Dispatch(AudioEvents.VehicleAssigned, cardData);
                 RefreshSlots();
             }
         }
@@ -198,6 +198,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
                 }
             }
             CardFlowSelector.AssignVehiclesToDepot(new List<TransportVehicleData>(vehicles), added, removed);
+            depot.UpdatePathNetwork();
         }
 
         private void OnCloseButtonPressed()

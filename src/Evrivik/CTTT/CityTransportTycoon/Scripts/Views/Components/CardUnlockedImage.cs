@@ -38,7 +38,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
 
         void IPoolable.Destroy()
         {
-            owner = null;
             Destroy(gameObject);
         }
         #endregion

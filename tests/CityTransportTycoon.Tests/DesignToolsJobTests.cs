@@ -1,0 +1,98 @@
+using System.IO;
+using CityTransportTycoon.Example;
+using Copper.Module.ViewManagerSystem;
+using Evrivik.Core.ContentAvailabilityManager;
+using Evrivik.Core.PauseSystem;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Settings;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CityTransportTycoon.Tests
+{
+    /// <summary>J32 (the design tools) and J33 (the performance guard).</summary>
+    [Collection("Game")]
+    public class DesignToolsJobTests
+    {
+        private readonly GameFixture game;
+
+        public DesignToolsJobTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void ADesignerUsesGodModeAndExportsTheCitySettingsThatTheNextBootImports()
+        {
+            game.ReturnToOverview();
+            int coins = Player.Wallet.GetCoinBalance();
+            int credits = Player.Wallet.GetCreditBalance();
+
+            Assert.True(GameHost.Click("CityStatsHUDView/settingsButton"));
+            Assert.True(GameHost.Click("SettingsView/designToolsButton"));
+            Assert.True(ViewManager.Instance.IsActiveView(View.DesignToolsView));
+            Assert.True(PauseSystem.IsPaused);
+
+            Assert.True(GameHost.Click("DesignToolsView/General/godMode"));
+            Assert.Equal(999999999, Player.Wallet.GetCoinBalance());
+            Assert.Equal(99999, Player.Wallet.GetCreditBalance());
+            Assert.True(ContentAvailabilityManager.Instance.DebugBypassLock);
+
+            Assert.True(GameHost.Click("DesignToolsView/Tabs/World"));
+            Type("World/buildingMoveHeight", "3.5");
+            Assert.True(GameHost.Click("DesignToolsView/exportButton"));
+            Assert.True(ViewManager.Instance.IsActiveView(View.DesignToolsExportDialog));
+            string export = Path.Combine(Application.persistentDataPath, "SaveFolder", "DesignExport-CitySettingsData.gd");
+            Assert.Contains("\"BuildingMoveHeight\":3.5", File.ReadAllText(export));
+            Assert.True(GameHost.Click("DesignToolsExportDialog/sendButton"));
+            Type("World/buildingMoveHeight", "2");
+            DesignSettings.LoadSettings(); // what the next boot does
+            Assert.Equal(3.5f, CityManager.CitySettings.BuildingMoveHeight);
+
+            Type("World/buildingMoveHeight", "2");
+            Assert.True(GameHost.Click("DesignToolsView/exportButton"));
+            Assert.True(GameHost.Click("DesignToolsExportDialog/sendButton"));
+            Assert.True(GameHost.Click("DesignToolsView/Tabs/General"));
+            Type("General/coinValue", coins.ToString());
+            Type("General/creditValue", credits.ToString());
+            Assert.True(GameHost.Click("DesignToolsView/General/bypassLock"));
+            Assert.True(GameHost.Click("DesignToolsView/closeButton"));
+            Assert.False(PauseSystem.IsPaused);
+            Assert.Equal(coins, Player.Wallet.GetCoinBalance());
+            Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains("coinTotalValue: " + coins + System.Environment.NewLine), 300));
+            Assert.False(ContentAvailabilityManager.Instance.DebugBypassLock);
+        }
+
+        [Fact]
+        public void ThePerformanceGuardLowersTheQualityForGoodWhenTheGameRunsSlowly()
+        {
+            game.ReturnToOverview();
+            GraphicsSettings.ForceStopQualityChanges(true); // as at a fresh start of the app, before any guard has judged the device
+            FPSGuard.InstantiateAndCreate();
+            Assert.Equal(QualitySetting.Normal, GraphicsSettings.currentQualitySetting);
+
+            for (int frame = 0; frame < 610; frame++)
+            {
+                Engine.RunFrame(0.1f);
+            }
+
+            Assert.Equal(QualitySetting.Low, GraphicsSettings.currentQualitySetting);
+            Assert.Equal(7, QualitySettings.GetQualityLevel());
+            FPSGuard.InstantiateAndCreate();
+            Assert.Equal(7, QualitySettings.GetQualityLevel());
+        }
+
+        /// <summary>Focuses a field of the design tools, types the text and leaves the field.</summary>
+        private static void Type(string path, string text)
+        {
+            InputField field = GameHost.ViewCanvas.transform.Find("DesignToolsView/" + path).GetComponent<InputField>();
+            field.ActivateInputField();
+            field.text = text;
+            field.DeactivateInputField();
+            GameHost.RunFrames(2);
+        }
+    }
+}

@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CityTransportTycoon.Example;
+using Copper.Module.ViewManagerSystem;
+using Evrivik.Core.Audio;
+using Evrivik.Core.Events;
+using Evrivik.Core.L10N;
+using Evrivik.Core.Social.Playfab;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Audio;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Social;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.VideoServices;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MessageOfTheDay;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CityTransportTycoon.Tests
+{
+    /// <summary>J20-J28, J34, J35: store, video ads, tutorial, message of the day, settings, language, audio, Facebook, analytics, support, dialogs.</summary>
+    [Collection("Game")]
+    public class MetaJobTests
+    {
+        private readonly GameFixture game;
+
+        public MetaJobTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void TheStoreSellsForCreditsAndAnswersARealMoneyPurchaseUnpaid()
+        {
+            StartInOverview();
+            int coins = Player.Wallet.GetCoinBalance();
+            int credits = Player.Wallet.GetCreditBalance();
+            OpenStore();
+
+            Assert.True(GameHost.Click("StoreView/tabs/coinButton"));
+            Assert.Contains("title: 1000 coins", GameHost.Screen());
+            Assert.True(GameHost.Click("StoreView/cards/cardTemplate(Clone)"));
+            Assert.True(GameHost.RunUntil(() => Player.Wallet.GetCoinBalance() == coins + 1000, 60));
+            Assert.Equal(credits - 10, Player.Wallet.GetCreditBalance());
+
+            Assert.True(GameHost.Click("StoreView/tabs/creditButton"));
+            Assert.Contains("title: 50 credits", GameHost.Screen());
+            Assert.True(GameHost.Click("StoreView/cards/cardTemplate(Clone)"));
+            Assert.True(GameHost.RunUntil(() => IsOpen(View.GameDialog), 30));
+            Assert.Equal(credits - 10, Player.Wallet.GetCreditBalance());
+            Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
+            Assert.False(IsOpen(View.GameDialog));
+
+            Assert.True(GameHost.Click("StoreView/closeButton"));
+            Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
+            Player.Wallet.SpendCoins(1000);
+            Player.Wallet.AddCredits(10, false);
+        }
+
+        [Fact]
+        public void TheHudVideoButtonFindsNoRewardedVideo()
+        {
+            StartInOverview();
+            int coins = Player.Wallet.GetCoinBalance();
+            DateTime lastViewing = VideoServiceManager.Instance.TransactionMetaData.lastRewardVideoViewing.DateTime;
+            using (LogRecorder log = new LogRecorder())
+            {
+                Assert.True(GameHost.Click("OverviewHUDView/watchVideoButton"));
+                Assert.Contains(log.Lines, line => line.StartsWith("No rewarded video ad is ready"));
+            }
+            Assert.Equal(coins, Player.Wallet.GetCoinBalance());
+            Assert.Equal(lastViewing, VideoServiceManager.Instance.TransactionMetaData.lastRewardVideoViewing.DateTime);
+        }
+
+        [Fact]
+        public void TheTutorialRunsAfterTheMessageOfTheDayAndCompletesBackInOverviewWithItsReward()
+        {
+            StartInOverview();
+            CloseBootMessageOfTheDay();
+            if (TutorialManager.Instance.IsTutorialCompleted)
+            {
+                TutorialSaveData progress = (TutorialSaveData)TutorialManager.Instance.TutorialSaveComponent.SaveData;
+                progress.TutorialCompleted = false;
+                progress.LastCompletedSequenceId = null;
+                TutorialManager.Instance.Resume();
+                GameHost.RunFrames(10);
+            }
+            Assert.False(TutorialManager.Instance.IsTutorialCompleted);
+            int coins = Player.Wallet.GetCoinBalance();
+            using (LogRecorder log = new LogRecorder())
+            {
+                Assert.True(GameHost.Click("OverviewHUDView/infrastructureButton"));
+                Assert.True(GameHost.Click("InfrastructureHUDView/closeButton"));
+                Assert.True(GameHost.RunUntil(() => TutorialManager.Instance.IsTutorialCompleted, 120));
+                Assert.Contains(log.Lines, line => line.StartsWith("DeltaDNA event: tutofunnel {tutosequence_id=WELCOME, tutostep_id=OVERVIEW_HUD_ACTIVE"));
+            }
+            Assert.Contains("\"TutorialCompleted\":true", File.ReadAllText(Path.Combine(Application.persistentDataPath, "SaveFolder", TutorialSaveComponent.SAVE_FILE_NAME)));
+            Assert.True(GameHost.RunUntil(() => Player.Wallet.GetCoinBalance() == coins + 500, 60));
+
+            SkipAndCloseCardOpening();
+            Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
+        }
+
+        [Fact]
+        public void OpeningTheStoresFreePackIsRecordedForAnalytics()
+        {
+            StartInOverview();
+            PlayerPrefs.DeleteKey("BetaButtonCooldownTimeStamp");
+            OpenStore();
+            using (LogRecorder log = new LogRecorder())
+            {
+                Assert.True(GameHost.Click("StoreView/cards/freeCardTemplate(Clone)"));
+                SkipAndCloseCardOpening();
+                Assert.Contains(log.Lines, line => line.StartsWith("DeltaDNA event: cardpackOpening {cardpack_from=from_shop, cardpack_skip=True"));
+            }
+            GameHost.Click("StoreView/closeButton");
+            Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
+            PlayerPrefs.DeleteKey("BetaButtonCooldownTimeStamp");
+        }
+
+        [Fact]
+        public void TheMessageOfTheDayShowsTheTitleNewsAndCanBeDismissedForGood()
+        {
+            StartInOverview();
+            CloseBootMessageOfTheDay();
+            bool shown = false;
+            Action showMessages = () => PlayfabManager.Instance.GetMessageOfTheDay(result => MessageOfTheDayManager.Instance.ProcessMessages(result, () => shown = true), error => { });
+
+            showMessages();
+            Assert.True(GameHost.RunUntil(() => IsOpen(View.MessageOfTheDayView), 60));
+            GameHost.RunFrames(10);
+            Assert.Contains("title: Welcome, Tycoon!", GameHost.Screen());
+            Assert.True(GameHost.Click("MessageOfTheDayView/dontShowToggle"));
+            Assert.True(GameHost.Click("MessageOfTheDayView/okButton"));
+            Assert.True(GameHost.RunUntil(() => shown, 60));
+            Assert.False(IsOpen(View.MessageOfTheDayView));
+
+            shown = false;
+            showMessages();
+            Assert.True(GameHost.RunUntil(() => shown, 60));
+            Assert.False(IsOpen(View.MessageOfTheDayView));
+        }
+
+        [Fact]
+        public void SettingsOpenFromTheHudWithTheirPagesAndClose()
+        {
+            StartInOverview();
+            OpenSettings();
+            Assert.Contains("playfabID: " + PlayfabManager.Instance.PlayFabId, GameHost.Screen());
+            Assert.True(SettingsPage("generalMenu").activeSelf);
+
+            Assert.True(GameHost.Click("SettingsView/versionsButton"));
+            Assert.True(SettingsPage("versionsMenu").activeSelf);
+            Assert.False(SettingsPage("generalMenu").activeSelf);
+
+            Assert.True(GameHost.Click("SettingsView/closeButton"));
+            Assert.True(GameHost.RunUntil(() => !IsOpen(View.SettingsView), 60));
+        }
+
+        [Fact]
+        public void TheLanguagePageSwitchesToFrenchOverEnglishAndBack()
+        {
+            StartInOverview();
+            OpenSettings();
+            Assert.True(GameHost.Click("SettingsView/languageButton"));
+
+            Select("SettingsView/langToggleFrench");
+            Assert.True(GameHost.RunUntil(() => Localization.Instance.GetLocalizedString("infrastructurehud_road") == "Route", 10));
+            Assert.Equal(Localization.Language.French, Localization.Instance.CurrentLanguage);
+            Assert.Equal((int)Localization.Language.French, PlayerPrefs.GetInt(Localization.LANGUAGE_SETTING_KEY));
+            Assert.Equal("Not enough coin", Localization.Instance.GetLocalizedString("generic__error__not_enough_coin"));
+
+            Select("SettingsView/langToggleEnglish");
+            Assert.True(GameHost.RunUntil(() => Localization.Instance.GetLocalizedString("infrastructurehud_road") == "Road", 10));
+            Assert.Equal(Localization.Language.English, Localization.Instance.CurrentLanguage);
+            Assert.True(GameHost.Click("SettingsView/closeButton"));
+        }
+
+        [Fact]
+        public void GameSoundsPlayOnTheirEventsAndTheirMuteFromSettingsIsKept()
+        {
+            StartInOverview();
+            EventRelay.Dispatch(AudioEvents.Error);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == SoundBank.LoadedSoundBank.Error);
+            OpenSettings();
+            Assert.True(GameHost.Click("SettingsView/optionsButton"));
+
+            Assert.True(GameHost.Click("SettingsView/sfxToggle"));
+            Assert.True(AudioManager.Instance.IsSfxMuted);
+            Assert.True(PlayerPrefsX.GetBool("sfxMute", false));
+
+            Assert.True(GameHost.Click("SettingsView/sfxToggle"));
+            Assert.False(AudioManager.Instance.IsSfxMuted);
+            Assert.False(PlayerPrefsX.GetBool("sfxMute", true));
+            Assert.True(GameHost.Click("SettingsView/closeButton"));
+        }
+
+        [Fact]
+        public void AFacebookLoginFromSettingsIsAnsweredCancelled()
+        {
+            StartInOverview();
+            OpenSettings();
+            using (LogRecorder log = new LogRecorder())
+            {
+                Assert.True(GameHost.Click("SettingsView/facebookLoginButton"));
+                Assert.Contains("Facebook: login cancelled", log.Lines);
+            }
+            Assert.True(GameHost.RunUntil(() => !IsOpen(View.SettingsView), 60));
+            Assert.False(SocialPlatformManager.Instance.IsLoggedIn);
+            Assert.False(SocialPlatformManager.Instance.IsAttemptingLogin);
+            Assert.False(IsOpen(View.GameDialog));
+        }
+
+        [Fact]
+        public void TheSupportButtonsOpenTheSupportPage()
+        {
+            StartInOverview();
+            OpenSettings();
+            using (LogRecorder log = new LogRecorder())
+            {
+                Assert.True(GameHost.Click("SettingsView/helpButton"));
+                Assert.True(GameHost.Click("SettingsView/contactUsButton"));
+                Assert.Equal(2, log.Lines.Count(line => line.StartsWith("Application.OpenURL: https://") && line.Contains("helpshift")));
+            }
+            Assert.True(GameHost.Click("SettingsView/closeButton"));
+        }
+
+        [Fact]
+        public void AFeatureNotImplementedDialogShowsAndClosesOnAccept()
+        {
+            StartInOverview();
+            Assert.True(GameHost.Click("OverviewHUDView/socialButton"));
+            Assert.True(IsOpen(View.GameDialog));
+            Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
+            Assert.False(IsOpen(View.GameDialog));
+            Assert.True(GameFixture.IsInOverview());
+        }
+
+        /// <summary>Back to Overview, waiting for the game to get there if it is still (re)loading.</summary>
+        private void StartInOverview()
+        {
+            game.ReturnToOverview();
+            Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 900));
+        }
+
+        private static bool IsOpen(int view)
+        {
+            return ViewManager.Instance.IsActiveView(view);
+        }
+
+        private static void CloseBootMessageOfTheDay()
+        {
+            if (IsOpen(View.MessageOfTheDayView))
+            {
+                Assert.True(GameHost.Click("MessageOfTheDayView/okButton"));
+                Assert.True(GameHost.RunUntil(() => !IsOpen(View.MessageOfTheDayView), 60));
+            }
+            GameHost.RunFrames(10);
+        }
+
+        private static void OpenStore()
+        {
+            Assert.True(GameHost.RunUntil(() => Store.Instance.Database.GetStoreItems().Count > 0, 900));
+            Assert.True(GameHost.Click("OverviewHUDView/storeButton"));
+            Assert.True(GameHost.RunUntil(() => GameHost.Screen().Contains("title: Basic pack"), 60), GameHost.Screen());
+        }
+
+        private static void SkipAndCloseCardOpening()
+        {
+            Assert.True(GameHost.RunUntil(() => IsOpen(View.CardOpening), 60));
+            Assert.True(GameHost.Click("CardOpeningView/skipButton"));
+            Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/closeButton") && !IsOpen(View.CardOpening), 60));
+        }
+
+        private static void OpenSettings()
+        {
+            Assert.True(GameHost.Click("CityStatsHUDView/settingsButton"));
+            Assert.True(GameHost.RunUntil(() => IsOpen(View.SettingsView), 60));
+        }
+
+        private static GameObject SettingsPage(string name)
+        {
+            return GameHost.ViewCanvas.transform.Find("SettingsView/" + name).gameObject;
+        }
+
+        /// <summary>Turns a toggle on, as a tap on an unselected one does.</summary>
+        private static void Select(string path)
+        {
+            Assert.True(GameHost.Click(path));
+            if (!GameHost.ViewCanvas.transform.Find(path).GetComponent<Toggle>().isOn)
+            {
+                Assert.True(GameHost.Click(path));
+            }
+        }
+
+        /// <summary>The game's log lines while it is open.</summary>
+        private sealed class LogRecorder : IDisposable
+        {
+            public LogRecorder()
+            {
+                Application.logMessageReceived += Record;
+            }
+
+            public List<string> Lines { get; } = new List<string>();
+
+            public void Dispose()
+            {
+                Application.logMessageReceived -= Record;
+            }
+
+            private void Record(string condition, string stackTrace, LogType type)
+            {
+                Lines.Add(condition);
+            }
+        }
+    }
+}

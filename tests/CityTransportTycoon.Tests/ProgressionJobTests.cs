@@ -1,0 +1,344 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using CityTransportTycoon.Example;
+using Copper.Module.ViewManagerSystem;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Mission;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils;
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CityTransportTycoon.Tests
+{
+    /// <summary>J14-J19: missions, XP and level-up, content unlocking, the card collection, card packs and card upgrades.</summary>
+    [Collection("Game")]
+    public class ProgressionJobTests
+    {
+        private const int OpenPackMissionId = 3;
+        private const int ResidentialSmallCard = 101;
+
+        private readonly GameFixture game;
+
+        public ProgressionJobTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void AnOpenPackMissionIsCompletedByOpeningAPackThenClaimedForItsRewardAndReplaced()
+        {
+            game.ReturnToOverview();
+            MissionSystem missions = MissionSystem.Instance;
+            Mission openPack = missions.GetMission(OpenPackMissionId);
+            missions.SetMissionActive(openPack);
+
+            BuyBasicPack();
+            Assert.True(openPack.HasCompleted);
+
+            int credits = Player.Wallet.GetCreditBalance();
+            int xp = TotalXp();
+            int rewardCards = Owned(501);
+            OpenMissions();
+            Assert.Contains("missionObjectiveText: Open 1 card pack(s)", GameHost.Screen());
+            Assert.True(GameHost.Click(MissionRow(openPack) + "/claimButton"));
+            FinishPayoffs();
+            Assert.True(GameHost.Click("MissionView/exitButton"));
+
+            Assert.Equal(credits + 10, Player.Wallet.GetCreditBalance());
+            Assert.Equal(xp + 80, TotalXp());
+            Assert.Equal(rewardCards + 1, Owned(501));
+            Assert.Contains(OpenPackMissionId, missions.CompletedMissions);
+            Assert.DoesNotContain(openPack, missions.ActiveMissions);
+            Assert.Equal(3, missions.ActiveMissions.Count);
+        }
+
+        [Fact]
+        public void MissionXpRaisesTheLevelWithItsCeremonyAndIsKeptOnTheServer()
+        {
+            game.ReturnToOverview();
+            int level = Player.PlayerLevel.CurrentLevelData.currentLevel;
+            GiveXpJustShortOf(level + 1);
+
+            string ceremonies = SkipHardMission();
+
+            Assert.Equal(level + 1, Player.PlayerLevel.CurrentLevelData.currentLevel);
+            Assert.Contains("[LevelupView]", ceremonies);
+            Assert.Contains("levelText: " + (level + 1), ceremonies);
+            Assert.Contains("playerLevelValue: " + (level + 1), GameHost.Screen());
+            Assert.Equal(TotalXp(), ServerInventory().VirtualCurrency["XP"]);
+        }
+
+        [Fact]
+        public void ReachingALevelUnlocksTheCardsLockedBelowItForGood()
+        {
+            game.ReturnToOverview();
+            CardData locked = GameDatabase.Instance.CardDatabase.Values
+                .Where(card => card.isLive && card.contentUnlockCondition == (int)ContentUnlockConditionEnum.Level && !card.IsUnlocked())
+                .OrderBy(card => card.unlockValue)
+                .First();
+            Assert.False(CardFlowSelector.CanShowCardDetails(locked, false));
+            GiveXpJustShortOf(locked.unlockValue);
+
+            SkipHardMission();
+
+            Assert.Equal(locked.unlockValue, Player.PlayerLevel.CurrentLevelData.currentLevel);
+            Assert.True(locked.IsUnlocked());
+            string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "SaveFolder", "ContentAvailability.gd"));
+            Assert.Contains("\"" + locked.uid + "\"", saved);
+        }
+
+        [Fact]
+        public void TappingAnOwnedCardShowsItsDetailsWithItsCosts()
+        {
+            game.ReturnToOverview();
+            CompleteTheTutorial();
+            Assert.True(Owned(ResidentialSmallCard) > 0);
+
+            TapCardInBuildingsHud(ResidentialSmallCard);
+
+            Assert.True(ViewManager.Instance.IsActiveView(View.CardDetailsView));
+            string screen = GameHost.Screen();
+            Assert.Contains("buildCost: 100", screen);
+            Assert.Contains("upgradeCost: 150", screen);
+            Assert.True(GameHost.Click("CardDetailsView/closeButton"));
+            Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
+            Assert.False(ViewManager.Instance.IsActiveView(View.CardDetailsView));
+        }
+
+        [Fact]
+        public void TheStoresFreePackIsOpenedInItsCeremonyAndItsCardsJoinTheCollection()
+        {
+            game.ReturnToOverview();
+            int cards = OwnedCards();
+            int serverCards = ServerCards();
+            OpenStore();
+
+            Assert.True(GameHost.Click("StoreView/cards/freeCardTemplate(Clone)"));
+            Assert.Contains("packName: Basic", FinishPayoffs());
+            Assert.True(GameHost.Click("StoreView/closeButton"));
+
+            Assert.Equal(cards + 5, OwnedCards());
+            Assert.Equal(serverCards + 5, ServerCards());
+        }
+
+        [Fact]
+        public void APackGivenByTheDesignToolsIsOpenedFromTheHudPackButton()
+        {
+            game.ReturnToOverview();
+            int cards = OwnedCards();
+            Assert.True(GameHost.Click("CityStatsHUDView/settingsButton"));
+            Assert.True(GameHost.Click("SettingsView/designToolsButton"));
+            Assert.True(GameHost.Click("DesignToolsView/Tabs/Cards"));
+            GameHost.ViewCanvas.transform.Find("DesignToolsView/Cards/getPackField").GetComponent<InputField>().text = "2";
+            Assert.True(GameHost.Click("DesignToolsView/Cards/getPackButton"));
+            Assert.True(GameHost.Click("DesignToolsView/closeButton"));
+
+            Assert.True(GameHost.Click("OverviewHUDView/packButton"));
+            Assert.Contains("packName: Basic", FinishPayoffs());
+            Assert.False(PackInventoryManager.Instance.HasPack());
+            Assert.Equal(cards + 5, OwnedCards());
+        }
+
+        [Fact]
+        public void UpgradingACardMergesItsCopiesIntoTheNextLevelForCoinsAndXp()
+        {
+            game.ReturnToOverview();
+            CompleteTheTutorial();
+            CardData card = GameDatabase.Instance.GetCardByUid(ResidentialSmallCard);
+            CardInventoryManager.Instance.AddCard(card, 4);
+            int owned = Owned(ResidentialSmallCard);
+            int nextLevel = Owned(ResidentialSmallCard + 1);
+            int serverOwned = ServerOwned(ResidentialSmallCard);
+            int serverNextLevel = ServerOwned(ResidentialSmallCard + 1);
+            int coins = Player.Wallet.GetCoinBalance();
+            int xp = TotalXp();
+
+            TapCardInBuildingsHud(ResidentialSmallCard);
+            Assert.True(GameHost.Click("CardDetailsView/upgradeButton"));
+            string ceremonies = FinishPayoffs();
+            Assert.True(GameHost.Click("CardDetailsView/closeButton"));
+
+            Assert.Contains("[CardUpgradeView]", ceremonies);
+            Assert.Equal(owned - 4, Owned(ResidentialSmallCard));
+            Assert.Equal(nextLevel + 1, Owned(ResidentialSmallCard + 1));
+            Assert.Equal(coins - card.UpgradeCost, Player.Wallet.GetCoinBalance());
+            Assert.Equal(xp + 40, TotalXp());
+            Assert.Equal(serverOwned - 4, ServerOwned(ResidentialSmallCard));
+            Assert.Equal(serverNextLevel + 1, ServerOwned(ResidentialSmallCard + 1));
+        }
+
+        #region Playing
+
+        private static void OpenStore()
+        {
+            Assert.True(GameHost.RunUntil(() => Store.Instance.Database.GetStoreItems().Count > 0, 300));
+            Assert.True(GameHost.Click("OverviewHUDView/storeButton"));
+        }
+
+        private static void BuyBasicPack()
+        {
+            OpenStore();
+            Button buy = Object.FindObjectsOfType<StoreCardButton>()
+                .Where(b => b.GetComponentsInChildren<Text>().Any(t => t.text == "Basic pack"))
+                .Select(b => b.GetComponent<Button>())
+                .Single();
+            buy.onClick.Invoke();
+            FinishPayoffs();
+            Assert.True(GameHost.Click("StoreView/closeButton"));
+        }
+
+        private static void OpenMissions()
+        {
+            Assert.True(GameHost.Click("OverviewHUDView/missionsButton"));
+            Assert.True(ViewManager.Instance.IsActiveView(View.MissionView));
+        }
+
+        private static string MissionRow(Mission mission)
+        {
+            return "MissionView/panel/mission" + MissionSystem.Instance.ActiveMissions.IndexOf(mission);
+        }
+
+        /// <summary>The design tools' shortcut to a player one XP short of the level, which is then crossed by playing.</summary>
+        private static void GiveXpJustShortOf(int level)
+        {
+            Player.PlayerLevel.AddXp(GameDatabase.Instance.PlayerLevelData.Single(data => data.playerLevel == level).xpTotal - 1 - TotalXp());
+        }
+
+        /// <summary>Skips the hard mission, confirming its credit price (or claims it when already done), for its XP; returns the ceremonies seen.</summary>
+        private static string SkipHardMission()
+        {
+            OpenMissions();
+            Mission hard = MissionSystem.Instance.ActiveMissions.Single(m => m.StaticData.Difficulty == DifficultyEnum.Hard);
+            int xp = TotalXp();
+            if (hard.HasCompleted)
+            {
+                Assert.True(GameHost.Click(MissionRow(hard) + "/claimButton"));
+            }
+            else
+            {
+                int credits = Player.Wallet.GetCreditBalance();
+                Assert.True(GameHost.Click(MissionRow(hard) + "/skipButton"));
+                Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
+                Assert.Equal(credits - hard.StaticData.SkipData.SkipAmount, Player.Wallet.GetCreditBalance());
+            }
+            Assert.Equal(xp + hard.StaticData.Reward.RewardXp, TotalXp());
+            string ceremonies = FinishPayoffs();
+            Assert.True(GameHost.Click("MissionView/exitButton"));
+            return ceremonies;
+        }
+
+        private static void CompleteTheTutorial()
+        {
+            if (ViewManager.Instance.IsActiveView(View.MessageOfTheDayView))
+            {
+                Assert.True(GameHost.Click("MessageOfTheDayView/okButton"));
+                Assert.True(GameHost.RunUntil(() => !ViewManager.Instance.IsActiveView(View.MessageOfTheDayView), 60));
+            }
+            GameHost.RunFrames(10);
+            if (!TutorialManager.Instance.IsTutorialCompleted)
+            {
+                Assert.True(GameHost.Click("OverviewHUDView/infrastructureButton"));
+                Assert.True(GameHost.Click("InfrastructureHUDView/closeButton"));
+                Assert.True(GameHost.RunUntil(() => TutorialManager.Instance.IsTutorialCompleted, 120));
+                FinishPayoffs();
+            }
+        }
+
+        private static void TapCardInBuildingsHud(int cardId)
+        {
+            Assert.True(GameHost.Click("OverviewHUDView/buildingsButton"));
+            CardButton card = Object.FindObjectsOfType<CardButton>().Single(c => c.CardData != null && c.CardData.uid == cardId);
+            card.GetComponent<Button>().onClick.Invoke();
+            GameHost.RunFrames(2);
+        }
+
+        /// <summary>Goes through the ceremonies the payoff sequence opens (card level-up, level-up, pack opening) until none is left; returns what they showed.</summary>
+        private static string FinishPayoffs()
+        {
+            StringBuilder seen = new StringBuilder();
+            for (int i = 0; i < 20; i++)
+            {
+                GameHost.RunFrames(30);
+                if (ViewManager.Instance.IsActiveView(View.CardOpening))
+                {
+                    seen.Append(GameHost.Screen());
+                    GameHost.Click("CardOpeningView/skipButton");
+                    Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/closeButton"), 300));
+                }
+                else if (ViewManager.Instance.IsActiveView(View.LevelupCeremony))
+                {
+                    seen.Append(GameHost.Screen());
+                    Assert.True(GameHost.Click("LevelupView/okButton"));
+                }
+                else if (ViewManager.Instance.IsActiveView(View.CardUpgradeView))
+                {
+                    seen.Append(GameHost.Screen());
+                    Assert.True(GameHost.Click("CardUpgradeView/actionButton"));
+                }
+                else
+                {
+                    return seen.ToString();
+                }
+            }
+            Assert.Fail("The payoff ceremonies do not end");
+            return null;
+        }
+
+        #endregion
+
+        #region The player's state
+
+        private static int TotalXp()
+        {
+            return Player.PlayerLevel.CurrentLevelData.totalXp + Player.PlayerLevel.CurrentLevelData.currentXP;
+        }
+
+        private static int Owned(int cardId)
+        {
+            return CardInventoryManager.Instance.GetOwnedCardById(cardId)?.AmountAvailable ?? 0;
+        }
+
+        private static int OwnedCards()
+        {
+            return CardInventoryManager.Instance.SaveData.Cards.Values.Sum(card => card.AmountAvailable);
+        }
+
+        private static GetUserInventoryResult ServerInventory()
+        {
+            GetUserInventoryResult inventory = null;
+            PlayFabClientAPI.GetUserInventory(new GetUserInventoryRequest(), result => inventory = result, error => Assert.Fail(error.ErrorMessage));
+            Assert.True(GameHost.RunUntil(() => inventory != null, 60));
+            return inventory;
+        }
+
+        private static int ServerCards()
+        {
+            return ServerCards(item => GameDatabase.Instance.CardDatabase.ContainsKey(int.Parse(item.ItemId)));
+        }
+
+        private static int ServerOwned(int cardId)
+        {
+            return ServerCards(item => item.ItemId == cardId.ToString());
+        }
+
+        private static int ServerCards(System.Func<ItemInstance, bool> which)
+        {
+            Assert.True(GameHost.RunUntil(() => !CardInventoryManager.Instance.IsUpdatingInventory, 300));
+            return ServerInventory().Inventory.Where(which).Sum(item => item.RemainingUses ?? 1);
+        }
+
+        #endregion
+    }
+}
