@@ -18,7 +18,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective
             if (gameEvent is WalletEvent)
             {
                 WalletEvent walletEvent = (WalletEvent) gameEvent;
-                if (walletEvent == WalletEvent.Coin)
+                if (walletEvent == WalletEvent.WalletUpdatedCoins)
                 {
                     int amount = (int) data;
                     if (amount < 0)

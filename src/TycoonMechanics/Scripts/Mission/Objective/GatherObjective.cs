@@ -12,7 +12,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective {
         public GatherObjective(MissionObjectiveData data) : base(data) { }
 
         public override void HandleEvent(IComparable gameEvent, object data) {
-            if (gameEvent is WalletEvent && (WalletEvent) gameEvent == WalletEvent.SetCoins) {
+            if (gameEvent is WalletEvent && (WalletEvent) gameEvent == WalletEvent.WalletUpdatedCoins) {
                 int oldAmount = (int) data;
                 if (oldAmount > 0) {
                     CurrentAmount += oldAmount;
