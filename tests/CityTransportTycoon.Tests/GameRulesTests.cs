@@ -61,9 +61,9 @@ namespace CityTransportTycoon.Tests
             Assert.Equal(DirectionType.East, DirectionType.North.Rotate90());
             Assert.Equal(DirectionType.West, DirectionType.East.Reverse());
             Assert.True(DirectionType.South.IsOpposite(DirectionType.North));
-            Assert.Equal(DirectionType.North, TileIndex.FindDirection(new TileIndex(3, 3), new TileIndex(3, 7)));
-            Assert.Equal(DirectionType.West, TileIndex.FindDirection(new TileIndex(3, 3), new TileIndex(1, 3)));
-            Assert.Equal(DirectionType.None, TileIndex.FindDirection(new TileIndex(3, 3), new TileIndex(4, 4)));
+            Assert.Equal(DirectionType.North, TileIndex.FindDirection(new TileIndex { x = 3, y = 3 }, new TileIndex { x = 3, y = 7 }));
+            Assert.Equal(DirectionType.West, TileIndex.FindDirection(new TileIndex { x = 3, y = 3 }, new TileIndex { x = 1, y = 3 }));
+            Assert.Equal(DirectionType.None, TileIndex.FindDirection(new TileIndex { x = 3, y = 3 }, new TileIndex { x = 4, y = 4 }));
         }
 
         [Fact]

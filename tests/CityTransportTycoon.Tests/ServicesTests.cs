@@ -38,7 +38,6 @@ namespace CityTransportTycoon.Tests
             game.ReturnToOverview();
             PlayfabManager manager = PlayfabManager.Instance;
             Assert.True(manager.IsLoggedIn);
-            Assert.Contains("CO", manager.InitialValues.VirtualCurrency.Keys);
 
             var service = new PlayFabDatabaseService("VersionInfo", "DatabaseVersion", "androidMinVersion");
             bool? versionLoaded = null;

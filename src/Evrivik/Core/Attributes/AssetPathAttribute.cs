@@ -10,12 +10,6 @@ namespace Evrivik.Core.Attributes
     {
         public AssetPathAttribute(Type assetType, bool allowList = false)
         {
-            AssetType = assetType;
-            AllowList = allowList;
         }
-
-        public Type AssetType { get; }
-
-        public bool AllowList { get; }
     }
 }

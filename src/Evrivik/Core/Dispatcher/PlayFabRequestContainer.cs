@@ -12,12 +12,9 @@ namespace Evrivik.Core.Dispatcher
     {
         public PlayFabRequestContainer(bool needsInternetConnection)
         {
-            NeedsInternetConnection = needsInternetConnection;
         }
 
         public event Action<TRequest, Action<TResult>, Action<PlayFabError>, object, Dictionary<string, string>> Endpoint;
-
-        public bool NeedsInternetConnection { get; private set; }
 
         public TRequest Request { get; set; }
 

@@ -2,7 +2,6 @@ using Evrivik.Core;
 using Evrivik.Core.Attributes;
 using Evrivik.Core.Events;
 using Evrivik.Core.InputSystem;
-using Evrivik.Core.Pools;
 using Evrivik.Core.PauseSystem;
 using Evrivik.Core.Types;
 using Evrivik.Core.Utils;

@@ -14,7 +14,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial
         [SerializeField]
         private List<TutorialStep> steps = new List<TutorialStep>();
 
-        public override string Id { get => id; set => id = value; }
-        public override List<ITutorialStep> Steps { get => steps.Cast<ITutorialStep>().ToList(); set => steps = value.Cast<TutorialStep>().ToList(); }
+        public override string Id => id;
+        public override List<ITutorialStep> Steps => steps.Cast<ITutorialStep>().ToList();
     }
 }

@@ -12,10 +12,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial
         [SerializeField]
         private TutorialSequenceContainer tutorialSequenceContainer = null;
 
-        public override List<ITutorialSequence> TutorialSequences
-        {
-            get => tutorialSequenceContainer.tutorialSequences.Cast<ITutorialSequence>().ToList();
-            set => tutorialSequenceContainer.tutorialSequences = value.Cast<TutorialSequence>().ToList();
-        }
+        public override List<ITutorialSequence> TutorialSequences => tutorialSequenceContainer.tutorialSequences.Cast<ITutorialSequence>().ToList();
     }
 }

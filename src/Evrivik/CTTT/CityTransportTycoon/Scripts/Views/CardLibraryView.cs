@@ -5,7 +5,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using UnityEngine;
@@ -24,9 +23,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
         [SerializeField]
         private Transform cardParent;
 
-        [SerializeField]
-        private bool vehiclesOnly;
-
         private readonly List<CardButton> cards = new List<CardButton>();
 
         private void OnEnable()
@@ -34,7 +30,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             closeButton.onClick.AddListener(OnCloseButtonPressed);
             foreach (CardData cardData in GameDatabase.Instance.CardDatabase.Values)
             {
-                if (cardData.IsDisplayedInLists() && (!vehiclesOnly || cardData.CardType == CardTypeEnum.Vehicle))
+                if (cardData.IsDisplayedInLists())
                 {
                     CardButton card = CardButtonPool.AcquireCard();
                     card.transform.SetParent(cardParent, false);

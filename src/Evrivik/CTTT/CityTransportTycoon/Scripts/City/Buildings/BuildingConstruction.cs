@@ -9,9 +9,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
     /// </summary>
     public class BuildingConstruction : MonoBehaviour
     {
-        public EntityData BuildingData { get; private set; }
+        public EntityData BuildingData { get; }
 
-        public Point GridPos { get; private set; }
+        public Point GridPos { get; }
 
         public void StopConstruction()
         {

@@ -14,12 +14,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra
         public int x;
         public int y;
 
-        public TileIndex(int x, int y)
-        {
-            this.x = x;
-            this.y = y;
-        }
-
         /// <summary>
         /// The direction to go from one tile to a tile in the same row or column; None otherwise.
         /// </summary>

@@ -4,7 +4,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events
     {
         AcquireCard,
         OpenPack,
-        CardPackConsumed,
         HasPackReadyToOpen
     }
 }
