@@ -2,9 +2,6 @@ using System;
 
 namespace Evrivik
 {
-    /// <summary>
-    /// Invokes delegates that may have no subscribers.
-    /// </summary>
     public static class ActionExtensions
     {
         public static void SafeInvoke(this Action action)

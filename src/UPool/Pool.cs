@@ -5,9 +5,6 @@ using Object = UnityEngine.Object;
 
 namespace UPool
 {
-    /// <summary>
-    /// A pool of reusable objects: plain <see cref="IPoolable"/> classes, or components instantiated from a prefab.
-    /// </summary>
     public class Pool<T> : AbstractPool where T : class, IPoolable
     {
         private readonly Func<T> create;
@@ -17,17 +14,10 @@ namespace UPool
         private readonly Stack<T> available = new Stack<T>();
         private readonly HashSet<T> allocated = new HashSet<T>();
 
-        /// <summary>
-        /// A pool of plain objects built with their parameterless constructor.
-        /// </summary>
         public Pool(int initialSize) : this(initialSize, () => Activator.CreateInstance<T>(), null, false)
         {
         }
 
-        /// <summary>
-        /// A pool of <typeparamref name="T"/> components instantiated from <paramref name="prefab"/> under <paramref name="parent"/>.
-        /// When <paramref name="toggleActive"/> is set, objects are activated on acquire and deactivated on recycle.
-        /// </summary>
         public Pool(int initialSize, GameObject prefab, Transform parent = null, bool toggleActive = false)
             : this(initialSize, () => Object.Instantiate(prefab, parent).GetComponent<T>(), parent, toggleActive)
         {
@@ -77,9 +67,6 @@ namespace UPool
             Recycle((T)item);
         }
 
-        /// <summary>
-        /// Destroys the pooled objects, and the ones still in use when <paramref name="includeAllocated"/> is set.
-        /// </summary>
         public void Destroy(bool includeAllocated)
         {
             foreach (T item in available)

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace UPool
 {
-    /// <summary>
-    /// Pools of the same component type, one per key (for example per particle or sprite type).
-    /// </summary>
     public class PoolMap<T> where T : class, IPoolable
     {
         private readonly Dictionary<object, Pool<T>> pools = new Dictionary<object, Pool<T>>();

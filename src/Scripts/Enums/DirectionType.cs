@@ -1,7 +1,5 @@
-namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
-{
-    public enum DirectionType
-    {
+namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums {
+    public enum DirectionType {
         None,
         West,
         North,

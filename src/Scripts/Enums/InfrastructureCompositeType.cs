@@ -1,8 +1,4 @@
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums {
-    /// <summary>
-    /// What a tile carries, as flags: every road kind carries the Road bit, crossings and lane transitions combine two kinds.
-    /// A tile without any connection is water.
-    /// </summary>
     [System.Flags]
     public enum InfrastructureCompositeType {
         None = 0,

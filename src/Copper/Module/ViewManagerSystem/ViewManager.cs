@@ -7,13 +7,8 @@ using Object = UnityEngine.Object;
 
 namespace Copper.Module.ViewManagerSystem
 {
-    /// <summary>
-    /// Opens the registered views under the linked canvas, hands them their data and closes them.
-    /// </summary>
     public class ViewManager
     {
-        #region Fields
-
         private static ViewManager instance;
 
         private readonly Dictionary<IComparable, ViewRegistrar.ViewEntry> registry = new Dictionary<IComparable, ViewRegistrar.ViewEntry>();
@@ -21,16 +16,9 @@ namespace Copper.Module.ViewManagerSystem
         private Transform root;
         private Action<string> logError = msg => Debug.LogError(msg);
 
-        #endregion
-
         public static ViewManager Instance => instance ?? (instance = new ViewManager());
 
-        /// <summary>
-        /// Raised with the view id once a view has been closed and destroyed.
-        /// </summary>
         public event Action<IComparable> onViewClosed;
-
-        #region Setup
 
         public void LinkCanvas(Canvas canvas)
         {
@@ -49,10 +37,6 @@ namespace Copper.Module.ViewManagerSystem
         {
             logError = error;
         }
-
-        #endregion
-
-        #region Views
 
         public bool IsActiveView(IComparable id)
         {
@@ -109,9 +93,6 @@ namespace Copper.Module.ViewManagerSystem
             }
         }
 
-        /// <summary>
-        /// Closes a view: it plays its out transition unless <paramref name="immediate"/>, then is destroyed.
-        /// </summary>
         public void RemoveView(IComparable id, ViewTransitionComplete onRemoved = null, bool immediate = false)
         {
             if (!activeViews.TryGetValue(id, out BaseView view))
@@ -154,7 +135,5 @@ namespace Copper.Module.ViewManagerSystem
             activeViews.TryGetValue(id, out BaseView view);
             return view;
         }
-
-        #endregion
     }
 }

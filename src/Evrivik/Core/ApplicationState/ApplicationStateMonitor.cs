@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Evrivik.Core.ApplicationState
 {
-    /// <summary>
-    /// Dispatches <see cref="ApplicationStateEvent"/>s when the application is paused, resumed, loses or regains focus, or quits.
-    /// </summary>
     public class ApplicationStateMonitor : MonoBehaviour
     {
         private static ApplicationStateMonitor instance;

@@ -1,8 +1,5 @@
 namespace Evrivik.Core.Database
 {
-    /// <summary>
-    /// Marks the decoded content of a database file.
-    /// </summary>
     public interface IDatabaseData
     {
     }

@@ -1,8 +1,5 @@
 namespace Evrivik.Core.Database
 {
-    /// <summary>
-    /// A dotted version number ("major.minor.build"), compared part by part.
-    /// </summary>
     public class Version
     {
         private readonly System.Version version;

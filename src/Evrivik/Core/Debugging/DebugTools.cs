@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Evrivik.Core.Debugging
 {
-    /// <summary>
-    /// Logging helpers taking composite-format messages.
-    /// </summary>
     public static class DebugTools
     {
         public static void LogError(string message, params object[] args)

@@ -5,9 +5,6 @@ using PlayFab;
 
 namespace Evrivik.Core.Dispatcher
 {
-    /// <summary>
-    /// One queued PlayFab call: the request, its callbacks and the PlayFabClientAPI endpoint that sends it.
-    /// </summary>
     public class PlayFabRequestContainer<TRequest, TResult> : BaseRequestContainer
     {
         public PlayFabRequestContainer(bool needsInternetConnection)

@@ -1,8 +1,5 @@
 namespace Evrivik.Core.Dispatcher
 {
-    /// <summary>
-    /// Sends the queued PlayFab requests one per frame, in order.
-    /// </summary>
     public class PlayFabRequestDispatcher : BaseRequestDispatcher
     {
         protected override float MinSecondsBetweenRequests

@@ -2,10 +2,6 @@ using System.Collections.Generic;
 
 namespace Evrivik.Core.Enums
 {
-    /// <summary>
-    /// Counts occurrences per key: adding a key counts it once more, removing counts it once less.
-    /// A key whose count drops to zero is removed.
-    /// </summary>
     public class CountByTypeDictionary<T>
     {
         private readonly Dictionary<T, int> counts = new Dictionary<T, int>();

@@ -5,15 +5,8 @@ using UnityEngine.EventSystems;
 
 namespace Evrivik.Core.InputSystem
 {
-    /// <summary>
-    /// Reads the screen touches every frame and turns them into touch, drag, hold and two-finger gestures.
-    /// A touch that becomes a two-finger gesture ends with <see cref="onMultiTouchEnd"/> only, and the finger
-    /// left on the screen is ignored until all fingers are lifted.
-    /// </summary>
     public static class InputSystem
     {
-        #region Types
-
         private enum TouchState
         {
             None,
@@ -22,9 +15,6 @@ namespace Evrivik.Core.InputSystem
             Ignored
         }
 
-        /// <summary>
-        /// Hidden object that drives the input system each frame.
-        /// </summary>
         private class InputDriver : MonoBehaviour
         {
             private void Update()
@@ -32,10 +22,6 @@ namespace Evrivik.Core.InputSystem
                 ProcessTouches();
             }
         }
-
-        #endregion
-
-        #region Fields
 
         private static InputDriver driver;
         private static TouchState state;
@@ -54,56 +40,28 @@ namespace Evrivik.Core.InputSystem
         private static Action<Vector2, Vector2, float, float> multiDrag;
         private static Action multiTouchEnd;
 
-        #endregion
-
-        #region Properties
-
-        /// <summary>
-        /// Pixels a press may move and still count as a hold.
-        /// </summary>
         public static float HoldThreshold { get; set; }
 
-        /// <summary>
-        /// Seconds a press must last to count as a hold.
-        /// </summary>
         public static float HoldInterval { get; set; }
 
         public static int TouchCount { get; private set; }
 
         public static Vector2 CurrentDragPos { get; private set; }
 
-        #endregion
-
-        #region Events
-
-        /// <summary>A finger touched the screen at this point.</summary>
         public static event Action<Vector2> onTouch { add { EnsureDriver(); touch += value; } remove { touch -= value; } }
 
-        /// <summary>The finger moved from the first point to the second.</summary>
         public static event Action<Vector2, Vector2> onDrag { add { EnsureDriver(); drag += value; } remove { drag -= value; } }
 
-        /// <summary>The finger was lifted.</summary>
         public static event Action onTouchEnd { add { EnsureDriver(); touchEnd += value; } remove { touchEnd -= value; } }
 
-        /// <summary>The finger was held still for <see cref="HoldInterval"/> seconds.</summary>
         public static event Action onHold { add { EnsureDriver(); hold += value; } remove { hold -= value; } }
 
-        /// <summary>A second finger touched the screen; the two finger positions.</summary>
         public static event Action<Vector2, Vector2> onMultiTouch { add { EnsureDriver(); multiTouch += value; } remove { multiTouch -= value; } }
 
-        /// <summary>Two fingers moved: previous and current center, pinch ratio (0 = unchanged, positive = spread) and twist in degrees.</summary>
         public static event Action<Vector2, Vector2, float, float> onMultiDrag { add { EnsureDriver(); multiDrag += value; } remove { multiDrag -= value; } }
 
-        /// <summary>The two-finger gesture ended.</summary>
         public static event Action onMultiTouchEnd { add { EnsureDriver(); multiTouchEnd += value; } remove { multiTouchEnd -= value; } }
 
-        #endregion
-
-        #region Methods
-
-        /// <summary>
-        /// Ends the UI selection so a dragged UI element no longer receives the drag.
-        /// </summary>
         public static void ResetSelectedGameObject()
         {
             if (EventSystem.current != null)
@@ -214,7 +172,5 @@ namespace Evrivik.Core.InputSystem
             lastCenter = center;
             lastSpan = span;
         }
-
-        #endregion
     }
 }

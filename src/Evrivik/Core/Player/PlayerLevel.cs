@@ -4,15 +4,10 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 
 namespace Evrivik.Core.Player
 {
-    /// <summary>
-    /// The player's level, raised by XP along the thresholds of the PlayerLevel table.
-    /// </summary>
     public abstract class PlayerLevel
     {
-        /// <summary>Raised with the new level.</summary>
         public static event Action<int> OnLevelUp;
 
-        /// <summary>Raised with the XP earned in the current level.</summary>
         public static event Action<int> OnXPChanged;
 
         protected PlayerLevelSaveData currentLevelSaveData = new PlayerLevelSaveData();
@@ -24,7 +19,6 @@ namespace Evrivik.Core.Player
             get { return currentLevelSaveData; }
         }
 
-        /// <summary>The table row of the current level.</summary>
         public PlayerLevelData LevelData
         {
             get { return GetLevelData(currentLevelSaveData.currentLevel) ?? levels[levels.Count - 1]; }
@@ -35,10 +29,6 @@ namespace Evrivik.Core.Player
             levels = levelData;
         }
 
-        /// <summary>
-        /// Adds XP and raises the level while the XP reaches the level's threshold and a next level exists.
-        /// The events are raised only with fireXPEvent.
-        /// </summary>
         public virtual void AddXp(int amount, bool fireXPEvent = true)
         {
             currentLevelSaveData.currentXP += amount;

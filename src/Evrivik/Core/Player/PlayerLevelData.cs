@@ -1,8 +1,5 @@
 namespace Evrivik.Core.Player
 {
-    /// <summary>
-    /// A row of the PlayerLevel table: the XP needed to leave the level and the XP earned before reaching it.
-    /// </summary>
     public class PlayerLevelData
     {
         public int playerLevel;

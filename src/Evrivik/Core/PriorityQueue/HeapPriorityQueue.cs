@@ -4,30 +4,16 @@ using System.Collections.Generic;
 
 namespace Evrivik.Core.PriorityQueue
 {
-    /// <summary>
-    /// A fixed-capacity binary min-heap of <see cref="PriorityQueueNode"/>s (after BlueRaja's High-Speed Priority Queue).
-    /// Equal priorities leave in insertion order; Contains is O(1) through the node's QueueIndex.
-    /// </summary>
     public sealed class HeapPriorityQueue<T> : IPriorityQueue<T> where T : PriorityQueueNode
     {
-        #region Fields
-
         private T[] nodes;
         private int numNodes;
         private long numNodesEverEnqueued;
-
-        #endregion
-
-        #region Constructor
 
         public HeapPriorityQueue(int maxNodes)
         {
             nodes = new T[maxNodes + 1];
         }
-
-        #endregion
-
-        #region Properties
 
         public int Count
         {
@@ -43,10 +29,6 @@ namespace Evrivik.Core.PriorityQueue
         {
             get { return numNodes > 0 ? nodes[1] : null; }
         }
-
-        #endregion
-
-        #region Public Methods
 
         public void Clear()
         {
@@ -125,10 +107,6 @@ namespace Evrivik.Core.PriorityQueue
             return GetEnumerator();
         }
 
-        #endregion
-
-        #region Private Methods
-
         private void OnNodeUpdated(T node)
         {
             int parent = node.QueueIndex / 2;
@@ -188,7 +166,5 @@ namespace Evrivik.Core.PriorityQueue
         {
             return higher.Priority < lower.Priority || (higher.Priority == lower.Priority && higher.InsertionIndex < lower.InsertionIndex);
         }
-
-        #endregion
     }
 }

@@ -4,82 +4,72 @@ using PlayFab;
 
 namespace Evrivik.Core.SaveSystem
 {
-    /// <summary>
-    /// One save file of the game: registers itself with the <see cref="SaveSystem"/> and holds the decoded data.
-    /// </summary>
-    public abstract class BaseSaveComponent
-    {
-        protected Action loadComplete;
+	public abstract class BaseSaveComponent
+	{
+		protected Action loadComplete;
 
-        protected BaseSaveComponent()
-        {
-            SaveSystem.RegisterSaveComponent(this);
-        }
+		protected BaseSaveComponent()
+		{
+			SaveSystem.RegisterSaveComponent(this);
+		}
 
-        #region Properties
+		public abstract string SaveFileName { get; }
 
-        public abstract string SaveFileName { get; }
+		public abstract IComparable SaveType { get; }
 
-        public abstract IComparable SaveType { get; }
+		public abstract LoadType LoadType { get; }
 
-        public abstract LoadType LoadType { get; }
+		protected abstract Type SaveFileType { get; }
 
-        protected abstract Type SaveFileType { get; }
+		public ISerializedData SaveData { get; protected set; }
 
-        public ISerializedData SaveData { get; protected set; }
+		public bool IsLoaded
+		{
+			get { return SaveData != null; }
+		}
 
-        public bool IsLoaded
-        {
-            get { return SaveData != null; }
-        }
+		public abstract bool LoadFromJSON(string jsonString);
 
-        #endregion
+		public virtual void LoadFromService(Action callback)
+		{
+			loadComplete += callback;
+		}
 
-        public abstract bool LoadFromJSON(string jsonString);
+		public virtual void UpdateSaveData()
+		{
+		}
 
-        public virtual void LoadFromService(Action callback)
-        {
-            loadComplete += callback;
-        }
+		public void Dispose()
+		{
+			SaveSystem.UnregisterSaveComponent(this);
+		}
 
-        /// <summary>
-        /// Copies the owner's state into <see cref="SaveData"/> before it is written.
-        /// </summary>
-        public virtual void UpdateSaveData()
-        {
-        }
+		internal void CreateNewSaveData()
+		{
+			SaveData = Activator.CreateInstance(SaveFileType, true) as ISerializedData;
+		}
 
-        public void Dispose()
-        {
-            SaveSystem.UnregisterSaveComponent(this);
-        }
+		protected T ConvertJsonToObject<T>(string jsonString)
+		{
+			if (string.IsNullOrEmpty(jsonString))
+			{
+				return default(T);
+			}
+			return TinyJSON.JSON.Load(jsonString).Make<T>();
+		}
 
-        internal void CreateNewSaveData()
-        {
-            SaveData = Activator.CreateInstance(SaveFileType, true) as ISerializedData;
-        }
+		protected void InvokeLoadComplete()
+		{
+			Action callback = loadComplete;
+			loadComplete = null;
+			callback?.Invoke();
+		}
 
-        protected T ConvertJsonToObject<T>(string jsonString)
-        {
-            if (string.IsNullOrEmpty(jsonString))
-            {
-                return default(T);
-            }
-            return TinyJSON.JSON.Load(jsonString).Make<T>();
-        }
-
-        protected void InvokeLoadComplete()
-        {
-            Action callback = loadComplete;
-            loadComplete = null;
-            callback?.Invoke();
-        }
-
-        protected void OnServiceLoadFailure(PlayFabError error)
-        {
-            DebugTools.LogError(error.GenerateErrorReport());
-            SaveData = null;
-            InvokeLoadComplete();
-        }
-    }
+		protected void OnServiceLoadFailure(PlayFabError error)
+		{
+			DebugTools.LogError(error.GenerateErrorReport());
+			SaveData = null;
+			InvokeLoadComplete();
+		}
+	}
 }

@@ -13,243 +13,214 @@ using UnityEngine;
 
 namespace Evrivik.Core.SaveSystem
 {
-    /// <summary>
-    /// Keeps the registered save components. Loading tries the save service, then the local save folder,
-    /// then the new-game files, each step filling the components still unloaded and dispatching its <see cref="SaveEvent"/>.
-    /// Saving writes a component's JSON to the local save folder and sends it to the save service.
-    /// </summary>
-    public static class SaveSystem
-    {
-        private const string SAVE_FOLDER = "SaveFolder";
+	public static class SaveSystem
+	{
+		private const string SAVE_FOLDER = "SaveFolder";
 
-        public static bool saveReadable;
+		public static bool saveReadable;
 
-        private static readonly Dictionary<IComparable, BaseSaveComponent> saveComponents = new Dictionary<IComparable, BaseSaveComponent>();
-        private static readonly HashSet<string> serviceSaveFileNames = new HashSet<string>();
-        private static ISaveService saveService;
+		private static readonly Dictionary<IComparable, BaseSaveComponent> saveComponents = new Dictionary<IComparable, BaseSaveComponent>();
+		private static readonly HashSet<string> serviceSaveFileNames = new HashSet<string>();
+		private static ISaveService saveService;
 
-        public static string SavePath
-        {
-            get { return Path.Combine(Application.persistentDataPath, SAVE_FOLDER); }
-        }
+		public static string SavePath
+		{
+			get { return Path.Combine(Application.persistentDataPath, SAVE_FOLDER); }
+		}
 
-        #region Registration
+		public static void RegisterService(ISaveService service)
+		{
+			saveService = service;
+			serviceSaveFileNames.Clear();
+			foreach (BaseSaveComponent component in saveComponents.Values)
+			{
+				RegisterWithService(component);
+			}
+		}
 
-        public static void RegisterService(ISaveService service)
-        {
-            saveService = service;
-            serviceSaveFileNames.Clear();
-            foreach (BaseSaveComponent component in saveComponents.Values)
-            {
-                RegisterWithService(component);
-            }
-        }
+		internal static void RegisterSaveComponent(BaseSaveComponent component)
+		{
+			saveComponents[component.SaveType] = component;
+			RegisterWithService(component);
+		}
 
-        internal static void RegisterSaveComponent(BaseSaveComponent component)
-        {
-            saveComponents[component.SaveType] = component;
-            RegisterWithService(component);
-        }
+		internal static void UnregisterSaveComponent(BaseSaveComponent component)
+		{
+			BaseSaveComponent registered;
+			if (saveComponents.TryGetValue(component.SaveType, out registered) && registered == component)
+			{
+				saveComponents.Remove(component.SaveType);
+			}
+		}
 
-        internal static void UnregisterSaveComponent(BaseSaveComponent component)
-        {
-            BaseSaveComponent registered;
-            if (saveComponents.TryGetValue(component.SaveType, out registered) && registered == component)
-            {
-                saveComponents.Remove(component.SaveType);
-            }
-        }
+		private static void RegisterWithService(BaseSaveComponent component)
+		{
+			if (saveService != null && component.LoadType == LoadType.JSON && serviceSaveFileNames.Add(component.SaveFileName))
+			{
+				saveService.RegisterSaveComponent(component);
+			}
+		}
 
-        private static void RegisterWithService(BaseSaveComponent component)
-        {
-            if (saveService != null && component.LoadType == LoadType.JSON && serviceSaveFileNames.Add(component.SaveFileName))
-            {
-                saveService.RegisterSaveComponent(component);
-            }
-        }
+		public static void TryLoadFromService()
+		{
+			if (saveService == null)
+			{
+				DoNotTryLoadFromService();
+				return;
+			}
+			saveService.GetUserDataComplete = OnGetUserDataComplete;
+			saveService.GetUserData();
+		}
 
-        #endregion
+		public static void DoNotTryLoadFromService()
+		{
+			EventRelay.Dispatch(SaveEvent.ServiceLoadComplete, false);
+		}
 
-        #region Loading
+		public static void TryLoadLocal()
+		{
+			CompleteLoad(SaveEvent.LocalLoadComplete, LoadMissing(component => FileUtils.LoadStringFromFile(SavePath, component.SaveFileName, false)));
+		}
 
-        public static void TryLoadFromService()
-        {
-            if (saveService == null)
-            {
-                DoNotTryLoadFromService();
-                return;
-            }
-            saveService.GetUserDataComplete = OnGetUserDataComplete;
-            saveService.GetUserData();
-        }
+		public static void LoadNewGames()
+		{
+			CompleteLoad(SaveEvent.NewGamesLoadComplete, LoadMissing(ReadNewGame));
+		}
 
-        public static void DoNotTryLoadFromService()
-        {
-            EventRelay.Dispatch(SaveEvent.ServiceLoadComplete, false);
-        }
+		private static void OnGetUserDataComplete(bool success)
+		{
+			saveService.GetUserDataComplete = null;
+			CompleteLoad(SaveEvent.ServiceLoadComplete, success && LoadMissing(component =>
+			{
+				string json;
+				saveService.SaveDataMap.TryGetValue(component.SaveFileName, out json);
+				return json;
+			}));
+		}
 
-        public static void TryLoadLocal()
-        {
-            CompleteLoad(SaveEvent.LocalLoadComplete, LoadMissing(component => FileUtils.LoadStringFromFile(SavePath, component.SaveFileName, false)));
-        }
+		private static bool LoadMissing(Func<BaseSaveComponent, string> getJson)
+		{
+			bool allLoaded = true;
+			foreach (BaseSaveComponent component in saveComponents.Values.ToList())
+			{
+				if (component.LoadType != LoadType.JSON || component.IsLoaded)
+				{
+					continue;
+				}
 
-        public static void LoadNewGames()
-        {
-            CompleteLoad(SaveEvent.NewGamesLoadComplete, LoadMissing(ReadNewGame));
-        }
+				string json = getJson(component);
+				if (!string.IsNullOrEmpty(json))
+				{
+					try
+					{
+						component.LoadFromJSON(json);
+					}
+					catch (Exception e)
+					{
+						DebugTools.LogError("Could not load save {0}: {1}", component.SaveFileName, e.Message);
+					}
+				}
+				allLoaded &= component.IsLoaded;
+			}
+			return allLoaded;
+		}
 
-        private static void OnGetUserDataComplete(bool success)
-        {
-            saveService.GetUserDataComplete = null;
-            CompleteLoad(SaveEvent.ServiceLoadComplete, success && LoadMissing(component =>
-            {
-                string json;
-                saveService.SaveDataMap.TryGetValue(component.SaveFileName, out json);
-                return json;
-            }));
-        }
+		private static void CompleteLoad(SaveEvent saveEvent, bool jsonLoaded)
+		{
+			List<BaseSaveComponent> pending = saveComponents.Values.Where(c => c.LoadType == LoadType.Service && !c.IsLoaded).ToList();
+			if (!jsonLoaded || pending.Count == 0)
+			{
+				EventRelay.Dispatch(saveEvent, jsonLoaded);
+				return;
+			}
 
-        /// <summary>
-        /// Loads every JSON component not loaded yet from the text given for it; true when all of them are loaded.
-        /// </summary>
-        private static bool LoadMissing(Func<BaseSaveComponent, string> getJson)
-        {
-            bool allLoaded = true;
-            foreach (BaseSaveComponent component in saveComponents.Values.ToList())
-            {
-                if (component.LoadType != LoadType.JSON || component.IsLoaded)
-                {
-                    continue;
-                }
+			int remaining = pending.Count;
+			foreach (BaseSaveComponent component in pending)
+			{
+				component.LoadFromService(() =>
+				{
+					if (--remaining == 0)
+					{
+						EventRelay.Dispatch(saveEvent, saveComponents.Values.All(c => c.IsLoaded));
+					}
+				});
+			}
+		}
 
-                string json = getJson(component);
-                if (!string.IsNullOrEmpty(json))
-                {
-                    try
-                    {
-                        component.LoadFromJSON(json);
-                    }
-                    catch (Exception e)
-                    {
-                        DebugTools.LogError("Could not load save {0}: {1}", component.SaveFileName, e.Message);
-                    }
-                }
-                allLoaded &= component.IsLoaded;
-            }
-            return allLoaded;
-        }
+		private static string ReadNewGame(BaseSaveComponent component)
+		{
+			string path = GetNewGamePath(component.SaveType);
+			if (path == null)
+			{
+				component.CreateNewSaveData();
+				return null;
+			}
+			TextAsset asset = Resources.Load<TextAsset>(path);
+			return asset != null ? asset.text : null;
+		}
 
-        /// <summary>
-        /// Once the JSON components are loaded, loads the service components, then dispatches the step's result.
-        /// </summary>
-        private static void CompleteLoad(SaveEvent saveEvent, bool jsonLoaded)
-        {
-            List<BaseSaveComponent> pending = saveComponents.Values.Where(c => c.LoadType == LoadType.Service && !c.IsLoaded).ToList();
-            if (!jsonLoaded || pending.Count == 0)
-            {
-                EventRelay.Dispatch(saveEvent, jsonLoaded);
-                return;
-            }
+		private static string GetNewGamePath(IComparable saveType)
+		{
+			ResourceReference resources = ResourceReference.LoadedData;
+			switch (saveType as SaveType?)
+			{
+				case SaveType.WorldEntities:
+					return resources.NewGameEntities;
+				case SaveType.WorldInfrastructure:
+					return resources.NewGameInfrastructure;
+				case SaveType.Sectors:
+					return resources.NewGameSectors;
+				case SaveType.Missions:
+					return resources.NewGameMissions;
+				default:
+					return null;
+			}
+		}
 
-            int remaining = pending.Count;
-            foreach (BaseSaveComponent component in pending)
-            {
-                component.LoadFromService(() =>
-                {
-                    if (--remaining == 0)
-                    {
-                        EventRelay.Dispatch(saveEvent, saveComponents.Values.All(c => c.IsLoaded));
-                    }
-                });
-            }
-        }
+		public static void Save(IComparable saveType)
+		{
+			BaseSaveComponent component;
+			if (saveComponents.TryGetValue(saveType, out component))
+			{
+				Write(component);
+			}
+		}
 
-        /// <summary>
-        /// The new-game file of a component, or null after giving it empty save data when it has none.
-        /// </summary>
-        private static string ReadNewGame(BaseSaveComponent component)
-        {
-            string path = GetNewGamePath(component.SaveType);
-            if (path == null)
-            {
-                component.CreateNewSaveData();
-                return null;
-            }
-            TextAsset asset = Resources.Load<TextAsset>(path);
-            return asset != null ? asset.text : null;
-        }
+		public static void SaveAll()
+		{
+			foreach (BaseSaveComponent component in saveComponents.Values.ToList())
+			{
+				Write(component);
+			}
+		}
 
-        private static string GetNewGamePath(IComparable saveType)
-        {
-            ResourceReference resources = ResourceReference.LoadedData;
-            switch (saveType as SaveType?)
-            {
-                case SaveType.WorldEntities:
-                    return resources.NewGameEntities;
-                case SaveType.WorldInfrastructure:
-                    return resources.NewGameInfrastructure;
-                case SaveType.Sectors:
-                    return resources.NewGameSectors;
-                case SaveType.Missions:
-                    return resources.NewGameMissions;
-                default:
-                    return null;
-            }
-        }
+		public static void ResetAllSaves()
+		{
+			DirectoryUtils.CreateIfNeeded(SavePath);
+			foreach (BaseSaveComponent component in saveComponents.Values.Where(c => c.LoadType == LoadType.JSON))
+			{
+				File.Delete(Path.Combine(SavePath, component.SaveFileName));
+			}
+			if (saveService != null)
+			{
+				saveService.DeleteAllUserData();
+			}
+		}
 
-        #endregion
+		private static void Write(BaseSaveComponent component)
+		{
+			component.UpdateSaveData();
+			if (component.LoadType != LoadType.JSON || !component.IsLoaded)
+			{
+				return;
+			}
 
-        #region Saving
-
-        public static void Save(IComparable saveType)
-        {
-            BaseSaveComponent component;
-            if (saveComponents.TryGetValue(saveType, out component))
-            {
-                Write(component);
-            }
-        }
-
-        public static void SaveAll()
-        {
-            foreach (BaseSaveComponent component in saveComponents.Values.ToList())
-            {
-                Write(component);
-            }
-        }
-
-        /// <summary>
-        /// Deletes the local save files and the service's copies.
-        /// </summary>
-        public static void ResetAllSaves()
-        {
-            DirectoryUtils.CreateIfNeeded(SavePath);
-            foreach (BaseSaveComponent component in saveComponents.Values.Where(c => c.LoadType == LoadType.JSON))
-            {
-                File.Delete(Path.Combine(SavePath, component.SaveFileName));
-            }
-            if (saveService != null)
-            {
-                saveService.DeleteAllUserData();
-            }
-        }
-
-        private static void Write(BaseSaveComponent component)
-        {
-            component.UpdateSaveData();
-            if (component.LoadType != LoadType.JSON || !component.IsLoaded)
-            {
-                return;
-            }
-
-            string json = JSON.Dump(component.SaveData, saveReadable ? EncodeOptions.PrettyPrint : EncodeOptions.None);
-            FileUtils.SaveByteArrayToStorage(SavePath, component.SaveFileName, Encoding.UTF8.GetBytes(json));
-            if (saveService != null)
-            {
-                saveService.SendUserData(component.SaveFileName, json);
-            }
-        }
-
-        #endregion
-    }
+			string json = JSON.Dump(component.SaveData, saveReadable ? EncodeOptions.PrettyPrint : EncodeOptions.None);
+			FileUtils.SaveByteArrayToStorage(SavePath, component.SaveFileName, Encoding.UTF8.GetBytes(json));
+			if (saveService != null)
+			{
+				saveService.SendUserData(component.SaveFileName, json);
+			}
+		}
+	}
 }

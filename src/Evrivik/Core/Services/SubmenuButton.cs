@@ -5,9 +5,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.Core.Services
 {
-    /// <summary>
-    /// A button that expands into a row of sub-buttons; a sub-button press that the validator accepts is raised with the sub-button's object.
-    /// </summary>
     [RequireComponent(typeof(Button))]
     public class SubmenuButton : MonoBehaviour
     {
@@ -27,9 +24,6 @@ namespace Evrivik.Core.Services
 
         public SubClickEvent OnSubClick => onSubClick;
 
-        /// <summary>
-        /// Asked with the pressed sub-button's object; none accepts every press.
-        /// </summary>
         public IValidator Validator { get; set; }
 
         private void Awake()

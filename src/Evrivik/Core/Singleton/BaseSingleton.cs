@@ -2,18 +2,10 @@ using Evrivik.Core.Utils;
 
 namespace Evrivik.Core.Singleton
 {
-    /// <summary>
-    /// Base of the plain (non-MonoBehaviour) singletons: one instance per type, built on first use.
-    /// </summary>
     public abstract class BaseSingleton<T> : ISingleton where T : BaseSingleton<T>
     {
         private static T instance;
 
-        #region Static access
-
-        /// <summary>
-        /// The instance, built and initialized on first access (singletons that nothing initializes rely on this).
-        /// </summary>
         public static T Instance
         {
             get
@@ -26,9 +18,6 @@ namespace Evrivik.Core.Singleton
             }
         }
 
-        /// <summary>
-        /// Builds the instance unless one already exists.
-        /// </summary>
         public static void Instantiate()
         {
             if (instance == null)
@@ -37,9 +26,6 @@ namespace Evrivik.Core.Singleton
             }
         }
 
-        /// <summary>
-        /// Builds the instance if needed, then initializes it unless it already is.
-        /// </summary>
         public static void InstantiateAndInitialize()
         {
             Instantiate();
@@ -49,9 +35,6 @@ namespace Evrivik.Core.Singleton
             }
         }
 
-        /// <summary>
-        /// Lets the instance clean up, then forgets it.
-        /// </summary>
         public static void DestroyInstance()
         {
             if (instance != null)
@@ -62,13 +45,8 @@ namespace Evrivik.Core.Singleton
             }
         }
 
-        #endregion
-
         public bool IsInitialized { get; private set; }
 
-        /// <summary>
-        /// The runner that calls registered actions every frame.
-        /// </summary>
         protected static UpdateRunner UpdateRunner => UpdateRunner.Instance;
 
         public virtual void Initialize()
@@ -81,9 +59,6 @@ namespace Evrivik.Core.Singleton
             IsInitialized = false;
         }
 
-        /// <summary>
-        /// Destroys an engine object owned by the singleton.
-        /// </summary>
         protected static void Destroy(UnityEngine.Object target)
         {
             UnityEngine.Object.Destroy(target);

@@ -2,39 +2,36 @@ using System;
 
 namespace Evrivik.Core.StateMachine
 {
-    /// <summary>
-    /// A state made of optional enter, exit and execute actions.
-    /// </summary>
-    public class State : IState
-    {
-        private readonly Action onEnter;
-        private readonly Action onExit;
-        private readonly Action onExecute;
+	public class State : IState
+	{
+		private readonly Action onEnter;
+		private readonly Action onExit;
+		private readonly Action onExecute;
 
-        public State()
-        {
-        }
+		public State()
+		{
+		}
 
-        public State(Action onEnter, Action onExit, Action onExecute)
-        {
-            this.onEnter = onEnter;
-            this.onExit = onExit;
-            this.onExecute = onExecute;
-        }
+		public State(Action onEnter, Action onExit, Action onExecute)
+		{
+			this.onEnter = onEnter;
+			this.onExit = onExit;
+			this.onExecute = onExecute;
+		}
 
-        public void Enter()
-        {
-            onEnter?.Invoke();
-        }
+		public void Enter()
+		{
+			onEnter?.Invoke();
+		}
 
-        public void Exit()
-        {
-            onExit?.Invoke();
-        }
+		public void Exit()
+		{
+			onExit?.Invoke();
+		}
 
-        public void Execute()
-        {
-            onExecute?.Invoke();
-        }
-    }
+		public void Execute()
+		{
+			onExecute?.Invoke();
+		}
+	}
 }

@@ -2,35 +2,32 @@ using System;
 
 namespace Evrivik.Core.Time
 {
-    /// <summary>
-    /// The game's clock (from a time source set at boot) and its time scale.
-    /// </summary>
-    public class TimeManager
-    {
-        private readonly Func<DateTime> timeSource;
+	public class TimeManager
+	{
+		private readonly Func<DateTime> timeSource;
 
-        private TimeManager(Func<DateTime> timeSource)
-        {
-            this.timeSource = timeSource;
-        }
+		private TimeManager(Func<DateTime> timeSource)
+		{
+			this.timeSource = timeSource;
+		}
 
-        public static TimeManager Instance { get; private set; }
+		public static TimeManager Instance { get; private set; }
 
-        public DateTime CurrentTime => timeSource();
+		public DateTime CurrentTime => timeSource();
 
-        public static void Initialize(Func<DateTime> timeSource)
-        {
-            Instance = new TimeManager(timeSource);
-        }
+		public static void Initialize(Func<DateTime> timeSource)
+		{
+			Instance = new TimeManager(timeSource);
+		}
 
-        public float GetTimeScale()
-        {
-            return UnityEngine.Time.timeScale;
-        }
+		public float GetTimeScale()
+		{
+			return UnityEngine.Time.timeScale;
+		}
 
-        public void SetTimeScale(float timeScale)
-        {
-            UnityEngine.Time.timeScale = timeScale;
-        }
-    }
+		public void SetTimeScale(float timeScale)
+		{
+			UnityEngine.Time.timeScale = timeScale;
+		}
+	}
 }

@@ -4,100 +4,93 @@ using Evrivik.Core.Utils;
 
 namespace Evrivik.Core.Time
 {
-    /// <summary>
-    /// A countdown advanced by the engine's frames; it fires after its interval and may repeat.
-    /// </summary>
-    public class Timer : ITimer
-    {
-        private static readonly List<Timer> activeTimers = new List<Timer>();
+	public class Timer : ITimer
+	{
+		private static readonly List<Timer> activeTimers = new List<Timer>();
 
-        private readonly float interval;
-        private readonly Action onComplete;
-        private readonly int repeatCount;
-        private readonly Action onTick;
+		private readonly float interval;
+		private readonly Action onComplete;
+		private readonly int repeatCount;
+		private readonly Action onTick;
 
-        private float elapsed;
-        private int repeatsLeft;
+		private float elapsed;
+		private int repeatsLeft;
 
-        private Timer(float interval, Action onComplete, int repeatCount, Action onTick)
-        {
-            this.interval = interval;
-            this.onComplete = onComplete;
-            this.repeatCount = repeatCount;
-            this.onTick = onTick;
-        }
+		private Timer(float interval, Action onComplete, int repeatCount, Action onTick)
+		{
+			this.interval = interval;
+			this.onComplete = onComplete;
+			this.repeatCount = repeatCount;
+			this.onTick = onTick;
+		}
 
-        public bool IsActive { get; private set; }
+		public bool IsActive { get; private set; }
 
-        /// <summary>
-        /// Starts a timer of <paramref name="seconds"/>. Each time the interval elapses <paramref name="onTick"/> runs;
-        /// the interval repeats <paramref name="repeat"/> more times (forever when negative), then <paramref name="onComplete"/> runs.
-        /// </summary>
-        public static Timer Start(float seconds, Action onComplete, int repeat = 0, Action onTick = null)
-        {
-            var timer = new Timer(seconds, onComplete, repeat, onTick);
-            timer.Restart();
-            return timer;
-        }
+		public static Timer Start(float seconds, Action onComplete, int repeat = 0, Action onTick = null)
+		{
+			var timer = new Timer(seconds, onComplete, repeat, onTick);
+			timer.Restart();
+			return timer;
+		}
 
-        public void Restart()
-        {
-            elapsed = 0f;
-            repeatsLeft = repeatCount;
+		public void Restart()
+		{
+			elapsed = 0f;
+			repeatsLeft = repeatCount;
 
-            if (!IsActive)
-            {
-                IsActive = true;
-                activeTimers.Add(this);
-            }
+			if (!IsActive)
+			{
+				IsActive = true;
+				activeTimers.Add(this);
+			}
 
-            UpdateRunner.Instance.Register(TickActiveTimers);
-        }
+			UpdateRunner.Instance.Register(TickActiveTimers);
+		}
 
-        public void Stop()
-        {
-            IsActive = false;
-            activeTimers.Remove(this);
-        }
+		public void Stop()
+		{
+			IsActive = false;
+			activeTimers.Remove(this);
+		}
 
-        public void Tick(float deltaTime)
-        {
-            elapsed += deltaTime;
+		public void Tick(float deltaTime)
+		{
+			elapsed += deltaTime;
 
-            while (IsActive && elapsed >= interval)
-            {
-                elapsed -= interval;
-                onTick?.Invoke();
+			while (IsActive && elapsed >= interval)
+			{
+				elapsed -= interval;
+				onTick?.Invoke();
 
-                if (repeatsLeft == 0)
-                {
-                    Stop();
-                    onComplete?.Invoke();
-                }
-                else if (repeatsLeft > 0)
-                {
-                    repeatsLeft--;
-                }
+				if (repeatsLeft == 0)
+				{
+					Stop();
+					onComplete?.Invoke();
+				}
+				else if (repeatsLeft > 0)
+				{
+					repeatsLeft--;
+				}
 
-                if (interval <= 0f)
-                {
-                    elapsed = 0f;
-                    break;
-                }
-            }
-        }
+				if (interval <= 0f)
+				{
+					elapsed = 0f;
+					break;
+				}
+			}
+		}
 
-        private static void TickActiveTimers()
-        {
-            float deltaTime = UnityEngine.Time.deltaTime;
+		private static void TickActiveTimers()
+		{
+			float deltaTime = UnityEngine.Time.deltaTime;
 
-            foreach (Timer timer in activeTimers.ToArray())
-            {
-                if (timer.IsActive)
-                {
-                    timer.Tick(deltaTime);
-                }
-            }
-        }
-    }
+			foreach (Timer timer in activeTimers.ToArray())
+			{
+				if (timer.IsActive)
+				{
+					timer.Tick(deltaTime);
+				}
+			}
+		}
+	}
 }

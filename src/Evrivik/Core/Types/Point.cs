@@ -1,8 +1,5 @@
 namespace Evrivik.Core.Types
 {
-    /// <summary>
-    /// A position on the city grid.
-    /// </summary>
     public struct Point
     {
         public int x;

@@ -4,9 +4,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.Core.UI
 {
-    /// <summary>
-    /// A button with two states: each press flips the state and calls the callback of the state entered.
-    /// </summary>
     [RequireComponent(typeof(Button))]
     public class ToggleButton : MonoBehaviour
     {
@@ -16,9 +13,6 @@ namespace Evrivik.Core.UI
         [SerializeField]
         private GameObject secondaryVisual;
 
-        /// <summary>
-        /// False in the primary state, true in the secondary state.
-        /// </summary>
         public bool isToggled;
 
         public Action primaryStateEnteredCallBack;

@@ -4,53 +4,47 @@ using UnityEngine;
 
 namespace Evrivik.Core.Utils
 {
-    /// <summary>
-    /// Runs coroutines for code that is not a MonoBehaviour, on a hidden persistent behaviour.
-    /// </summary>
-    public class CoroutineRunner : MonoBehaviour
-    {
-        private static CoroutineRunner instance;
+	public class CoroutineRunner : MonoBehaviour
+	{
+		private static CoroutineRunner instance;
 
-        private static CoroutineRunner Instance
-        {
-            get
-            {
-                if (instance == null)
-                {
-                    var go = new GameObject("CoroutineRunner") { hideFlags = HideFlags.HideAndDontSave };
-                    DontDestroyOnLoad(go);
-                    instance = go.AddComponent<CoroutineRunner>();
-                }
+		private static CoroutineRunner Instance
+		{
+			get
+			{
+				if (instance == null)
+				{
+					var go = new GameObject("CoroutineRunner") { hideFlags = HideFlags.HideAndDontSave };
+					DontDestroyOnLoad(go);
+					instance = go.AddComponent<CoroutineRunner>();
+				}
 
-                return instance;
-            }
-        }
+				return instance;
+			}
+		}
 
-        public static Coroutine RunCoroutine(IEnumerator routine)
-        {
-            return Instance.StartCoroutine(routine);
-        }
+		public static Coroutine RunCoroutine(IEnumerator routine)
+		{
+			return Instance.StartCoroutine(routine);
+		}
 
-        public static void StopCoroutine(IEnumerator routine)
-        {
-            if (routine != null)
-            {
-                ((MonoBehaviour)Instance).StopCoroutine(routine);
-            }
-        }
+		public static void StopCoroutine(IEnumerator routine)
+		{
+			if (routine != null)
+			{
+				((MonoBehaviour)Instance).StopCoroutine(routine);
+			}
+		}
 
-        /// <summary>
-        /// Invokes the action after the given number of seconds.
-        /// </summary>
-        public static Coroutine DelayedInvokation(Action action, float delay)
-        {
-            return RunCoroutine(InvokeAfter(action, delay));
-        }
+		public static Coroutine DelayedInvokation(Action action, float delay)
+		{
+			return RunCoroutine(InvokeAfter(action, delay));
+		}
 
-        private static IEnumerator InvokeAfter(Action action, float delay)
-        {
-            yield return new WaitForSeconds(delay);
-            action();
-        }
-    }
+		private static IEnumerator InvokeAfter(Action action, float delay)
+		{
+			yield return new WaitForSeconds(delay);
+			action();
+		}
+	}
 }

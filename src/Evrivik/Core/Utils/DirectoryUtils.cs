@@ -2,11 +2,11 @@ using System.IO;
 
 namespace Evrivik.Core.Utils
 {
-    public static class DirectoryUtils
-    {
-        public static void CreateIfNeeded(string path)
-        {
-            Directory.CreateDirectory(path);
-        }
-    }
+	public static class DirectoryUtils
+	{
+		public static void CreateIfNeeded(string path)
+		{
+			Directory.CreateDirectory(path);
+		}
+	}
 }

@@ -3,55 +3,49 @@ using UnityEngine.Events;
 
 namespace Evrivik.Core.Utils
 {
-    /// <summary>
-    /// Counts a displayed number toward its target over a set duration, one step per frame, raising each shown value.
-    /// </summary>
-    public class NumeralTweener : MonoBehaviour
-    {
-        public class ValueChangedEvent : UnityEvent<long>
-        {
-        }
+	public class NumeralTweener : MonoBehaviour
+	{
+		public class ValueChangedEvent : UnityEvent<long>
+		{
+		}
 
-        private readonly ValueChangedEvent onValueChanged = new ValueChangedEvent();
+		private readonly ValueChangedEvent onValueChanged = new ValueChangedEvent();
 
-        private long currentValue;
-        private long startValue;
-        private long targetValue;
-        private float duration;
-        private float elapsed;
+		private long currentValue;
+		private long startValue;
+		private long targetValue;
+		private float duration;
+		private float elapsed;
 
-        public ValueChangedEvent OnValueChanged => onValueChanged;
+		public ValueChangedEvent OnValueChanged => onValueChanged;
 
-        /// <summary>
-        /// Starts a count from the value shown now toward <paramref name="value"/>.
-        /// </summary>
-        public long TargetValue
-        {
-            set
-            {
-                startValue = currentValue;
-                targetValue = value;
-                elapsed = 0f;
-            }
-        }
+		public long TargetValue
+		{
+			set
+			{
+				startValue = currentValue;
+				targetValue = value;
+				elapsed = 0f;
+			}
+		}
 
-        public void Initialize(long value, float duration)
-        {
-            currentValue = startValue = targetValue = value;
-            this.duration = duration;
-        }
+		public void Initialize(long value, float duration)
+		{
+			currentValue = startValue = targetValue = value;
+			this.duration = duration;
+		}
 
-        private void Update()
-        {
-            if (currentValue == targetValue)
-            {
-                return;
-            }
+		private void Update()
+		{
+			if (currentValue == targetValue)
+			{
+				return;
+			}
 
-            elapsed += UnityEngine.Time.deltaTime;
-            float progress = duration > 0f ? Mathf.Clamp01(elapsed / duration) : 1f;
-            currentValue = startValue + (long)System.Math.Round((targetValue - startValue) * (double)progress);
-            onValueChanged.Invoke(currentValue);
-        }
-    }
+			elapsed += UnityEngine.Time.deltaTime;
+			float progress = duration > 0f ? Mathf.Clamp01(elapsed / duration) : 1f;
+			currentValue = startValue + (long)System.Math.Round((targetValue - startValue) * (double)progress);
+			onValueChanged.Invoke(currentValue);
+		}
+	}
 }

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 namespace Evrivik.Core.Wallet
 {
-    /// <summary>
-    /// Balances by wallet type.
-    /// </summary>
     public abstract class BaseWallet
     {
         private readonly Dictionary<IComparable, long> balances = new Dictionary<IComparable, long>();
@@ -27,9 +24,6 @@ namespace Evrivik.Core.Wallet
             return GetBalance(walletType) >= amount;
         }
 
-        /// <summary>
-        /// Adds the amount (negative to spend) to the balance, then saves.
-        /// </summary>
         public void UpdateWallet(IComparable walletType, long amount)
         {
             SetBalance(walletType, GetBalance(walletType) + amount);

@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Evrivik.Core.WindowedTouchBlocker
 {
-    /// <summary>
-    /// While shown, blocks every world touch that starts outside the open touch windows (screen rectangles).
-    /// </summary>
     public static class WindowedInputBlocker
     {
         private static readonly Dictionary<Guid, Rect> windows = new Dictionary<Guid, Rect>();
@@ -23,9 +20,6 @@ namespace Evrivik.Core.WindowedTouchBlocker
             isShown = false;
         }
 
-        /// <summary>
-        /// Opens a window over a UI element.
-        /// </summary>
         public static Guid AddTouchWindow(RectTransform rectTransform, Vector3 offset, float xMargin, float yMargin)
         {
             Rect rect = rectTransform.rect;
@@ -36,9 +30,6 @@ namespace Evrivik.Core.WindowedTouchBlocker
             return AddWindow(min, max, offset, xMargin, yMargin);
         }
 
-        /// <summary>
-        /// Opens a window over the screen area covered by world bounds seen by a camera.
-        /// </summary>
         public static Guid AddTouchWindow(Bounds bounds, Camera camera, Vector3 offset, float xMargin, float yMargin)
         {
             Vector2 min = new Vector2(float.MaxValue, float.MaxValue);
@@ -61,9 +52,6 @@ namespace Evrivik.Core.WindowedTouchBlocker
             windows.Remove(windowId);
         }
 
-        /// <summary>
-        /// Whether a touch starting at this screen point is blocked.
-        /// </summary>
         internal static bool Blocks(Vector2 screenPosition)
         {
             return isShown && !windows.Values.Any(window => window.Contains(screenPosition));

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Stats
 {
-    /// <summary>
-    /// Performance figures shown and exported by the design tools.
-    /// </summary>
     [Serializable]
     public class DebugCityStatsData
     {
@@ -20,9 +17,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Stats
         public int CameraVerts { get; private set; }
         public int DrawCalls { get; private set; }
 
-        /// <summary>
-        /// Counts the triangles and vertices of every mesh in the world, and of those the camera sees, one draw call per visible mesh.
-        /// </summary>
         public void CalculateRenderingStats()
         {
             WorldTris = WorldVerts = CameraTris = CameraVerts = DrawCalls = 0;

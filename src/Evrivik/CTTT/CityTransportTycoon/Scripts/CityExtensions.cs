@@ -6,9 +6,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts
 {
-    /// <summary>
-    /// Extension forms of the <see cref="CityUtils"/> grid conversions and entity creation.
-    /// </summary>
     public static class CityExtensions
     {
         public static Point WorldToGrid(this Vector3 position, int width = 1, int length = 1, bool isRounded = false)

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Evrivik.Core.Social.Playfab
 {
-    /// <summary>
-    /// The application's version, read from the "ScriptableObjects/BuildInfo" asset.
-    /// </summary>
     public class BuildInfo : ScriptableObject
     {
         private static BuildInfo loadedData;
@@ -26,9 +23,6 @@ namespace Evrivik.Core.Social.Playfab
             }
         }
 
-        /// <summary>
-        /// The version as "major.minor.build".
-        /// </summary>
         public string DotSeparatedFullVersion => $"{major}.{minor}.{build}";
     }
 }

@@ -6,9 +6,6 @@ using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Bubbles
 {
-    /// <summary>
-    /// The bubble over a depot with coins to collect; pressing it calls <see cref="onClick"/>.
-    /// </summary>
     public class CoinGenPanel : MonoBehaviour, IPoolable
     {
         [Header("Asset References")]
@@ -33,9 +30,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Bubbles
             this.transform.position = pos + positionningOffset;
         }
 
-        /// <summary>
-        /// Shows the bubble while the depot's coins are available or its storage is full, the full icon first.
-        /// </summary>
         public void UpdateVisibilityFlags(DepotNotification flags)
         {
             bool full = flags.Contains(DepotNotification.StorageFull);

@@ -1,8 +1,5 @@
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
 {
-    /// <summary>
-    /// The PlayFab virtual currency codes.
-    /// </summary>
     public enum CurrencyType
     {
         CO,

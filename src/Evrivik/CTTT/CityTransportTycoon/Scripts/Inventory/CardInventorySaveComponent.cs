@@ -9,9 +9,6 @@ using PlayFab.ClientModels;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory
 {
-    /// <summary>
-    /// The player's cards, kept in the PlayFab inventory: one stack per card uid, added by purchase and removed by consumption.
-    /// </summary>
     public class CardInventorySaveComponent : BaseSaveComponent
     {
         private const string SAVE_FILE_NAME = "CardInventory";
@@ -42,9 +39,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory
             PlayfabManager.Instance.GetUserInventory(OnGetInventorySuccess, OnServiceLoadFailure);
         }
 
-        /// <summary>
-        /// Adds one card to the PlayFab inventory per card uid in the list.
-        /// </summary>
         public void AddCards(List<string> cardIds)
         {
             foreach (string cardId in cardIds)

@@ -2,17 +2,10 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Utils
 {
-    /// <summary>
-    /// Drawing for the debug visualisers, called from their OnDrawGizmos once the system is created.
-    /// Lines and spheres are gizmos; label text needs the editor's scene view, so the player build draws no labels.
-    /// </summary>
     public class DebugSystem : MonoBehaviour
     {
         private static DebugSystem instance;
 
-        /// <summary>
-        /// Creates the hidden, persistent debug system object; drawing is off until then.
-        /// </summary>
         public static void InstantiateAndCreate()
         {
             if (instance == null)

@@ -2,14 +2,8 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Utils
 {
-    /// <summary>
-    /// Small game-wide conversions.
-    /// </summary>
     public static class GameUtils
     {
-        /// <summary>
-        /// The rotation around the up axis, in degrees, that a <see cref="RotationAngle"/> stands for.
-        /// </summary>
         public static float GetEulerAngle(RotationAngle angle)
         {
             switch (angle)

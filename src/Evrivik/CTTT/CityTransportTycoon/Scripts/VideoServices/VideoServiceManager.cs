@@ -7,9 +7,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.VideoServices
 {
-    /// <summary>
-    /// Rewarded video ads: plays one when the HUD asks and the ad network has one ready, and keeps the time of the last reward.
-    /// </summary>
     public class VideoServiceManager : BaseSingleton<VideoServiceManager>, IEventObserver
     {
         private TransactionMetaDataSaveComponent transactionMetaDataSaveComponent;

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
-    /// <summary>
-    /// A sub-panel of a view that refreshes its content when shown.
-    /// </summary>
     public abstract class BasePanel : MonoBehaviour
     {
         public abstract void UpdateContent();

@@ -3,9 +3,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
-    /// <summary>
-    /// A small bubble showing a description.
-    /// </summary>
     public class BaseTooltip : MonoBehaviour
     {
         [SerializeField]

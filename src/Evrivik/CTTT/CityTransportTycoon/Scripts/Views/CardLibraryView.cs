@@ -12,9 +12,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
-    /// <summary>
-    /// The card collection (or, with vehiclesOnly, the vehicle list); a card opens its details.
-    /// </summary>
     public class CardLibraryView : BaseView
     {
         [SerializeField]

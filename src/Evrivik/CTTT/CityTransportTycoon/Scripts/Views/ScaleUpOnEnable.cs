@@ -4,10 +4,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
-    /// <summary>
-    /// Pops its object in when enabled: from nothing up to <see cref="InitialScale"/> after <see cref="Delay"/> seconds.
-    /// Both may be set in the frame the object is enabled.
-    /// </summary>
     public class ScaleUpOnEnable : MonoBehaviour
     {
         [SerializeField]

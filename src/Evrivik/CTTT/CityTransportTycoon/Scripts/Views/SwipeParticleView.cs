@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
-    /// <summary>
-    /// Overlay whose particles follow the finger while it touches the screen.
-    /// </summary>
     public class SwipeParticleView : BaseView
     {
         [SerializeField]

@@ -9,9 +9,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
-    /// <summary>
-    /// HUD of the transport lines overview: shows the lines of every depot until closed.
-    /// </summary>
     public class TransportLinesHUDView : BaseView
     {
         [SerializeField]

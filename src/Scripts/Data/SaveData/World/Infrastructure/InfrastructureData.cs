@@ -2,9 +2,6 @@ using TinyJSON;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Infrastructure
 {
-    /// <summary>
-    /// The saved infrastructure of every city tile, kept packed (one number per tile, -1 for none) while encoded.
-    /// </summary>
     public class InfrastructureData
     {
         [Include] private int size;

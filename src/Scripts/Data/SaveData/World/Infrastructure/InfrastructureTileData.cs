@@ -5,10 +5,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Infrastructure
 {
-    /// <summary>
-    /// The infrastructure of one tile: what leaves it in each direction, its connection shape and its ground.
-    /// Edits stay pending until <see cref="ConfirmChanges"/>; <see cref="RevertChanges"/> goes back to the last confirmed state.
-    /// </summary>
     public class InfrastructureTileData
     {
         private static readonly DirectionType[] Directions = { DirectionType.West, DirectionType.North, DirectionType.East, DirectionType.South };
@@ -58,17 +54,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.World.Infrastru
             GroundType = confirmedGroundType;
         }
 
-        /// <summary>
-        /// A tile of a locked area: regenerated from the world map once its area unlocks.
-        /// </summary>
         public bool IsInvalid()
         {
             return InfrastructureConnections.Values.All(type => type == InfrastructureType.Invalid);
         }
 
-        /// <summary>
-        /// The confirmed state in one number: the W, N, E, S infrastructure bytes, then the connection type and the ground.
-        /// </summary>
         public long Pack()
         {
             int pattern = InfrastructureUtil.ConstructInfrastructurePattern(

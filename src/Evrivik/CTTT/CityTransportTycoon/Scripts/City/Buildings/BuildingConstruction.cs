@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 {
-    /// <summary>
-    /// A building site occupying the footprint of the building it becomes.
-    /// </summary>
     public class BuildingConstruction : MonoBehaviour
     {
         public EntityData BuildingData { get; }

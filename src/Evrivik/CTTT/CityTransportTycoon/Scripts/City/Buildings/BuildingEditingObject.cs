@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 {
-    /// <summary>
-    /// The footprint that follows a building being placed or moved, and tells whether the building may be put down there.
-    /// </summary>
     public class BuildingEditingObject
     {
         private CityEntity entity;
@@ -39,9 +36,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
             footprintPosition = snapToGrid ? FootprintGridPos.GridToWorld(footprintWidth, footprintLength) : position;
         }
 
-        /// <summary>
-        /// Tints the building with its own colour where it may be placed, with the delete colour where not.
-        /// </summary>
         public void UpdateFootprint()
         {
             if (entity != null)
@@ -50,9 +44,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
             }
         }
 
-        /// <summary>
-        /// Every tile under the footprint is buildable ground, free of infrastructure, of other entities and of building sites.
-        /// </summary>
         public bool IsValidPlacement()
         {
             if (entity == null)

@@ -15,10 +15,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 {
-    /// <summary>
-    /// A placed thing of the city (RCIT building, depot, park or landmark): its footprint on the tile grid
-    /// (Width along x, Length along y from GridPos, swapped by a quarter turn), its rotation and its tint.
-    /// </summary>
     public abstract class CityEntity : MonoBehaviour
     {
         private const string TINT_COLOR = "_TintColor";
@@ -30,8 +26,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
         protected List<Renderer> renderers = new List<Renderer>();
         protected MaterialPropertyBlock matPropertyBlock;
         protected Transform visualRoot;
-
-        #region Properties
 
         public EntityData StaticData => staticData;
 
@@ -53,9 +47,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 
         public Vector3 CenterWorldPos => CityUtils.GridToWorld(GridPos, Width, Length);
 
-        /// <summary>
-        /// The tiles under the entity.
-        /// </summary>
         public ReadOnlyCollection<CityTile> CityTiles
         {
             get
@@ -78,10 +69,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 
         private bool IsQuarterTurned => Rotation == RotationAngle.Rotated_90 || Rotation == RotationAngle.Rotated_270;
 
-        #endregion
-
-        #region Unity Life Cycle
-
         protected virtual void Awake()
         {
             matPropertyBlock = new MaterialPropertyBlock();
@@ -91,10 +78,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
         {
             transform.DOKill();
         }
-
-        #endregion
-
-        #region Setup
 
         public virtual void SetSaveData(EntitySaveData saveData)
         {
@@ -109,9 +92,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
             InitCollider();
         }
 
-        /// <summary>
-        /// Finds the entity's collider, or gives it a box over its footprint.
-        /// </summary>
         protected virtual void InitCollider()
         {
             entityCollider = GetComponentInChildren<Collider>();
@@ -124,9 +104,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
             }
         }
 
-        /// <summary>
-        /// Turns the entity into the next level of its card.
-        /// </summary>
         public virtual void UpgradeEntity()
         {
             CardData nextLevel = GameDatabase.Instance.GetCardOfNextLevel(staticData.CardData);
@@ -137,10 +114,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
             saveData.entityID = nextLevel.EntityData.uid;
             staticData = nextLevel.EntityData;
         }
-
-        #endregion
-
-        #region Placement
 
         public virtual void SetCityTileCollectionPosition(Point gridPosition, bool tweenToNewPosition = false)
         {
@@ -157,9 +130,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
             }
         }
 
-        /// <summary>
-        /// Turns the entity a quarter clockwise.
-        /// </summary>
         public void Rotate()
         {
             RotateTo((RotationAngle)(((int)Rotation + 1) % 4));
@@ -179,9 +149,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
             }
         }
 
-        /// <summary>
-        /// The tiles along the sides of the footprint, corners excluded.
-        /// </summary>
         public List<CityTile> GetNeighbours()
         {
             return City.Instance.TileCollection.GetTileNeighbours(GridPos, new Point(Width, Length), false);
@@ -191,10 +158,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
         {
             return GetNeighbours().Exists(tile => tile != null && tile.HasInfrastructureType(compositeType));
         }
-
-        #endregion
-
-        #region Tint
 
         public abstract Color GetSelectionColor();
 
@@ -245,7 +208,5 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
                 entityRenderer.SetPropertyBlock(block);
             }
         }
-
-        #endregion
     }
 }

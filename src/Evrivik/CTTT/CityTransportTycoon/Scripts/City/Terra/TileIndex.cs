@@ -5,18 +5,12 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra
 {
-    /// <summary>
-    /// The position of a tile in the city grid; x grows to the east, y to the north.
-    /// </summary>
     [Serializable]
     public struct TileIndex : IEquatable<TileIndex>
     {
         public int x;
         public int y;
 
-        /// <summary>
-        /// The direction to go from one tile to a tile in the same row or column; None otherwise.
-        /// </summary>
         public static DirectionType FindDirection(TileIndex start, TileIndex end)
         {
             if (start.y == end.y && start.x != end.x)

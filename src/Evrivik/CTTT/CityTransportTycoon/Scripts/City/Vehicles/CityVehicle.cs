@@ -5,9 +5,6 @@ using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Vehicles
 {
-    /// <summary>
-    /// A vehicle driving the city's paths, moved each frame by its movement controller; pooled or instantiated alone.
-    /// </summary>
     public class CityVehicle : MonoBehaviour, IPoolable
     {
         private AbstractPool owner;
@@ -55,9 +52,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Vehicles
             gameObject.SetActive(false);
         }
 
-        /// <summary>
-        /// Gives the vehicle back to its pool, or destroys it when it has none.
-        /// </summary>
         public void Recycle()
         {
             if (owner != null)
@@ -69,8 +63,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Vehicles
                 Destroy(gameObject);
             }
         }
-
-        #region IPoolable
 
         public void Init(AbstractPool owner)
         {
@@ -90,7 +82,5 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Vehicles
         {
             Destroy(gameObject);
         }
-
-        #endregion
     }
 }

@@ -3,9 +3,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
 {
-    /// <summary>
-    /// Moves a highlight over whichever of its buttons was pressed last.
-    /// </summary>
     public class ButtonHighlight : MonoBehaviour
     {
         [SerializeField]

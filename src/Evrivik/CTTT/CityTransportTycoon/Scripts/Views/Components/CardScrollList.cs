@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
 {
-    /// <summary>
-    /// A list of cards shown as pooled <see cref="CardButton"/>s under this object, relaying their clicks and drags.
-    /// </summary>
     public class CardScrollList : MonoBehaviour
     {
         public event CardButton.CardTouchedEventHandler onAnyCardClicked;
@@ -33,9 +30,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
             Hide();
         }
 
-        /// <summary>
-        /// Shows one card button per added card, in the order they were added.
-        /// </summary>
         public void RefreshDisplay()
         {
             Hide();
@@ -50,9 +44,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
             }
         }
 
-        /// <summary>
-        /// Gives the shown card buttons back to their pool.
-        /// </summary>
         public void Hide()
         {
             foreach (CardButton button in buttons)

@@ -6,9 +6,6 @@ using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
 {
-    /// <summary>
-    /// A list of depot card sets: per listed depot card, a pooled <see cref="DepotCardSetContainer"/> with its vehicle cards, relaying their clicks and drags.
-    /// </summary>
     public class CardSetScrollList : MonoBehaviour
     {
         private const int INITIAL_POOL_SIZE = 2;
@@ -42,9 +39,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
             RecycleContainers();
         }
 
-        /// <summary>
-        /// Shows one container per listed depot card of the added sets.
-        /// </summary>
         public void RefreshDisplay()
         {
             RecycleContainers();

@@ -4,9 +4,6 @@ using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
 {
-    /// <summary>
-    /// The picture of a card unlocked by a level-up, pooled by the level-up view.
-    /// </summary>
     [RequireComponent(typeof(Image))]
     public class CardUnlockedImage : MonoBehaviour, IPoolable
     {

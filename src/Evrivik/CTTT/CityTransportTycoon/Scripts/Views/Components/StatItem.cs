@@ -6,9 +6,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
 {
-    /// <summary>
-    /// One row of a card's stats: its name, its value and what the next level adds.
-    /// </summary>
     public class StatItem : MonoBehaviour
     {
         [SerializeField]
@@ -31,9 +28,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
             Initialize(resource.ToLocString(), value, nextValue);
         }
 
-        /// <summary>
-        /// Counts the shown value up to the next level's value.
-        /// </summary>
         public Tween DoUpgradeTween(float duration)
         {
             float shown = value;

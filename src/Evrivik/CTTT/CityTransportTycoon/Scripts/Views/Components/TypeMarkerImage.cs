@@ -4,9 +4,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Components
 {
-    /// <summary>
-    /// The small icon on a card telling what kind of thing it places.
-    /// </summary>
     [RequireComponent(typeof(Image))]
     public class TypeMarkerImage : MonoBehaviour
     {

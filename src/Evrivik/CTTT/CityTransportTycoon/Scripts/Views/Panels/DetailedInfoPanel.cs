@@ -4,9 +4,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Panels
 {
-    /// <summary>
-    /// The info panel's detail sheet about the selected entity: its name and card level.
-    /// </summary>
     public class DetailedInfoPanel : BasePanel
     {
         [SerializeField]
@@ -15,9 +12,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Panels
         [SerializeField]
         private Text levelText;
 
-        /// <summary>
-        /// Refreshes the content if the panel is open, for a new selection.
-        /// </summary>
         public void ResetContent()
         {
             if (gameObject.activeSelf)

@@ -5,9 +5,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
 {
-    /// <summary>
-    /// The HUD notice of a completed mission; pressing it calls <see cref="OnMissionCompleteWidgetPressed"/>.
-    /// </summary>
     [RequireComponent(typeof(Button))]
     public class MissionCompleteWidget : MonoBehaviour
     {

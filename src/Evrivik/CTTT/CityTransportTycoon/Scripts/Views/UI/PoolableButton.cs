@@ -4,9 +4,6 @@ using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
 {
-    /// <summary>
-    /// A pooled tab toggle with a label, handed out by a <see cref="CategoryList"/>.
-    /// </summary>
     public class PoolableButton : MonoBehaviour, IPoolable
     {
         [SerializeField]

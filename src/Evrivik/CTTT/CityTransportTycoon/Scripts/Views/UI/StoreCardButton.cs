@@ -6,9 +6,6 @@ using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
 {
-    /// <summary>
-    /// A store article; pressing it buys the article through the <see cref="Store"/>.
-    /// </summary>
     [RequireComponent(typeof(Button))]
     public class StoreCardButton : MonoBehaviour, IPoolable
     {

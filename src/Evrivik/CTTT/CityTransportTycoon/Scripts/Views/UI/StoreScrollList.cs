@@ -6,9 +6,6 @@ using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
 {
-    /// <summary>
-    /// The store's list of articles: free timed packs and store items, shown as pooled buttons under this object.
-    /// </summary>
     public class StoreScrollList : MonoBehaviour
     {
         private const int INITIAL_POOL_SIZE = 4;
@@ -48,9 +45,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
             RecycleButtons();
         }
 
-        /// <summary>
-        /// Shows one button per added item, in the order they were added.
-        /// </summary>
         public void RefreshDisplay()
         {
             RecycleButtons();

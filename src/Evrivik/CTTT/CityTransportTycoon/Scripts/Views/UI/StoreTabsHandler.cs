@@ -4,9 +4,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
 {
-    /// <summary>
-    /// The store's category tabs: pressing one (or selecting it from code) calls that tab's callback.
-    /// </summary>
     public class StoreTabsHandler : MonoBehaviour
     {
         public enum TabId

@@ -3,9 +3,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.InfoPanel
 	using System;
 	using UnityEngine;
 
-	/// <summary>
-	/// The sprites of a resource bubble's body and point, for a <see cref="BubbleImageSet"/>.
-	/// </summary>
 	[Serializable]
 	public struct BubbleSpriteSet
 	{

@@ -6,10 +6,6 @@ using UPool;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.InfoPanel
 {
-	/// <summary>
-	/// The bubbles over a sector telling which resources it still needs or has to give away:
-	/// compact bubbles show the resource kinds, full bubbles their amounts too. At most two resources are shown.
-	/// </summary>
 	public class SectorInfoPanel : MonoBehaviour, IPoolable
 	{
 		[SerializeField]
@@ -81,9 +77,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.InfoPanel
 			owner.Recycle(this);
 		}
 
-		/// <summary>
-		/// Places the panel, hides every bubble and returns the resources to show: unmet consumption first, then unsold production.
-		/// </summary>
 		private List<KeyValuePair<ResourceTypeEnum, Sector.TransferWay>> Prepare(Vector3 position)
 		{
 			transform.position = position;
@@ -110,7 +103,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.InfoPanel
 			doubleBubble.gameObject.SetActive(false);
 		}
 
-		#region Poolable Interface
 		void IPoolable.Init(AbstractPool owner)
 		{
 			this.owner = owner;
@@ -131,6 +123,5 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors.InfoPanel
 			owner = null;
 			Destroy(gameObject);
 		}
-		#endregion
 	}
 }

@@ -8,10 +8,6 @@ using UnityEngine;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card
 {
-    /// <summary>
-    /// The card of a placeable thing or a vehicle, decoded from the custom data of its catalog item.
-    /// A card's uid is its base uid times <see cref="LEVELS_PER_BASE_UID"/> plus its level, so the next level is uid + 1.
-    /// </summary>
     [Serializable]
     public class CardData : BaseData, ILockableContent
     {
@@ -70,9 +66,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card
             return ContentAvailabilityManager.Instance.IsContentAvailable(this);
         }
 
-        /// <summary>
-        /// Only the first level of a released card shows in the building and vehicle lists.
-        /// </summary>
         public bool IsDisplayedInLists()
         {
             return isLive && LevelUid == 1;
@@ -83,9 +76,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card
             return Resources.Load<Sprite>(CARD_SPRITES_PATH + graphic);
         }
 
-        /// <summary>
-        /// The rarity-coloured variant of a card background sprite, e.g. "Img_UI_Background_Card_" + "Rare".
-        /// </summary>
         public Sprite GetCardBg(string spritePrefix)
         {
             return Resources.Load<Sprite>(CARD_SPRITES_PATH + spritePrefix + cardRarity);

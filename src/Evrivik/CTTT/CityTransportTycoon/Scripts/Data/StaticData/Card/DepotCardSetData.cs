@@ -5,9 +5,6 @@ using TinyJSON;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card
 {
-    /// <summary>
-    /// The depot cards of one depot family and the vehicle cards that can be assigned to them, given by card uid.
-    /// </summary>
     [Serializable]
     public class DepotCardSetData : BaseData
     {

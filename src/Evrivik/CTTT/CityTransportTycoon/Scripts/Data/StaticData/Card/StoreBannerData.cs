@@ -4,9 +4,6 @@ using TinyJSON;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card
 {
-    /// <summary>
-    /// A store promotion banner: the image names it shows.
-    /// </summary>
     [Serializable]
     public class StoreBannerData : BaseData, ILockableContent
     {

@@ -4,9 +4,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card
 {
-    /// <summary>
-    /// One card level of a rarity: the cards to merge and the XP given to reach the next level.
-    /// </summary>
     [Serializable]
     public class UpgradeData
     {
