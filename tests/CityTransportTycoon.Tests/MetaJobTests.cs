@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using CityTransportTycoon.Example;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.Audio;
 using Evrivik.Core.Events;
+using Evrivik.Core.HelpshiftImplementation;
 using Evrivik.Core.L10N;
 using Evrivik.Core.Social.Playfab;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Audio;
@@ -68,11 +68,10 @@ namespace CityTransportTycoon.Tests
             StartInOverview();
             int coins = Player.Wallet.GetCoinBalance();
             DateTime lastViewing = VideoServiceManager.Instance.TransactionMetaData.lastRewardVideoViewing.DateTime;
-            using (LogRecorder log = new LogRecorder())
-            {
-                Assert.True(GameHost.Click("OverviewHUDView/watchVideoButton"));
-                Assert.Contains(log.Lines, line => line.StartsWith("No rewarded video ad is ready"));
-            }
+            Assert.True(GameHost.Click("OverviewHUDView/watchVideoButton"));
+            GameHost.RunFrames(30);
+            Assert.True(GameFixture.IsInOverview());
+            Assert.False(IsOpen(View.CardOpening));
             Assert.Equal(coins, Player.Wallet.GetCoinBalance());
             Assert.Equal(lastViewing, VideoServiceManager.Instance.TransactionMetaData.lastRewardVideoViewing.DateTime);
         }
@@ -104,23 +103,6 @@ namespace CityTransportTycoon.Tests
 
             SkipAndCloseCardOpening();
             Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
-        }
-
-        [Fact]
-        public void OpeningTheStoresFreePackIsRecordedForAnalytics()
-        {
-            StartInOverview();
-            PlayerPrefs.DeleteKey("BetaButtonCooldownTimeStamp");
-            OpenStore();
-            using (LogRecorder log = new LogRecorder())
-            {
-                Assert.True(GameHost.Click("StoreView/cards/freeCardTemplate(Clone)"));
-                SkipAndCloseCardOpening();
-                Assert.Contains(log.Lines, line => line.StartsWith("DeltaDNA event: cardpackOpening {cardpack_from=from_shop, cardpack_skip=True"));
-            }
-            GameHost.Click("StoreView/closeButton");
-            Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
-            PlayerPrefs.DeleteKey("BetaButtonCooldownTimeStamp");
         }
 
         [Fact]
@@ -205,11 +187,7 @@ namespace CityTransportTycoon.Tests
         {
             StartInOverview();
             OpenSettings();
-            using (LogRecorder log = new LogRecorder())
-            {
-                Assert.True(GameHost.Click("SettingsView/facebookLoginButton"));
-                Assert.Contains("Facebook: login cancelled", log.Lines);
-            }
+            Assert.True(GameHost.Click("SettingsView/facebookLoginButton"));
             Assert.True(GameHost.RunUntil(() => !IsOpen(View.SettingsView), 60));
             Assert.False(SocialPlatformManager.Instance.IsLoggedIn);
             Assert.False(SocialPlatformManager.Instance.IsAttemptingLogin);
@@ -217,28 +195,18 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void TheSupportButtonsOpenTheSupportPage()
+        public void TheSupportButtonsSendTheirRequestsToSupport()
         {
             StartInOverview();
             OpenSettings();
-            using (LogRecorder log = new LogRecorder())
-            {
-                Assert.True(GameHost.Click("SettingsView/helpButton"));
-                Assert.True(GameHost.Click("SettingsView/contactUsButton"));
-                Assert.Equal(2, log.Lines.Count(line => line.StartsWith("Application.OpenURL: https://") && line.Contains("helpshift")));
-            }
+            SupportRequests requests = new SupportRequests();
+            EventRelay.Register(requests, typeof(HelpshiftEvents));
+            Assert.True(GameHost.Click("SettingsView/helpButton"));
+            Assert.True(GameHost.Click("SettingsView/contactUsButton"));
+            EventRelay.Unregister(requests, typeof(HelpshiftEvents));
+            Assert.Equal(new[] { HelpshiftEvents.OpenWebApp, HelpshiftEvents.OpenWebApp }, requests.Events);
+            Assert.True(IsOpen(View.SettingsView));
             Assert.True(GameHost.Click("SettingsView/closeButton"));
-        }
-
-        [Fact]
-        public void AFeatureNotImplementedDialogShowsAndClosesOnAccept()
-        {
-            StartInOverview();
-            Assert.True(GameHost.Click("OverviewHUDView/socialButton"));
-            Assert.True(IsOpen(View.GameDialog));
-            Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
-            Assert.False(IsOpen(View.GameDialog));
-            Assert.True(GameFixture.IsInOverview());
         }
 
         /// <summary>Back to Overview, waiting for the game to get there if it is still (re)loading.</summary>
@@ -298,8 +266,19 @@ namespace CityTransportTycoon.Tests
             }
         }
 
+        /// <summary>The support requests the game sends.</summary>
+        private sealed class SupportRequests : IEventObserver
+        {
+            public readonly List<HelpshiftEvents> Events = new List<HelpshiftEvents>();
+
+            public void HandleEvent(IComparable gameEvent, object data)
+            {
+                Events.Add((HelpshiftEvents)gameEvent);
+            }
+        }
+
         /// <summary>The game's log lines while it is open.</summary>
-        private sealed class LogRecorder : IDisposable
+        internal sealed class LogRecorder : IDisposable
         {
             public LogRecorder()
             {

@@ -65,23 +65,7 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void MissionXpRaisesTheLevelWithItsCeremonyAndIsKeptOnTheServer()
-        {
-            game.ReturnToOverview();
-            int level = Player.PlayerLevel.CurrentLevelData.currentLevel;
-            GiveXpJustShortOf(level + 1);
-
-            string ceremonies = SkipHardMission();
-
-            Assert.Equal(level + 1, Player.PlayerLevel.CurrentLevelData.currentLevel);
-            Assert.Contains("[LevelupView]", ceremonies);
-            Assert.Contains("levelText: " + (level + 1), ceremonies);
-            Assert.Contains("playerLevelValue: " + (level + 1), GameHost.Screen());
-            Assert.Equal(TotalXp(), ServerInventory().VirtualCurrency["XP"]);
-        }
-
-        [Fact]
-        public void ReachingALevelUnlocksTheCardsLockedBelowItForGood()
+        public void MissionXpRaisesTheLevelWithItsCeremonyAndUnlocksTheCardsOfThatLevelForGood()
         {
             game.ReturnToOverview();
             CardData locked = GameDatabase.Instance.CardDatabase.Values
@@ -91,9 +75,13 @@ namespace CityTransportTycoon.Tests
             Assert.False(CardFlowSelector.CanShowCardDetails(locked, false));
             GiveXpJustShortOf(locked.unlockValue);
 
-            SkipHardMission();
+            string ceremonies = SkipHardMission();
 
             Assert.Equal(locked.unlockValue, Player.PlayerLevel.CurrentLevelData.currentLevel);
+            Assert.Contains("[LevelupView]", ceremonies);
+            Assert.Contains("levelText: " + locked.unlockValue, ceremonies);
+            Assert.Contains("playerLevelValue: " + locked.unlockValue, GameHost.Screen());
+            Assert.Equal(TotalXp(), ServerInventory().VirtualCurrency["XP"]);
             Assert.True(locked.IsUnlocked());
             string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "SaveFolder", "ContentAvailability.gd"));
             Assert.Contains("\"" + locked.uid + "\"", saved);
@@ -118,15 +106,19 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void TheStoresFreePackIsOpenedInItsCeremonyAndItsCardsJoinTheCollection()
+        public void TheStoresFreePackIsOpenedInItsCeremonyRecordedForAnalyticsAndItsCardsJoinTheCollection()
         {
             game.ReturnToOverview();
             int cards = OwnedCards();
             int serverCards = ServerCards();
             OpenStore();
 
-            Assert.True(GameHost.Click("StoreView/cards/freeCardTemplate(Clone)"));
-            Assert.Contains("packName: Basic", FinishPayoffs());
+            using (MetaJobTests.LogRecorder log = new MetaJobTests.LogRecorder())
+            {
+                Assert.True(GameHost.Click("StoreView/cards/freeCardTemplate(Clone)"));
+                Assert.Contains("packName: Basic", FinishPayoffs());
+                Assert.Contains(log.Lines, line => line.StartsWith("DeltaDNA event: cardpackOpening {cardpack_from=from_shop, cardpack_skip=True"));
+            }
             Assert.True(GameHost.Click("StoreView/closeButton"));
 
             Assert.Equal(cards + 5, OwnedCards());

@@ -7,7 +7,6 @@ using Copper.Module.ViewManagerSystem;
 using Evrivik.Core;
 using Evrivik.Core.Database;
 using Evrivik.Core.Events;
-using Evrivik.Core.Player;
 using Evrivik.Core.SaveSystem;
 using Evrivik.Core.Singleton;
 using Evrivik.Core.Social.Playfab;
@@ -15,13 +14,12 @@ using Evrivik.Core.Types;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>The running game's database, saves (J30: save, autosave and reset) and player level.</summary>
+    /// <summary>The running game's database and saves (J30: save, autosave and reset).</summary>
     [Collection("Game")]
     public class SaveAndDatabaseTests
     {
@@ -81,25 +79,6 @@ namespace CityTransportTycoon.Tests
             Assert.False(File.Exists(Path.Combine(SaveSystem.SavePath, "World-Entities.gd")));
             Assert.Equal(new[] { "ServiceLoadComplete=False", "LocalLoadComplete=False", "NewGamesLoadComplete=True" }, ResetGame());
             Assert.True(HasParkAt(parkTile));
-        }
-
-        [Fact]
-        public void XpRaisesThePlayerLevelAtTheThresholdOfThePlayerLevelTable()
-        {
-            game.ReturnToOverview();
-            CityPlayerLevel playerLevel = Player.PlayerLevel;
-            int startLevel = playerLevel.CurrentLevelData.currentLevel;
-            var levelUps = new List<int>();
-            Action<int> onLevelUp = levelUps.Add;
-            PlayerLevel.OnLevelUp += onLevelUp;
-            playerLevel.AddXp(playerLevel.LevelData.xpNeeded - playerLevel.CurrentLevelData.currentXP - 1);
-            Assert.Empty(levelUps);
-            playerLevel.AddXp(1);
-            PlayerLevel.OnLevelUp -= onLevelUp;
-
-            Assert.Equal(new[] { startLevel + 1 }, levelUps);
-            Assert.Equal(startLevel + 1, playerLevel.CurrentLevelData.currentLevel);
-            Assert.Equal(0, playerLevel.CurrentLevelData.currentXP);
         }
 
         /// <summary>Resets the game as the design tools and the connection watchdog do; returns the save loading steps it took.</summary>

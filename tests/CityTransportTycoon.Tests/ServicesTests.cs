@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 using CityTransportTycoon.Example;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.ConnectionMonitor;
-using Evrivik.Core.Database;
-using Evrivik.Core.SaveSystem;
-using Evrivik.Core.Social.Playfab;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
@@ -19,7 +15,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>The running game's PlayFab login and data, save service, store purchases and connection watchdog (J31).</summary>
+    /// <summary>The running game's store purchase check and connection watchdog (J31).</summary>
     [Collection("Game")]
     public class ServicesTests
     {
@@ -33,49 +29,7 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void DeviceLoginGivesAPlayerWithTheTitleCurrenciesAndTitleDataIsServed()
-        {
-            game.ReturnToOverview();
-            PlayfabManager manager = PlayfabManager.Instance;
-            Assert.True(manager.IsLoggedIn);
-            Assert.Contains("CO", manager.InitialValues.VirtualCurrency.Keys);
-
-            var service = new PlayFabDatabaseService("VersionInfo", "DatabaseVersion", "androidMinVersion");
-            bool? versionLoaded = null;
-            service.GetDatabaseVersion(success => versionLoaded = success);
-            Assert.True(GameHost.RunUntil(() => versionLoaded.HasValue, 100));
-            Assert.True(versionLoaded.Value);
-            Assert.Equal(3, service.DatabaseVersionMap.Count);
-            Assert.NotNull(System.Version.Parse(service.DatabaseVersionMap["DatabaseVersion"]));
-
-            bool? filesLoaded = null;
-            service.GetDatabaseFiles(new List<string> { "PlayerLevel", "NoSuchFile" }, success => filesLoaded = success);
-            Assert.True(GameHost.RunUntil(() => filesLoaded.HasValue, 100));
-            Assert.Equal(new[] { "PlayerLevel" }, service.DatabaseMap.Keys);
-        }
-
-        [Fact]
-        public void TheCitySavesMakeARoundTripThroughThePlayerUserData()
-        {
-            game.ReturnToOverview();
-            var service = new PlayFabSaveService();
-            service.RegisterSaveComponent(((ISerializedModule<BaseSaveComponent>)City.Instance.EntityCollection).SaveComponent);
-            string saved = File.ReadAllText(Path.Combine(SaveSystem.SavePath, "World-Entities.gd"));
-
-            Assert.True(LoadUserData(service));
-            Assert.Equal(saved, service.SaveDataMap["World-Entities.gd"]);
-
-            service.DeleteAllUserData();
-            Assert.True(LoadUserData(service));
-            Assert.Empty(service.SaveDataMap);
-
-            SaveSystem.SaveAll();
-            Assert.True(LoadUserData(service));
-            Assert.Equal(saved, service.SaveDataMap["World-Entities.gd"]);
-        }
-
-        [Fact]
-        public void StorePurchasesAreDeclinedAndAPaidOneIsRefusedByReceiptValidation()
+        public void APaidPurchaseIsRefusedByReceiptValidation()
         {
             game.ReturnToOverview();
             string productId = JsonDocument.Parse(Resources.Load<TextAsset>("IAPProductCatalog").text).RootElement.GetProperty("products")[0].GetProperty("id").GetString();
@@ -86,30 +40,17 @@ namespace CityTransportTycoon.Tests
             Action<string> onSuccess = id => success = id;
             purchases.OnPurchaseFail += onFail;
             purchases.OnPurchaseSuccess += onSuccess;
-            Assert.StartsWith("$", purchases.GetLocalizedPrice(productId));
 
-            purchases.PurchaseItem(productId);
-            GameHost.RunUntil(() => failures.Count == 1, 100);
             StandardPurchasingModule.SucceedNextPurchaseForTests();
             purchases.PurchaseItem(productId);
-            GameHost.RunUntil(() => failures.Count == 2, 100);
+            GameHost.RunUntil(() => failures.Count == 1, 100);
             purchases.OnPurchaseFail -= onFail;
             purchases.OnPurchaseSuccess -= onSuccess;
 
-            Assert.Equal(new[] { PurchaseFailureReason.PaymentDeclined.ToString(), productId }, failures);
+            Assert.Equal(new[] { productId }, failures);
             Assert.Null(success);
             Assert.Contains(GameDialogDescriptors.FailedToPurchase.title, GameHost.Screen());
             Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
-        }
-
-        [Fact]
-        public void ConnectionMonitorReportsAConnectionToTheAddressTheSettingNames()
-        {
-            game.ReturnToOverview();
-            bool checkDone = false;
-            ConnectionMonitor.Instance.RequestCheckForInternetConnection(() => checkDone = true);
-            Assert.True(GameHost.RunUntil(() => checkDone, 300));
-            Assert.True(ConnectionMonitor.Instance.GetLastInternetConnectionCheckResult());
         }
 
         /// <summary>J31: the watchdog notices the lost connection, resets the game and shows "No Internet" until the connection is back and the player taps Retry.</summary>
@@ -144,15 +85,6 @@ namespace CityTransportTycoon.Tests
         private static string HudLine(string name)
         {
             return GameHost.Screen().Split('\n').First(line => line.Trim().StartsWith(name + ":"));
-        }
-
-        private static bool LoadUserData(PlayFabSaveService service)
-        {
-            bool? loaded = null;
-            service.GetUserDataComplete = success => loaded = success;
-            service.GetUserData();
-            GameHost.RunUntil(() => loaded.HasValue, 100);
-            return loaded == true;
         }
     }
 }

@@ -1,3 +1,4 @@
+// Stand-in for the Helpshift customer-support service: logs each support request (its HelpshiftEvents) instead of opening it.
 using System;
 using Evrivik.Core.Events;
 using Evrivik.Core.Singleton;
@@ -5,15 +6,10 @@ using UnityEngine;
 
 namespace Evrivik.Core.HelpshiftImplementation
 {
-    /// <summary>
-    /// Customer support: every <see cref="HelpshiftEvents"/> request opens the support web app.
-    /// </summary>
     public class HelpshiftManager : BaseSingleton<HelpshiftManager>, IEventObserver
     {
         public const string PlayerIdParameter = "playfab_id";
         public const string PlayerLevelParameter = "player_level";
-
-        private const string SupportUrl = "https://support-placeholder.helpshift.com/a/city-transport-tycoon/";
 
         public override void Initialize()
         {
@@ -25,7 +21,7 @@ namespace Evrivik.Core.HelpshiftImplementation
         {
             if (gameEvent is HelpshiftEvents)
             {
-                Application.OpenURL(SupportUrl);
+                Debug.Log("Helpshift: support request " + gameEvent);
             }
         }
     }

@@ -93,7 +93,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
                 title = Localization.Instance.GetLocalizedString(INFOPANEL_EDIT_TITLE_KEY),
                 stateId = InfoPanelViewStateID.EditTransportLine
             };
-            ViewManager.Instance.AddOrUpdateView(View.InfopanelView, param);
+            ViewManager.Instance.AddOrUpdateView(InfoPanelView.VIEW_ID, param);
 
             EventRelay.Dispatch(TransportLineEvent.DepotLineUpdated, TransportLineEditor.Instance.SelectedDepot);
 
@@ -226,7 +226,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             {
                 if(TransportLineEditor.Instance.SelectedDepot.TransportVehicleDatas.Count == 0)
                 {
-                    ViewManager.Instance.AddOrUpdateView(View.VehiclesHUDView, TransportLineEditor.Instance.SelectedDepot);
+                    ViewManager.Instance.AddOrUpdateView(TransportVehicleConfigView.VIEW_ID, TransportLineEditor.Instance.SelectedDepot);
                     EventRelay.Dispatch(CityStateEvent.ChangeState, InputModeId.WorldLocked);
                 }
                 else

@@ -21,6 +21,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
     /// </summary>
     public class TransportVehicleConfigView : BaseView
     {
+        public const int VIEW_ID = Constants.View.VehiclesHUDView;
+
         #region Fields
 
         [SerializeField]

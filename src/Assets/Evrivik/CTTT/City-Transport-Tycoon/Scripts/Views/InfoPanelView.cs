@@ -18,6 +18,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
     public class InfoPanelView : BaseView, IEventObserver
     {
+        public const int VIEW_ID = Constants.View.InfopanelView;
+
         public struct InfoPanelViewParam
         {
             public string title;
