@@ -89,7 +89,8 @@ namespace CityTransportTycoon.Tests
             BaseSingleton<CommandCenter>.DestroyInstance();
             Assert.False(center.IsInitialized);
             Assert.NotSame(center, CommandCenter.Instance);
-            Assert.True(CommandCenter.Instance.IsInitialized);
+            Assert.False(CommandCenter.Instance.IsInitialized);
+            BaseSingleton<CommandCenter>.InstantiateAndInitialize();
         }
 
         [Fact]

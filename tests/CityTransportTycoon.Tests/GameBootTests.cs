@@ -29,20 +29,25 @@ namespace CityTransportTycoon.Tests
             Assert.DoesNotContain("[InterstitialLoadingView]", screen);
         }
 
+        /// <summary>J23, J25: the language and the message of the day's "don't show" chosen before quitting are kept too.</summary>
         [Fact]
-        public void TheProgramQuitsAndStartsAgainFromTheSavedCity()
+        public void TheProgramQuitsAndStartsAgainFromTheSavedCityAndSettings()
         {
             string data = TestSettings.NewDataFolder();
-            string first = RunProgram(data);
+            string first = RunProgram(data, "click MessageOfTheDayView/dontShowToggle", "click MessageOfTheDayView/okButton", "wait 30",
+                "click CityStatsHUDView/settingsButton", "click SettingsView/languageButton", "click SettingsView/langToggleFrench", "screen");
+            Assert.Contains("[MessageOfTheDayView]", first);
             Assert.Contains("[OverviewHUDView]", first);
             Assert.True(File.Exists(Path.Combine(data, "SaveFolder", "World-Entities.gd")));
 
-            string second = RunProgram(data);
+            string second = RunProgram(data, "click OverviewHUDView/infrastructureButton", "screen");
             Assert.Contains("[OverviewHUDView]", second);
             Assert.Contains("coinTotalValue: 1000", second);
+            Assert.Contains("header: Route", second);
+            Assert.DoesNotContain("[MessageOfTheDayView]", second);
         }
 
-        private static string RunProgram(string dataFolder)
+        private static string RunProgram(string dataFolder, params string[] commands)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"")
             {
@@ -54,6 +59,10 @@ namespace CityTransportTycoon.Tests
             using (Process program = Process.Start(start))
             {
                 program.StandardInput.WriteLine("screen");
+                foreach (string command in commands)
+                {
+                    program.StandardInput.WriteLine(command);
+                }
                 program.StandardInput.WriteLine("quit");
                 string output = program.StandardOutput.ReadToEnd();
                 Assert.True(program.WaitForExit(TimeSpan.FromMinutes(5)));

@@ -3,6 +3,9 @@ using System.Linq;
 using System.Text;
 using CityTransportTycoon.Example;
 using Copper.Module.ViewManagerSystem;
+using Evrivik.Core;
+using Evrivik.Core.Events;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
@@ -64,15 +67,21 @@ namespace CityTransportTycoon.Tests
             Assert.Equal(3, missions.ActiveMissions.Count);
         }
 
+        /// <summary>Also after a reload of the game, the level-up reaches its payoff once.</summary>
         [Fact]
         public void MissionXpRaisesTheLevelWithItsCeremonyAndIsKeptOnTheServer()
         {
             game.ReturnToOverview();
+            Reload();
             int level = Player.PlayerLevel.CurrentLevelData.currentLevel;
             GiveXpJustShortOf(level + 1);
+            LevelUpPayoffs payoffs = new LevelUpPayoffs();
+            EventRelay.Register(payoffs, typeof(PayoffEvents));
 
             string ceremonies = SkipHardMission();
 
+            EventRelay.Unregister(payoffs, typeof(PayoffEvents));
+            Assert.Equal(1, payoffs.Count);
             Assert.Equal(level + 1, Player.PlayerLevel.CurrentLevelData.currentLevel);
             Assert.Contains("[LevelupView]", ceremonies);
             Assert.Contains("levelText: " + (level + 1), ceremonies);
@@ -256,6 +265,15 @@ namespace CityTransportTycoon.Tests
             }
         }
 
+        /// <summary>What the design tools' reload button does (the button itself leaves the game paused behind the closed tools).</summary>
+        private static void Reload()
+        {
+            GameManager.ResetGame();
+            Assert.True(GameHost.RunUntil(() => !GameFixture.IsInOverview(), 60));
+            Assert.True(GameHost.RunUntil(() => GameFixture.IsInOverview() && !ViewManager.Instance.IsActiveView(View.SplashView), 3000));
+            CompleteTheTutorial();
+        }
+
         private static void TapCardInBuildingsHud(int cardId)
         {
             Assert.True(GameHost.Click("OverviewHUDView/buildingsButton"));
@@ -294,6 +312,19 @@ namespace CityTransportTycoon.Tests
             }
             Assert.Fail("The payoff ceremonies do not end");
             return null;
+        }
+
+        private sealed class LevelUpPayoffs : IEventObserver
+        {
+            public int Count { get; private set; }
+
+            public void HandleEvent(System.IComparable gameEvent, object data)
+            {
+                if (gameEvent.Equals(PayoffEvents.LevelUp))
+                {
+                    Count++;
+                }
+            }
         }
 
         #endregion

@@ -113,11 +113,12 @@ namespace UnityEngine
             Debug.Log("Application.OpenURL: " + url);
         }
 
-        /// <summary>Logs and sends OnApplicationQuit; the process keeps running for the host.</summary>
+        /// <summary>Logs, sends OnApplicationQuit and writes PlayerPrefs, as the engine does on quitting; the process keeps running for the host.</summary>
         public static void Quit()
         {
             Debug.Log("Application.Quit");
             Engine.BroadcastApplication("OnApplicationQuit");
+            PlayerPrefs.Save();
         }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)

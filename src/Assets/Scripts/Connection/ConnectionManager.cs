@@ -26,6 +26,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Connection
 
         public override void Initialize()
         {
+            BaseSingleton<ConnectionMonitor>.InstantiateAndInitialize();
             EventRelay.Register(this, relayEventTypes);
             BaseSingleton<ConnectionMonitor>.Instance.CheckTimeInterval = CONNECTION_TEST_INTERVAL;
             BaseSingleton<ConnectionMonitor>.Instance.RequestCheckForInternetConnection(OnConnectionDoubleCheckDone);

@@ -17,8 +17,10 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Settings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Database;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.FX;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Particles;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.RewardsSystem;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Social;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Utils;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.VideoServices;
@@ -26,6 +28,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Dialogs;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.ApplicationState;
 using Evrivik.Core.Audio;
+using Evrivik.Core.Command;
 using Evrivik.Core.ConnectionMonitor;
 using Evrivik.Core.ContentAvailabilityManager;
 using Evrivik.Core.Data;
@@ -187,6 +190,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
             EventRelay.SetDebugFunctions(msg => {}, msg => DebugTools.LogError(msg));
             ApplicationStateMonitor.Initialize();
             TimeManager.Initialize(() => DateTime.UtcNow);
+            BaseSingleton<CommandCenter>.InstantiateAndInitialize();
         }
 
         private IEnumerator InitializeNetworkDependentSystems()
@@ -210,6 +214,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
             BaseSingleton<HelpshiftManager>.InstantiateAndInitialize();
             
             BaseSingleton<VideoServiceManager>.InstantiateAndInitialize();
+
+            BaseSingleton<SocialPlatformManager>.InstantiateAndInitialize();
 
             FPSGuard.InstantiateAndCreate();
         }
@@ -419,6 +425,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
 
         private void InitializeContentAvailabilityManager()
         {
+            BaseSingleton<ContentAvailabilityManager>.InstantiateAndInitialize();
             BaseSingleton<ContentAvailabilityManager>.Instance.SetConditionFactory(new CTTT_UnlockConditionFactory());
             ContentAvailabilityManagerInitializer.RegisterGameData();
         }
@@ -449,6 +456,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts
             //create singletons
             BaseSingleton<InfrastructureStats>.InstantiateAndInitialize();
             BaseSingleton<TransportLineEditor>.InstantiateAndInitialize();
+            BaseSingleton<DepotProblemPanelManager>.InstantiateAndInitialize();
+            BaseSingleton<HomingObjectManager>.InstantiateAndInitialize();
             
             //Sector info panel needs to be created so it listens
             //to InfrastructureChange

@@ -11,6 +11,7 @@ namespace Copper.Module.ViewManagerSystem
     {
         /// <summary>
         /// One registered view. Views that share a non-empty group replace each other when added.
+        /// A view kept on remove all (a dialog) stays open through <see cref="ViewManager.RemoveAllViews"/>.
         /// </summary>
         [Serializable]
         public class ViewEntry
@@ -18,6 +19,7 @@ namespace Copper.Module.ViewManagerSystem
             public int id;
             public BaseView prefab;
             public string group;
+            public bool keepOnRemoveAll;
         }
 
         [SerializeField]

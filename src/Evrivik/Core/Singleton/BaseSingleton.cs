@@ -12,16 +12,13 @@ namespace Evrivik.Core.Singleton
         #region Static access
 
         /// <summary>
-        /// The instance, built and initialized on first access (singletons that nothing initializes rely on this).
+        /// The instance, built on first access; it is initialized by Initialize or InstantiateAndInitialize.
         /// </summary>
         public static T Instance
         {
             get
             {
-                if (instance == null)
-                {
-                    InstantiateAndInitialize();
-                }
+                Instantiate();
                 return instance;
             }
         }

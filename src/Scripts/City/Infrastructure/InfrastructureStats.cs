@@ -59,6 +59,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Infrastructure
             base.Initialize();
         }
 
+        public override void DestroySingleton()
+        {
+            PlayerLevel.OnLevelUp -= OnLevelUp;
+            base.DestroySingleton();
+        }
+
         public bool IsInfrastructureAvailable(InfrastructureCompositeType type)
         {
             return ContentAvailabilityManager.Instance.IsContentAvailable(GetDefaultStatsForInfrastructure(type));

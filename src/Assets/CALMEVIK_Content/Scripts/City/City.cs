@@ -348,13 +348,13 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 				DebugTools.LogError("Localization not initialized yet so \"No Internet Connection\" dialog can't get its contents");
 			}
 
-			//Game must be reseted before popup, otherwise the reset removes the PopupView
+			ViewManager.Instance.AddView(View.GameDialog, gameDialog);
+
+			//Game must be reseted after popup, otherwise PopupView can be disposed unexpectedly
 			if (CityManager.GameLoadedAndInitialized == true)
 			{
 				GameManager.ResetGame();
 			}
-
-			ViewManager.Instance.AddView(View.GameDialog, gameDialog);
 		}
 
 		#region CityManagement
@@ -422,7 +422,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 			// Cleanup lines
 			if (TransportLineRendererManager != null)
 			{
-				TransportLineRendererManager.Destroy();
+				TransportLineRendererManager.Dispose();
 				TransportLineRendererManager = null;
 			}
 
@@ -439,6 +439,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City
 			ParticleManager.Destroy();
 			CardInventoryManager.Instance.Destroy();
 			MissionSystem.DestroyInstance();
+			PayoffManager.PayoffManager.DestroyInstance();
 			HighlightPanelPool.DestroyPool();
 			
 			inputModeManager.Destroy();

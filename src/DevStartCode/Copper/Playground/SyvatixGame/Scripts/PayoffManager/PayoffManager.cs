@@ -57,6 +57,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PayoffManager
             payoffCommandSequence.Clear();
             payoffCommandSequence = null;
             PlayerLevel.OnLevelUp -= OnLevelUp;
+            EventRelay.Unregister(this, typeof(CommandCenterEvents), typeof(PayoffEvents));
             CoroutineRunner.StopCoroutine(dispatchNextCommandEventEnumerator);
             base.DestroySingleton();
         }
