@@ -12,6 +12,7 @@ namespace Copper.Module.ViewManagerSystem
             public int id;
             public BaseView prefab;
             public string group;
+            public bool keepOnRemoveAll;
         }
 
         [SerializeField]

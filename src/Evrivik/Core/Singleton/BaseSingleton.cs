@@ -10,10 +10,7 @@ namespace Evrivik.Core.Singleton
         {
             get
             {
-                if (instance == null)
-                {
-                    InstantiateAndInitialize();
-                }
+                Instantiate();
                 return instance;
             }
         }
