@@ -101,7 +101,7 @@ namespace CityTransportTycoon.Tests
             float revenue = depot.SaveData.CurrentRevenue;
             Assert.True(revenue > 0f);
 
-            Assert.True(GameHost.Click("DepotInfoPanelView/priceButton"), GameHost.Screen());
+            Assert.True(GameHost.Click("DepotInfoPanelView/price/priceButton"), GameHost.Screen());
             Assert.True(GameHost.Click("DepotInfoPanelView/pricePanel/plusButton"), GameHost.Screen());
 
             Assert.Equal(price + 1, depot.GetCurrentTicketPrice());
@@ -123,7 +123,7 @@ namespace CityTransportTycoon.Tests
         {
             GameHost.RunFrames(30);
             GameHost.Drag(TileOnScreen(new Point(6, 88), 1), TileOnScreen(new Point(6, 104), 1), 40);
-            Assert.True(GameHost.Click("InfoPanelView/confirmButton"), GameHost.Screen());
+            Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"), GameHost.Screen());
             GameHost.RunFrames(5);
         }
 
@@ -177,9 +177,11 @@ namespace CityTransportTycoon.Tests
                 GameHost.RunFrames(5);
             }
             ClickCard(uid);
-            Assert.True(GameHost.Click("CardDetailsView/buildButton"), GameHost.Screen());
+            Assert.True(GameHost.Click("CardDetailsView/buildParent/buildButton"), GameHost.Screen());
             GameHost.Drag(new Vector2(Screen.width / 2f, Screen.height / 2f), TileOnScreen(tile, 2), 10);
-            Assert.True(GameHost.Click("InfoPanelView/confirmButton"), GameHost.Screen());
+            Assert.Equal(new[] { "(InfoPanelView/cancel/cancelButton)", "(InfoPanelView/confirm/confirmButton)", "(InfoPanelView/rotate/rotateButton)" },
+                GameHost.Screen().Split('\n').Select(line => line.Trim()).Where(line => line.StartsWith("(InfoPanelView/")));
+            Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"), GameHost.Screen());
             GameHost.RunFrames(5);
         }
 

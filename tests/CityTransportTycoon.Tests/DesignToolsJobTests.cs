@@ -28,6 +28,7 @@ namespace CityTransportTycoon.Tests
         public void ADesignerUsesGodModeAndExportsTheCitySettingsThatTheNextBootImports()
         {
             game.ReturnToOverview();
+            ProgressionJobTests.CompleteTheTutorial();
             int coins = Player.Wallet.GetCoinBalance();
             int credits = Player.Wallet.GetCreditBalance();
 
@@ -41,6 +42,8 @@ namespace CityTransportTycoon.Tests
             Assert.Equal(99999, Player.Wallet.GetCreditBalance());
             Assert.True(ContentAvailabilityManager.Instance.DebugBypassLock);
 
+            Assert.True(GameHost.Click("DesignToolsView/Tabs/Stats"));
+            Assert.Equal(30f, CityManager.DebugCityStats.FPS);
             Assert.True(GameHost.Click("DesignToolsView/Tabs/World"));
             Type("World/buildingMoveHeight", "3.5");
             Assert.True(GameHost.Click("DesignToolsView/exportButton"));

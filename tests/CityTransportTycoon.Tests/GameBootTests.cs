@@ -33,8 +33,9 @@ namespace CityTransportTycoon.Tests
         public void TheProgramQuitsAndStartsAgainFromTheSavedCity()
         {
             string data = TestSettings.NewDataFolder();
-            string first = RunProgram(data);
+            string first = RunProgram(data, "click MessageOfTheDayView/okButton", "wait 30", "click OverviewHUDView/storeButton");
             Assert.Contains("[OverviewHUDView]", first);
+            Assert.Contains("nothing to click at OverviewHUDView/storeButton", first); // the tutorial has begun and locks the store
             Assert.True(File.Exists(Path.Combine(data, "SaveFolder", "World-Entities.gd")));
 
             string second = RunProgram(data);
@@ -42,7 +43,7 @@ namespace CityTransportTycoon.Tests
             Assert.Contains("coinTotalValue: 1000", second);
         }
 
-        private static string RunProgram(string dataFolder)
+        private static string RunProgram(string dataFolder, params string[] commands)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"")
             {
@@ -53,6 +54,10 @@ namespace CityTransportTycoon.Tests
             start.Environment["CTT_PERSISTENT_DATA_PATH"] = dataFolder;
             using (Process program = Process.Start(start))
             {
+                foreach (string command in commands)
+                {
+                    program.StandardInput.WriteLine(command);
+                }
                 program.StandardInput.WriteLine("screen");
                 program.StandardInput.WriteLine("quit");
                 string output = program.StandardOutput.ReadToEnd();

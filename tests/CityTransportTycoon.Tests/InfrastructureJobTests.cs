@@ -89,8 +89,8 @@ namespace CityTransportTycoon.Tests
 
             EditFromInfoPanel(park);
             GameHost.Drag(Camera.main.WorldToScreenPoint(park.transform.position), Camera.main.WorldToScreenPoint(CityUtils.IndexToWorld(target.CityIndex, park.Width, park.Length)), 20);
-            Assert.True(GameHost.Click("InfoPanelView/rotateButton"));
-            Assert.True(GameHost.Click("InfoPanelView/confirmButton"));
+            Assert.True(GameHost.Click("InfoPanelView/rotate/rotateButton"));
+            Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"));
 
             Assert.Equal(new[] { target.CityIndex.x, target.CityIndex.y }, new[] { park.GridPos.x, park.GridPos.y });
             Assert.Equal(RotationAngle.Rotated_90, park.Rotation);
@@ -100,7 +100,7 @@ namespace CityTransportTycoon.Tests
             int coins = Player.Wallet.GetCoinBalance();
             int cards = ParkCards();
             EditFromInfoPanel(park);
-            Assert.True(GameHost.Click("InfoPanelView/deleteButton"));
+            Assert.True(GameHost.Click("InfoPanelView/delete/deleteButton"));
 
             Assert.DoesNotContain(park, city.EntityCollection.GetEntities());
             Assert.Null(city.EntityCollection.GetEntityOnTile(target));
@@ -120,7 +120,7 @@ namespace CityTransportTycoon.Tests
             Vector2 centre = Camera.main.WorldToScreenPoint(entity.transform.position);
             GameHost.Drag(centre, centre, 1);
             Assert.Same(entity, City.Instance.SelectionManager.SelectedEntity);
-            Assert.True(GameHost.Click("InfoPanelView/moveButton"));
+            Assert.True(GameHost.Click("InfoPanelView/move/moveButton"));
             GameHost.RunFrames(30);
         }
 

@@ -118,6 +118,7 @@ namespace CityTransportTycoon.Tests
                 SkipAndCloseCardOpening();
                 Assert.Contains(log.Lines, line => line.StartsWith("DeltaDNA event: cardpackOpening {cardpack_from=from_shop, cardpack_skip=True"));
             }
+            Assert.False(GameHost.Click("StoreView/cards/freeCardTemplate(Clone)"));
             GameHost.Click("StoreView/closeButton");
             Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
             PlayerPrefs.DeleteKey("BetaButtonCooldownTimeStamp");
@@ -169,13 +170,13 @@ namespace CityTransportTycoon.Tests
             OpenSettings();
             Assert.True(GameHost.Click("SettingsView/languageButton"));
 
-            Select("SettingsView/langToggleFrench");
+            Select("SettingsView/languagesMenu/langToggleFrench");
             Assert.True(GameHost.RunUntil(() => Localization.Instance.GetLocalizedString("infrastructurehud_road") == "Route", 10));
             Assert.Equal(Localization.Language.French, Localization.Instance.CurrentLanguage);
             Assert.Equal((int)Localization.Language.French, PlayerPrefs.GetInt(Localization.LANGUAGE_SETTING_KEY));
             Assert.Equal("Not enough coin", Localization.Instance.GetLocalizedString("generic__error__not_enough_coin"));
 
-            Select("SettingsView/langToggleEnglish");
+            Select("SettingsView/languagesMenu/langToggleEnglish");
             Assert.True(GameHost.RunUntil(() => Localization.Instance.GetLocalizedString("infrastructurehud_road") == "Road", 10));
             Assert.Equal(Localization.Language.English, Localization.Instance.CurrentLanguage);
             Assert.True(GameHost.Click("SettingsView/closeButton"));
@@ -190,11 +191,11 @@ namespace CityTransportTycoon.Tests
             OpenSettings();
             Assert.True(GameHost.Click("SettingsView/optionsButton"));
 
-            Assert.True(GameHost.Click("SettingsView/sfxToggle"));
+            Assert.True(GameHost.Click("SettingsView/optionsMenu/sfxToggle"));
             Assert.True(AudioManager.Instance.IsSfxMuted);
             Assert.True(PlayerPrefsX.GetBool("sfxMute", false));
 
-            Assert.True(GameHost.Click("SettingsView/sfxToggle"));
+            Assert.True(GameHost.Click("SettingsView/optionsMenu/sfxToggle"));
             Assert.False(AudioManager.Instance.IsSfxMuted);
             Assert.False(PlayerPrefsX.GetBool("sfxMute", true));
             Assert.True(GameHost.Click("SettingsView/closeButton"));
@@ -205,9 +206,10 @@ namespace CityTransportTycoon.Tests
         {
             StartInOverview();
             OpenSettings();
+            EventRelay.Dispatch(SocialPlatformEvents.FacebookDisconnected); // what the game sends when a Facebook session ends, which offers the login
             using (LogRecorder log = new LogRecorder())
             {
-                Assert.True(GameHost.Click("SettingsView/facebookLoginButton"));
+                Assert.True(GameHost.Click("SettingsView/generalMenu/facebookLoginGroup/facebookLoginButton"));
                 Assert.Contains("Facebook: login cancelled", log.Lines);
             }
             Assert.True(GameHost.RunUntil(() => !IsOpen(View.SettingsView), 60));
@@ -223,8 +225,8 @@ namespace CityTransportTycoon.Tests
             OpenSettings();
             using (LogRecorder log = new LogRecorder())
             {
-                Assert.True(GameHost.Click("SettingsView/helpButton"));
-                Assert.True(GameHost.Click("SettingsView/contactUsButton"));
+                Assert.True(GameHost.Click("SettingsView/generalMenu/helpButton"));
+                Assert.True(GameHost.Click("SettingsView/generalMenu/contactUsButton"));
                 Assert.Equal(2, log.Lines.Count(line => line.StartsWith("Application.OpenURL: https://") && line.Contains("helpshift")));
             }
             Assert.True(GameHost.Click("SettingsView/closeButton"));
@@ -246,6 +248,7 @@ namespace CityTransportTycoon.Tests
         {
             game.ReturnToOverview();
             Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 900));
+            ProgressionJobTests.CompleteTheTutorial();
         }
 
         private static bool IsOpen(int view)
@@ -273,8 +276,8 @@ namespace CityTransportTycoon.Tests
         private static void SkipAndCloseCardOpening()
         {
             Assert.True(GameHost.RunUntil(() => IsOpen(View.CardOpening), 60));
-            Assert.True(GameHost.Click("CardOpeningView/skipButton"));
-            Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/closeButton") && !IsOpen(View.CardOpening), 60));
+            Assert.True(GameHost.Click("CardOpeningView/openingStepView/skipButton"));
+            Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/recapStepView/closeButton") && !IsOpen(View.CardOpening), 60));
         }
 
         private static void OpenSettings()

@@ -40,6 +40,7 @@ namespace CityTransportTycoon.Tests
         public void AnOpenPackMissionIsCompletedByOpeningAPackThenClaimedForItsRewardAndReplaced()
         {
             game.ReturnToOverview();
+            CompleteTheTutorial();
             MissionSystem missions = MissionSystem.Instance;
             Mission openPack = missions.GetMission(OpenPackMissionId);
             missions.SetMissionActive(openPack);
@@ -52,7 +53,7 @@ namespace CityTransportTycoon.Tests
             int rewardCards = Owned(501);
             OpenMissions();
             Assert.Contains("missionObjectiveText: Open 1 card pack(s)", GameHost.Screen());
-            Assert.True(GameHost.Click(MissionRow(openPack) + "/claimButton"));
+            Assert.True(GameHost.Click(MissionRow(openPack) + "/claimBar/claimButton"));
             FinishPayoffs();
             Assert.True(GameHost.Click("MissionView/exitButton"));
 
@@ -121,6 +122,7 @@ namespace CityTransportTycoon.Tests
         public void TheStoresFreePackIsOpenedInItsCeremonyAndItsCardsJoinTheCollection()
         {
             game.ReturnToOverview();
+            CompleteTheTutorial();
             int cards = OwnedCards();
             int serverCards = ServerCards();
             OpenStore();
@@ -137,6 +139,7 @@ namespace CityTransportTycoon.Tests
         public void APackGivenByTheDesignToolsIsOpenedFromTheHudPackButton()
         {
             game.ReturnToOverview();
+            CompleteTheTutorial();
             int cards = OwnedCards();
             Assert.True(GameHost.Click("CityStatsHUDView/settingsButton"));
             Assert.True(GameHost.Click("SettingsView/designToolsButton"));
@@ -224,12 +227,12 @@ namespace CityTransportTycoon.Tests
             int xp = TotalXp();
             if (hard.HasCompleted)
             {
-                Assert.True(GameHost.Click(MissionRow(hard) + "/claimButton"));
+                Assert.True(GameHost.Click(MissionRow(hard) + "/claimBar/claimButton"));
             }
             else
             {
                 int credits = Player.Wallet.GetCreditBalance();
-                Assert.True(GameHost.Click(MissionRow(hard) + "/skipButton"));
+                Assert.True(GameHost.Click(MissionRow(hard) + "/skipBar/skipButton"));
                 Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
                 Assert.Equal(credits - hard.StaticData.SkipData.SkipAmount, Player.Wallet.GetCreditBalance());
             }
@@ -239,7 +242,7 @@ namespace CityTransportTycoon.Tests
             return ceremonies;
         }
 
-        private static void CompleteTheTutorial()
+        internal static void CompleteTheTutorial()
         {
             if (ViewManager.Instance.IsActiveView(View.MessageOfTheDayView))
             {
@@ -274,8 +277,8 @@ namespace CityTransportTycoon.Tests
                 if (ViewManager.Instance.IsActiveView(View.CardOpening))
                 {
                     seen.Append(GameHost.Screen());
-                    GameHost.Click("CardOpeningView/skipButton");
-                    Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/closeButton"), 300));
+                    GameHost.Click("CardOpeningView/openingStepView/skipButton");
+                    Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/recapStepView/closeButton"), 300));
                 }
                 else if (ViewManager.Instance.IsActiveView(View.LevelupCeremony))
                 {

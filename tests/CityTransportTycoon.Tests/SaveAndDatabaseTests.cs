@@ -74,6 +74,7 @@ namespace CityTransportTycoon.Tests
             Assert.Equal(new[] { "ServiceLoadComplete=False", "LocalLoadComplete=True" }, ResetGame());
             Assert.False(HasParkAt(parkTile));
 
+            ProgressionJobTests.CompleteTheTutorial();
             Assert.True(GameHost.Click("CityStatsHUDView/settingsButton"));
             Assert.True(GameHost.Click("SettingsView/designToolsButton"));
             Assert.True(GameHost.Click("DesignToolsView/deleteSaveButton"));

@@ -118,7 +118,7 @@ namespace CityTransportTycoon.Tests
             {
                 City.Instance.SelectionManager.SelectEntity(depot);
                 GameHost.RunFrames(2);
-                Assert.True(GameHost.Click("DepotInfoPanelView/vehicleButton"));
+                Assert.True(GameHost.Click("DepotInfoPanelView/vehicle/vehicleButton"));
                 Assert.True(GameHost.Click("TransportVehicleConfigView/cardParent/CardButton(Clone)"));
                 Assert.True(GameHost.Click("TransportVehicleConfigView/confirmButton"));
                 Assert.True(GameHost.RunUntil(() => depot.TransportVehicles.Count == 1, 10));

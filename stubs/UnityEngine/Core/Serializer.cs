@@ -76,7 +76,7 @@ namespace UnityEngine
                     }
                 });
                 Type[] types = all.Where(t => t.FullName == name || t.Name == name).ToArray();
-                type = types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault();
+                type = types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault() ?? Type.GetType(name);
                 typeCache[name] = type;
             }
             return type;
