@@ -35,14 +35,17 @@ namespace CityTransportTycoon.Tests
         {
             string data = TestSettings.NewDataFolder();
             string first = RunProgram(data, "click MessageOfTheDayView/dontShowToggle", "click MessageOfTheDayView/okButton", "wait 30",
-                "click CityStatsHUDView/settingsButton", "click SettingsView/languageButton", "click SettingsView/langToggleFrench", "screen");
+                "click OverviewHUDView/storeButton", "click OverviewHUDView/infrastructureButton", "click InfrastructureHUDView/closeButton", "wait 60",
+                "click CardOpeningView/openingStepView/skipButton", "click CardOpeningView/recapStepView/closeButton",
+                "click CityStatsHUDView/settingsButton", "click SettingsView/languageButton", "click SettingsView/languagesMenu/langToggleFrench", "screen");
             Assert.Contains("[MessageOfTheDayView]", first);
             Assert.Contains("[OverviewHUDView]", first);
+            Assert.Contains("nothing to click at OverviewHUDView/storeButton", first); // the tutorial has begun and locks the store
             Assert.True(File.Exists(Path.Combine(data, "SaveFolder", "World-Entities.gd")));
 
             string second = RunProgram(data, "click OverviewHUDView/infrastructureButton", "screen");
             Assert.Contains("[OverviewHUDView]", second);
-            Assert.Contains("coinTotalValue: 1000", second);
+            Assert.Contains("coinTotalValue: 1500", second);
             Assert.Contains("header: Route", second);
             Assert.DoesNotContain("[MessageOfTheDayView]", second);
         }

@@ -151,13 +151,13 @@ namespace CityTransportTycoon.Tests
             OpenSettings();
             Assert.True(GameHost.Click("SettingsView/languageButton"));
 
-            Select("SettingsView/langToggleFrench");
+            Select("SettingsView/languagesMenu/langToggleFrench");
             Assert.True(GameHost.RunUntil(() => Localization.Instance.GetLocalizedString("infrastructurehud_road") == "Route", 10));
             Assert.Equal(Localization.Language.French, Localization.Instance.CurrentLanguage);
             Assert.Equal((int)Localization.Language.French, PlayerPrefs.GetInt(Localization.LANGUAGE_SETTING_KEY));
             Assert.Equal("Not enough coin", Localization.Instance.GetLocalizedString("generic__error__not_enough_coin"));
 
-            Select("SettingsView/langToggleEnglish");
+            Select("SettingsView/languagesMenu/langToggleEnglish");
             Assert.True(GameHost.RunUntil(() => Localization.Instance.GetLocalizedString("infrastructurehud_road") == "Road", 10));
             Assert.Equal(Localization.Language.English, Localization.Instance.CurrentLanguage);
             Assert.True(GameHost.Click("SettingsView/closeButton"));
@@ -172,11 +172,11 @@ namespace CityTransportTycoon.Tests
             OpenSettings();
             Assert.True(GameHost.Click("SettingsView/optionsButton"));
 
-            Assert.True(GameHost.Click("SettingsView/sfxToggle"));
+            Assert.True(GameHost.Click("SettingsView/optionsMenu/sfxToggle"));
             Assert.True(AudioManager.Instance.IsSfxMuted);
             Assert.True(PlayerPrefsX.GetBool("sfxMute", false));
 
-            Assert.True(GameHost.Click("SettingsView/sfxToggle"));
+            Assert.True(GameHost.Click("SettingsView/optionsMenu/sfxToggle"));
             Assert.False(AudioManager.Instance.IsSfxMuted);
             Assert.False(PlayerPrefsX.GetBool("sfxMute", true));
             Assert.True(GameHost.Click("SettingsView/closeButton"));
@@ -187,7 +187,8 @@ namespace CityTransportTycoon.Tests
         {
             StartInOverview();
             OpenSettings();
-            Assert.True(GameHost.Click("SettingsView/facebookLoginButton"));
+            EventRelay.Dispatch(SocialPlatformEvents.FacebookDisconnected); // what the game sends when a Facebook session ends, which offers the login
+            Assert.True(GameHost.Click("SettingsView/generalMenu/facebookLoginGroup/facebookLoginButton"));
             Assert.True(GameHost.RunUntil(() => !IsOpen(View.SettingsView), 60));
             Assert.False(SocialPlatformManager.Instance.IsLoggedIn);
             Assert.False(SocialPlatformManager.Instance.IsAttemptingLogin);
@@ -201,8 +202,8 @@ namespace CityTransportTycoon.Tests
             OpenSettings();
             SupportRequests requests = new SupportRequests();
             EventRelay.Register(requests, typeof(HelpshiftEvents));
-            Assert.True(GameHost.Click("SettingsView/helpButton"));
-            Assert.True(GameHost.Click("SettingsView/contactUsButton"));
+            Assert.True(GameHost.Click("SettingsView/generalMenu/helpButton"));
+            Assert.True(GameHost.Click("SettingsView/generalMenu/contactUsButton"));
             EventRelay.Unregister(requests, typeof(HelpshiftEvents));
             Assert.Equal(new[] { HelpshiftEvents.OpenWebApp, HelpshiftEvents.OpenWebApp }, requests.Events);
             Assert.True(IsOpen(View.SettingsView));
@@ -214,6 +215,7 @@ namespace CityTransportTycoon.Tests
         {
             game.ReturnToOverview();
             Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 900));
+            ProgressionJobTests.CompleteTheTutorial();
         }
 
         private static bool IsOpen(int view)
@@ -241,8 +243,8 @@ namespace CityTransportTycoon.Tests
         private static void SkipAndCloseCardOpening()
         {
             Assert.True(GameHost.RunUntil(() => IsOpen(View.CardOpening), 60));
-            Assert.True(GameHost.Click("CardOpeningView/skipButton"));
-            Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/closeButton") && !IsOpen(View.CardOpening), 60));
+            Assert.True(GameHost.Click("CardOpeningView/openingStepView/skipButton"));
+            Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/recapStepView/closeButton") && !IsOpen(View.CardOpening), 60));
         }
 
         private static void OpenSettings()

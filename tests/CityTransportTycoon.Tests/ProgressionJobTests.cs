@@ -43,6 +43,7 @@ namespace CityTransportTycoon.Tests
         public void AnOpenPackMissionIsCompletedByOpeningAPackThenClaimedForItsRewardAndReplaced()
         {
             game.ReturnToOverview();
+            CompleteTheTutorial();
             MissionSystem missions = MissionSystem.Instance;
             Mission openPack = missions.GetMission(OpenPackMissionId);
             missions.SetMissionActive(openPack);
@@ -55,7 +56,7 @@ namespace CityTransportTycoon.Tests
             int rewardCards = Owned(501);
             OpenMissions();
             Assert.Contains("missionObjectiveText: Open 1 card pack(s)", GameHost.Screen());
-            Assert.True(GameHost.Click(MissionRow(openPack) + "/claimButton"));
+            Assert.True(GameHost.Click(MissionRow(openPack) + "/claimBar/claimButton"));
             FinishPayoffs();
             Assert.True(GameHost.Click("MissionView/exitButton"));
 
@@ -118,6 +119,7 @@ namespace CityTransportTycoon.Tests
         public void TheStoresFreePackIsOpenedInItsCeremonyRecordedForAnalyticsAndItsCardsJoinTheCollection()
         {
             game.ReturnToOverview();
+            CompleteTheTutorial();
             int cards = OwnedCards();
             int serverCards = ServerCards();
             OpenStore();
@@ -128,6 +130,7 @@ namespace CityTransportTycoon.Tests
                 Assert.Contains("packName: Basic", FinishPayoffs());
                 Assert.Contains(log.Lines, line => line.StartsWith("DeltaDNA event: cardpackOpening {cardpack_from=from_shop, cardpack_skip=True"));
             }
+            Assert.False(GameHost.Click("StoreView/cards/freeCardTemplate(Clone)"));
             Assert.True(GameHost.Click("StoreView/closeButton"));
 
             Assert.Equal(cards + 5, OwnedCards());
@@ -138,6 +141,7 @@ namespace CityTransportTycoon.Tests
         public void APackGivenByTheDesignToolsIsOpenedFromTheHudPackButton()
         {
             game.ReturnToOverview();
+            CompleteTheTutorial();
             int cards = OwnedCards();
             Assert.True(GameHost.Click("CityStatsHUDView/settingsButton"));
             Assert.True(GameHost.Click("SettingsView/designToolsButton"));
@@ -225,12 +229,12 @@ namespace CityTransportTycoon.Tests
             int xp = TotalXp();
             if (hard.HasCompleted)
             {
-                Assert.True(GameHost.Click(MissionRow(hard) + "/claimButton"));
+                Assert.True(GameHost.Click(MissionRow(hard) + "/claimBar/claimButton"));
             }
             else
             {
                 int credits = Player.Wallet.GetCreditBalance();
-                Assert.True(GameHost.Click(MissionRow(hard) + "/skipButton"));
+                Assert.True(GameHost.Click(MissionRow(hard) + "/skipBar/skipButton"));
                 Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
                 Assert.Equal(credits - hard.StaticData.SkipData.SkipAmount, Player.Wallet.GetCreditBalance());
             }
@@ -240,7 +244,7 @@ namespace CityTransportTycoon.Tests
             return ceremonies;
         }
 
-        private static void CompleteTheTutorial()
+        internal static void CompleteTheTutorial()
         {
             if (ViewManager.Instance.IsActiveView(View.MessageOfTheDayView))
             {
@@ -284,8 +288,8 @@ namespace CityTransportTycoon.Tests
                 if (ViewManager.Instance.IsActiveView(View.CardOpening))
                 {
                     seen.Append(GameHost.Screen());
-                    GameHost.Click("CardOpeningView/skipButton");
-                    Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/closeButton"), 300));
+                    GameHost.Click("CardOpeningView/openingStepView/skipButton");
+                    Assert.True(GameHost.RunUntil(() => GameHost.Click("CardOpeningView/recapStepView/closeButton"), 300));
                 }
                 else if (ViewManager.Instance.IsActiveView(View.LevelupCeremony))
                 {
