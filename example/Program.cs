@@ -1,12 +1,14 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 namespace CityTransportTycoon.Example
 {
     /// <summary>
     /// Starts the game as the engine would and reads the player's commands from standard input:
-    /// tap X Y, drag X1 Y1 X2 Y2, hold X Y, pinch X Y FROM TO, click PATH, wait N, screen, quit.
+    /// tap X Y, drag X1 Y1 X2 Y2, hold X Y, pinch X Y FROM TO, fingers X1 Y1 X2 Y2 X3 Y3 X4 Y4, click PATH, type PATH TEXT,
+    /// dragoff PATH, wait N, screen, quit.
     /// </summary>
     public static class Program
     {
@@ -39,10 +41,25 @@ namespace CityTransportTycoon.Example
                     case "pinch":
                         GameHost.Pinch(Point(words, 1), Number(words, 3), Number(words, 4), 10);
                         break;
+                    case "fingers":
+                        GameHost.TwoFingers(Point(words, 1), Point(words, 3), Point(words, 5), Point(words, 7), 10);
+                        break;
                     case "click":
                         if (!GameHost.Click(words.Length > 1 ? words[1] : string.Empty))
                         {
                             Console.WriteLine("nothing to click at " + line.Substring(5).Trim());
+                        }
+                        break;
+                    case "type":
+                        if (!GameHost.Type(words.Length > 1 ? words[1] : string.Empty, string.Join(" ", words.Skip(2))))
+                        {
+                            Console.WriteLine("no field at " + (words.Length > 1 ? words[1] : string.Empty));
+                        }
+                        break;
+                    case "dragoff":
+                        if (!GameHost.DragOff(words.Length > 1 ? words[1] : string.Empty))
+                        {
+                            Console.WriteLine("nothing to press at " + line.Substring(7).Trim());
                         }
                         break;
                     case "wait":
@@ -55,7 +72,7 @@ namespace CityTransportTycoon.Example
                         Application.Quit();
                         return;
                     default:
-                        Console.WriteLine("commands: tap X Y, drag X1 Y1 X2 Y2, hold X Y, pinch X Y FROM TO, click PATH, wait N, screen, quit");
+                        Console.WriteLine("commands: tap X Y, drag X1 Y1 X2 Y2, hold X Y, pinch X Y FROM TO, fingers X1 Y1 X2 Y2 X3 Y3 X4 Y4, click PATH, type PATH TEXT, dragoff PATH, wait N, screen, quit");
                         break;
                 }
             }

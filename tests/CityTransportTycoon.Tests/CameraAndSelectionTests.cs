@@ -57,6 +57,16 @@ namespace CityTransportTycoon.Tests
             GameHost.RunFrames(30);
             Assert.Equal(zoomIn, ZoomDistance, 1);
 
+            float yaw = CameraTarget.eulerAngles.y;
+            Vector2 across = new Vector2(200f, 0f);
+            Vector2 along = new Vector2(0f, 200f);
+            GameHost.TwoFingers(Centre - across, Centre + across, Centre - along, Centre + along, 10);
+            Assert.NotEqual(yaw, CameraTarget.eulerAngles.y, 0);
+            GameHost.TwoFingers(Centre - along, Centre + along, Centre - across, Centre + across, 10);
+            float pitch = CameraTarget.eulerAngles.x;
+            GameHost.TwoFingers(Centre - across, Centre + across, Centre - across - 2f * along, Centre + across - 2f * along, 10);
+            Assert.NotEqual(pitch, CameraTarget.eulerAngles.x, 0);
+
             Restore(start, startPitch, startZoom);
         }
 
@@ -123,12 +133,15 @@ namespace CityTransportTycoon.Tests
             Assert.False(Camera.main.orthographic);
         }
 
-        /// <summary>Looks at the entity from high enough that no building in front hides it, then taps it.</summary>
+        /// <summary>Looks at the entity from high enough that no building in front hides it, then taps it where the screen shows it.</summary>
         private static void Tap(CityEntity entity)
         {
             CityManager.CityCamera.CenterCameraOnObject(entity.gameObject, 70f, 200f);
             GameHost.RunFrames(60);
-            Tap(entity.transform.position);
+            string shown = "  " + entity.SaveData.NumberedName + " at ";
+            float[] point = GameHost.Screen().Split(System.Environment.NewLine).Single(line => line.StartsWith(shown))
+                .Substring(shown.Length).Split(' ').Select(float.Parse).ToArray();
+            GameHost.Drag(new Vector2(point[0], point[1]), new Vector2(point[0], point[1]), 1);
         }
 
         private static void Tap(Vector3 worldPosition)

@@ -76,17 +76,28 @@ namespace CityTransportTycoon.Tests
         {
             Depot depot = PlaceDepot();
             DrawLine();
+            CardInventoryManager.Instance.AddCard(GameDatabase.Instance.GetCardByUid(BusCard), 1);
             int coins = Player.Wallet.GetCoinBalance();
             int copies = Copies(BusCard);
+            int cost = GameDatabase.Instance.GetCardByUid(BusCard).PlacingCost;
 
+            ClickCard(BusCard);
             AssignBus();
 
-            Assert.Equal(new[] { BusCard }, depot.TransportVehicleDatas.Select(vehicle => vehicle.uid));
-            Assert.Equal(coins - GameDatabase.Instance.GetCardByUid(BusCard).PlacingCost, Player.Wallet.GetCoinBalance());
-            Assert.Equal(copies - 1, Copies(BusCard));
-            Assert.Equal(depot.TransportVehicleDatas[0].Capacity, depot.TransportLine.MaxCapacity);
+            Assert.Equal(new[] { BusCard, BusCard }, depot.TransportVehicleDatas.Select(vehicle => vehicle.uid));
+            Assert.Equal(coins - 2 * cost, Player.Wallet.GetCoinBalance());
+            Assert.Equal(copies - 2, Copies(BusCard));
             Assert.Equal(InputModeId.Overview, InputModeManager.CurrentMode.ID);
             Assert.True(ViewManager.Instance.IsActiveView(View.DepotInfoPanelView));
+
+            Assert.True(GameHost.Click("DepotInfoPanelView/vehicleButton"), GameHost.Screen());
+            Assert.True(GameHost.DragOff("TransportVehicleConfigView/slots/slot1"), GameHost.Screen());
+            Assert.True(GameHost.Click("TransportVehicleConfigView/confirmButton"), GameHost.Screen());
+            GameHost.RunFrames(5);
+            Assert.Equal(new[] { BusCard }, depot.TransportVehicleDatas.Select(vehicle => vehicle.uid));
+            Assert.Equal(coins - cost, Player.Wallet.GetCoinBalance());
+            Assert.Equal(copies - 1, Copies(BusCard));
+            Assert.Equal(depot.TransportVehicleDatas[0].Capacity, depot.TransportLine.MaxCapacity);
             LeaveToOverview();
         }
 

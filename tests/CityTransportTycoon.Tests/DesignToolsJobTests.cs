@@ -8,7 +8,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Settings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CityTransportTycoon.Tests
@@ -42,22 +41,22 @@ namespace CityTransportTycoon.Tests
             Assert.True(ContentAvailabilityManager.Instance.DebugBypassLock);
 
             Assert.True(GameHost.Click("DesignToolsView/Tabs/World"));
-            Type("World/buildingMoveHeight", "3.5");
+            Assert.True(GameHost.Type("World/buildingMoveHeight", "3.5"));
             Assert.True(GameHost.Click("DesignToolsView/exportButton"));
             Assert.True(ViewManager.Instance.IsActiveView(View.DesignToolsExportDialog));
             string export = Path.Combine(Application.persistentDataPath, "SaveFolder", "DesignExport-CitySettingsData.gd");
             Assert.Contains("\"BuildingMoveHeight\":3.5", File.ReadAllText(export));
             Assert.True(GameHost.Click("DesignToolsExportDialog/sendButton"));
-            Type("World/buildingMoveHeight", "2");
+            Assert.True(GameHost.Type("World/buildingMoveHeight", "2"));
             DesignSettings.LoadSettings(); // what the next boot does
             Assert.Equal(3.5f, CityManager.CitySettings.BuildingMoveHeight);
 
-            Type("World/buildingMoveHeight", "2");
+            Assert.True(GameHost.Type("World/buildingMoveHeight", "2"));
             Assert.True(GameHost.Click("DesignToolsView/exportButton"));
             Assert.True(GameHost.Click("DesignToolsExportDialog/sendButton"));
             Assert.True(GameHost.Click("DesignToolsView/Tabs/General"));
-            Type("General/coinValue", coins.ToString());
-            Type("General/creditValue", credits.ToString());
+            Assert.True(GameHost.Type("General/coinValue", coins.ToString()));
+            Assert.True(GameHost.Type("General/creditValue", credits.ToString()));
             Assert.True(GameHost.Click("DesignToolsView/General/bypassLock"));
             Assert.True(GameHost.Click("DesignToolsView/closeButton"));
             Assert.False(PauseSystem.IsPaused);
@@ -83,16 +82,6 @@ namespace CityTransportTycoon.Tests
             Assert.Equal(7, QualitySettings.GetQualityLevel());
             FPSGuard.InstantiateAndCreate();
             Assert.Equal(7, QualitySettings.GetQualityLevel());
-        }
-
-        /// <summary>Focuses a field of the design tools, types the text and leaves the field.</summary>
-        private static void Type(string path, string text)
-        {
-            InputField field = GameHost.ViewCanvas.transform.Find("DesignToolsView/" + path).GetComponent<InputField>();
-            field.ActivateInputField();
-            field.text = text;
-            field.DeactivateInputField();
-            GameHost.RunFrames(2);
         }
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J1: the game starts from GameInit, reaches Overview with the city, and starts again from the saved city.</summary>
+    /// <summary>J1: the game starts from GameInit, reaches Overview with the city, starts again from the saved city and reloads.</summary>
     [Collection("Game")]
     public class GameBootTests
     {
@@ -40,9 +40,13 @@ namespace CityTransportTycoon.Tests
             string second = RunProgram(data);
             Assert.Contains("[OverviewHUDView]", second);
             Assert.Contains("coinTotalValue: 1000", second);
+
+            string reloaded = RunProgram(TestSettings.NewDataFolder(), "click CityStatsHUDView/settingsButton", "click SettingsView/designToolsButton", "click DesignToolsView/General/reloadGame", "wait 300");
+            Assert.Contains("[OverviewHUDView]", reloaded);
+            Assert.DoesNotContain("Exception", reloaded);
         }
 
-        private static string RunProgram(string dataFolder)
+        private static string RunProgram(string dataFolder, params string[] commands)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameHost).Assembly.Location + "\"")
             {
@@ -53,6 +57,10 @@ namespace CityTransportTycoon.Tests
             start.Environment["CTT_PERSISTENT_DATA_PATH"] = dataFolder;
             using (Process program = Process.Start(start))
             {
+                foreach (string command in commands)
+                {
+                    program.StandardInput.WriteLine(command);
+                }
                 program.StandardInput.WriteLine("screen");
                 program.StandardInput.WriteLine("quit");
                 string output = program.StandardOutput.ReadToEnd();

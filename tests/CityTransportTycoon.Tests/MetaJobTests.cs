@@ -56,6 +56,13 @@ namespace CityTransportTycoon.Tests
             Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
             Assert.False(IsOpen(View.GameDialog));
 
+            Player.Wallet.AddCredits(20, false);
+            Assert.True(GameHost.Click("StoreView/tabs/cardButton"));
+            Assert.True(GameHost.Click("StoreView/cards/cardTemplate(Clone)#2"), GameHost.Screen());
+            SkipAndCloseCardOpening();
+            Assert.Equal(credits - 10, Player.Wallet.GetCreditBalance());
+            Assert.Equal(coins + 1000, Player.Wallet.GetCoinBalance());
+
             Assert.True(GameHost.Click("StoreView/closeButton"));
             Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
             Player.Wallet.SpendCoins(1000);

@@ -27,8 +27,9 @@ namespace UnityEngine
             sceneBuilders[name] = build;
         }
 
-        /// <summary>Runs one frame: time, scene operations, Start, Update, coroutines, LateUpdate, end of frame, destroys, input.</summary>
-        public static void RunFrame(float deltaTime)
+        /// <summary>Runs one frame: time, scene operations, Start, Update, coroutines, LateUpdate, end of frame, destroys, input.
+        /// The host's input (a finger on the UI) is handled in the frame's Update, as the event system handles it.</summary>
+        public static void RunFrame(float deltaTime, Action input = null)
         {
             Time.Advance(deltaTime);
             foreach (Action action in deferred.ToArray())
@@ -48,6 +49,7 @@ namespace UnityEngine
                     }
                 }
             }
+            input?.Invoke();
             Broadcast("Update");
             Coroutines.Resume(false);
             Broadcast("LateUpdate");
