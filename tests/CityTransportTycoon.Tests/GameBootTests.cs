@@ -52,6 +52,7 @@ namespace CityTransportTycoon.Tests
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
                 UseShellExecute = false
             };
             start.Environment["CTT_PERSISTENT_DATA_PATH"] = dataFolder;
@@ -63,9 +64,10 @@ namespace CityTransportTycoon.Tests
                 }
                 program.StandardInput.WriteLine("screen");
                 program.StandardInput.WriteLine("quit");
+                System.Threading.Tasks.Task<string> errors = program.StandardError.ReadToEndAsync();
                 string output = program.StandardOutput.ReadToEnd();
                 Assert.True(program.WaitForExit(TimeSpan.FromMinutes(5)));
-                return output;
+                return output + errors.Result;
             }
         }
     }
