@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J1: the game starts from GameInit, reaches Overview with the city, and starts again from the saved city.</summary>
+    /// <summary>J1: the game starts from GameInit, reaches Overview with the city, starts again from the saved city and reloads.</summary>
     [Collection("Game")]
     public class GameBootTests
     {
@@ -48,6 +48,10 @@ namespace CityTransportTycoon.Tests
             Assert.Contains("coinTotalValue: 1500", second);
             Assert.Contains("header: Route", second);
             Assert.DoesNotContain("[MessageOfTheDayView]", second);
+
+            string reloaded = RunProgram(data, "click CityStatsHUDView/settingsButton", "click SettingsView/designToolsButton", "click DesignToolsView/General/reloadGame", "wait 300", "screen");
+            Assert.Contains("[OverviewHUDView]", reloaded);
+            Assert.DoesNotContain("Exception", reloaded);
         }
 
         private static string RunProgram(string dataFolder, params string[] commands)
@@ -56,6 +60,7 @@ namespace CityTransportTycoon.Tests
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
                 UseShellExecute = false
             };
             start.Environment["CTT_PERSISTENT_DATA_PATH"] = dataFolder;
@@ -67,9 +72,10 @@ namespace CityTransportTycoon.Tests
                     program.StandardInput.WriteLine(command);
                 }
                 program.StandardInput.WriteLine("quit");
+                System.Threading.Tasks.Task<string> errors = program.StandardError.ReadToEndAsync();
                 string output = program.StandardOutput.ReadToEnd();
                 Assert.True(program.WaitForExit(TimeSpan.FromMinutes(5)));
-                return output;
+                return output + errors.Result;
             }
         }
     }
