@@ -19,6 +19,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -26,14 +27,18 @@ using Xunit;
 namespace CityTransportTycoon.Tests
 {
     /// <summary>
-    /// J10-J13: a truck depot with a line along the starting road and one truck carries the industry's food to the shops,
-    /// earns coins the player collects, drives along its line, and moves the city's satisfaction in the HUD.
+    /// J10-J13: a bus line the player draws along the starting road carries the homes' workers and shoppers until it is cut
+    /// away; a truck depot with a line along that road and one truck earns coins the player collects, drives along its line,
+    /// and moves the city's satisfaction in the HUD.
     /// </summary>
     [Collection("Game")]
     public class SimulationJobTests
     {
+        private const int BusDepot = 1101;
+        private const int Bus = 1201;
         private const int TruckDepot = 1301;
         private const int Truck = 1401;
+        private static readonly Point Homes = new Point(4, 90);
         private static readonly Point Industry = new Point(7, 96);
         private static readonly Point Shops = new Point(7, 90);
 
@@ -45,28 +50,38 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void ATruckLineCarriesTheIndustrysFoodToTheShopsUntilItsTruckLeaves()
+        public void ABusLineCarriesTheHomesWorkersAndShoppersUntilItIsCutAwayFromThem()
         {
             game.ReturnToOverview();
-            Sector industry = SectorAt(Industry);
+            foreach (Depot other in City.Instance.EntityCollection.GetEntities().OfType<Depot>().ToList())
+            {
+                CloseLine(other);
+            }
+            Sector homes = SectorAt(Homes);
             Sector shops = SectorAt(Shops);
-            int produced = industry.ProducedGoods[ResourceTypeEnum.Food];
-            int needed = shops.ConsumedGoods[ResourceTypeEnum.Food];
-            Depot depot = OpenTruckLine(true);
+            Sector industry = SectorAt(Industry);
+            int coverage = CityManager.CityStats.SatisfactionTracker.CoverageValue;
+            Depot depot = DrawBusLineWithTwoBuses();
             try
             {
                 GameHost.RunFrames(30);
-                Assert.Equal(10, depot.TransportLine.CurrentLoad);
-                Assert.Equal(produced - 10, industry.ProducedGoods[ResourceTypeEnum.Food]);
-                Assert.Equal(needed - 10, shops.ConsumedGoods[ResourceTypeEnum.Food]);
-                Assert.Equal(12 * 10 / 150f, depot.SaveData.CurrentRevenue);
+                Assert.Equal(30, depot.TransportLine.CurrentLoad);
+                Assert.Equal(0, homes.ProducedGoods[ResourceTypeEnum.Shoppers]);
+                Assert.Equal(0, shops.ConsumedGoods[ResourceTypeEnum.Shoppers]);
+                Assert.Equal(0, industry.ConsumedGoods[ResourceTypeEnum.Workers]);
+                Assert.Equal(10, homes.ProducedGoods[ResourceTypeEnum.Workers]);
+                Assert.Equal(10 * 30 / 150f, depot.SaveData.CurrentRevenue);
 
-                depot.ClearVehicleList(false);
-                depot.RefreshTransportLineCapacity();
+                Assert.True(GameHost.Click("DepotInfoPanelView/editButton"));
+                Assert.True(GameHost.Click("InfoPanelView/buildDeleteToggleButton"));
+                GameHost.Drag(TileOnScreen(new Point(6, 88)), TileOnScreen(new Point(6, depot.GridPos.y - 1)), 40);
+                Assert.True(GameHost.Click("InfoPanelView/confirmButton"), GameHost.Screen());
                 GameHost.RunFrames(30);
                 Assert.Equal(0, depot.TransportLine.CurrentLoad);
-                Assert.Equal(produced, industry.ProducedGoods[ResourceTypeEnum.Food]);
-                Assert.Equal(needed, shops.ConsumedGoods[ResourceTypeEnum.Food]);
+                Assert.Equal(20, homes.ProducedGoods[ResourceTypeEnum.Workers]);
+                Assert.Equal(10, industry.ConsumedGoods[ResourceTypeEnum.Workers]);
+                Assert.Equal(20, shops.ConsumedGoods[ResourceTypeEnum.Shoppers]);
+                Assert.Equal(coverage, CityManager.CityStats.SatisfactionTracker.CoverageValue);
             }
             finally
             {
@@ -168,14 +183,42 @@ namespace CityTransportTycoon.Tests
         }
 
         /// <summary>
+        /// A bus depot placed from its card at the far end of the starting road, its line drawn from there along the whole road
+        /// and two buses picked for it, as the player does; the depot's panel is then open.
+        /// </summary>
+        private static Depot DrawBusLineWithTwoBuses()
+        {
+            if (!TutorialManager.Instance.IsTutorialCompleted)
+            {
+                TutorialManager.Instance.TutorialSaveComponent.SaveTutorialCompleted();
+            }
+            CardInventoryManager.Instance.AddCard(GameDatabase.Instance.GetCardByUid(BusDepot), 1);
+            CardInventoryManager.Instance.AddCard(GameDatabase.Instance.GetCardByUid(Bus), 2);
+            Player.Wallet.AddCoins(250, false);
+            Point spot = FreeSpotBesideTheRoad();
+            Assert.True(GameHost.Click("OverviewHUDView/depotsAndBuildingsButton"));
+            Assert.True(GameHost.Click("DepotsAndBuildingsHUDView/goodsButton"));
+            ClickCard(BusDepot);
+            Assert.True(GameHost.Click("CardDetailsView/buildButton"));
+            GameHost.Drag(new Vector2(Screen.width / 2f, Screen.height / 2f), TileOnScreen(spot, 2), 10);
+            Assert.True(GameHost.Click("InfoPanelView/confirmButton"));
+            GameHost.RunFrames(30);
+            GameHost.Drag(TileOnScreen(new Point(6, spot.y + 1)), TileOnScreen(new Point(6, 88)), 40);
+            Assert.True(GameHost.Click("InfoPanelView/confirmButton"), GameHost.Screen());
+            ClickCard(Bus);
+            ClickCard(Bus);
+            Assert.True(GameHost.Click("TransportVehicleConfigView/confirmButton"), GameHost.Screen());
+            return (Depot)CityUtils.GetEntityAtPos(spot);
+        }
+
+        /// <summary>
         /// A truck depot beside the starting road (x = 6), with its truck if asked, then its line along the whole road saved
         /// as the line editor's confirm does: the ends of placing the depot, assigning the truck and drawing the line.
         /// </summary>
         private static Depot OpenTruckLine(bool withTruck)
         {
             City city = City.Instance;
-            Point spot = new[] { 4, 7 }.SelectMany(x => Enumerable.Range(88, 16).Reverse().Select(y => new Point(x, y)))
-                .First(p => Enumerable.Range(0, 4).All(i => city.EntityCollection.GetEntityOnTile(city.TileCollection[p.x + i % 2, p.y + i / 2]) == null));
+            Point spot = FreeSpotBesideTheRoad();
             Depot depot = (Depot)CityUtils.CreateEntity(GameDatabase.Instance.GetEntityDataByUID<DepotData>(TruckDepot), spot);
             city.EntityCollection.AddNewEntity(depot);
             depot.SaveData.CreationTime = TimeManager.Instance.CurrentTime;
@@ -217,6 +260,27 @@ namespace CityTransportTycoon.Tests
         {
             return UnityEngine.Object.FindObjectsOfType<CoinGenPanel>().FirstOrDefault(bubble =>
                 Vector2.Distance(new Vector2(bubble.transform.position.x, bubble.transform.position.z), new Vector2(depot.CenterWorldPos.x, depot.CenterWorldPos.z)) < 1f);
+        }
+
+        /// <summary>The free 2x2 spot beside the starting road (x = 6) nearest its far end.</summary>
+        private static Point FreeSpotBesideTheRoad()
+        {
+            City city = City.Instance;
+            return new[] { 4, 7 }.SelectMany(x => Enumerable.Range(88, 16).Reverse().Select(y => new Point(x, y)))
+                .First(p => Enumerable.Range(0, 4).All(i => city.EntityCollection.GetEntityOnTile(city.TileCollection[p.x + i % 2, p.y + i / 2]) == null));
+        }
+
+        private static void ClickCard(int uid)
+        {
+            CardButton card = UnityEngine.Object.FindObjectsOfType<CardButton>().First(c => c.gameObject.activeInHierarchy && c.CardData != null && c.CardData.uid == uid);
+            card.GetComponent<Button>().onClick.Invoke();
+            GameHost.RunFrames(2);
+        }
+
+        /// <summary>Where the finger goes to drop a building of that size onto the tile, or, for size 1, to touch the tile.</summary>
+        private static Vector2 TileOnScreen(Point tile, int size = 1)
+        {
+            return UnityEngine.Camera.main.WorldToScreenPoint(CityUtils.GridToWorld(tile, size, size) + (size == 1 ? new Vector3(5f, 0f, 5f) : Vector3.zero));
         }
 
         private static Sector SectorAt(Point tile)

@@ -219,6 +219,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
 
             City.Instance.EntityCollection.AddTransportLineToTiles(SelectedDepot.TransportLine);
             City.Instance.SectorManager.AddTransportLineToSectors(SelectedDepot.TransportLine);
+            City.Instance.TransportNetworkManager.UpdateTransportationNetwork(SelectedDepot.TransportLine);
 
             TransportLineResolutionSystem.ResolveTransportLines(new List<TransportLine> {SelectedDepot.TransportLine});
             SelectedDepot.UpdatePathNetwork();
