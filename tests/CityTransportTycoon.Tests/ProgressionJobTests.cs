@@ -3,6 +3,8 @@ using System.Linq;
 using System.Text;
 using CityTransportTycoon.Example;
 using Copper.Module.ViewManagerSystem;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
@@ -152,31 +154,31 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void UpgradingACardMergesItsCopiesIntoTheNextLevelForCoinsAndXp()
+        public void UpgradingAHouseFromItsInfoPanelMergesItsCardsForCoinsAndXpAndRaisesIt()
         {
             game.ReturnToOverview();
             CompleteTheTutorial();
             CardData card = GameDatabase.Instance.GetCardByUid(ResidentialSmallCard);
             CardInventoryManager.Instance.AddCard(card, 4);
+            RCITBuilding house = City.Instance.EntityCollection.GetEntities().OfType<RCITBuilding>().First(b => b.StaticData.uid == ResidentialSmallCard);
             int owned = Owned(ResidentialSmallCard);
-            int nextLevel = Owned(ResidentialSmallCard + 1);
             int serverOwned = ServerOwned(ResidentialSmallCard);
-            int serverNextLevel = ServerOwned(ResidentialSmallCard + 1);
             int coins = Player.Wallet.GetCoinBalance();
             int xp = TotalXp();
 
-            TapCardInBuildingsHud(ResidentialSmallCard);
-            Assert.True(GameHost.Click("CardDetailsView/upgradeButton"));
+            Vector2 point = Camera.main.WorldToScreenPoint(house.transform.position);
+            GameHost.Drag(point, point, 1);
+            Assert.True(GameHost.Click("RCITInfoPanelView/upgradeButton"), GameHost.Screen());
+            Assert.True(GameHost.Click("CardDetailsView/upgradeButton"), GameHost.Screen());
             string ceremonies = FinishPayoffs();
             Assert.True(GameHost.Click("CardDetailsView/closeButton"));
 
             Assert.Contains("[CardUpgradeView]", ceremonies);
+            Assert.Equal(ResidentialSmallCard + 1, house.StaticData.uid);
             Assert.Equal(owned - 4, Owned(ResidentialSmallCard));
-            Assert.Equal(nextLevel + 1, Owned(ResidentialSmallCard + 1));
             Assert.Equal(coins - card.UpgradeCost, Player.Wallet.GetCoinBalance());
             Assert.Equal(xp + 40, TotalXp());
             Assert.Equal(serverOwned - 4, ServerOwned(ResidentialSmallCard));
-            Assert.Equal(serverNextLevel + 1, ServerOwned(ResidentialSmallCard + 1));
         }
 
         #region Playing

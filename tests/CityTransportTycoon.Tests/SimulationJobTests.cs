@@ -60,16 +60,20 @@ namespace CityTransportTycoon.Tests
             Sector homes = SectorAt(Homes);
             Sector shops = SectorAt(Shops);
             Sector industry = SectorAt(Industry);
+            int workers = homes.ProducedGoods[ResourceTypeEnum.Workers];
+            int shoppers = homes.ProducedGoods[ResourceTypeEnum.Shoppers];
+            int jobs = industry.ConsumedGoods[ResourceTypeEnum.Workers];
+            int customers = shops.ConsumedGoods[ResourceTypeEnum.Shoppers];
             int coverage = CityManager.CityStats.SatisfactionTracker.CoverageValue;
             Depot depot = DrawBusLineWithTwoBuses();
             try
             {
                 GameHost.RunFrames(30);
                 Assert.Equal(30, depot.TransportLine.CurrentLoad);
-                Assert.Equal(0, homes.ProducedGoods[ResourceTypeEnum.Shoppers]);
-                Assert.Equal(0, shops.ConsumedGoods[ResourceTypeEnum.Shoppers]);
-                Assert.Equal(0, industry.ConsumedGoods[ResourceTypeEnum.Workers]);
-                Assert.Equal(10, homes.ProducedGoods[ResourceTypeEnum.Workers]);
+                Assert.Equal(shoppers - 20, homes.ProducedGoods[ResourceTypeEnum.Shoppers]);
+                Assert.Equal(customers - 20, shops.ConsumedGoods[ResourceTypeEnum.Shoppers]);
+                Assert.Equal(workers - 10, homes.ProducedGoods[ResourceTypeEnum.Workers]);
+                Assert.Equal(jobs - 10, industry.ConsumedGoods[ResourceTypeEnum.Workers]);
                 Assert.Equal(10 * 30 / 150f, depot.SaveData.CurrentRevenue);
 
                 Assert.True(GameHost.Click("DepotInfoPanelView/editButton"));
@@ -78,9 +82,10 @@ namespace CityTransportTycoon.Tests
                 Assert.True(GameHost.Click("InfoPanelView/confirmButton"), GameHost.Screen());
                 GameHost.RunFrames(30);
                 Assert.Equal(0, depot.TransportLine.CurrentLoad);
-                Assert.Equal(20, homes.ProducedGoods[ResourceTypeEnum.Workers]);
-                Assert.Equal(10, industry.ConsumedGoods[ResourceTypeEnum.Workers]);
-                Assert.Equal(20, shops.ConsumedGoods[ResourceTypeEnum.Shoppers]);
+                Assert.Equal(shoppers, homes.ProducedGoods[ResourceTypeEnum.Shoppers]);
+                Assert.Equal(customers, shops.ConsumedGoods[ResourceTypeEnum.Shoppers]);
+                Assert.Equal(workers, homes.ProducedGoods[ResourceTypeEnum.Workers]);
+                Assert.Equal(jobs, industry.ConsumedGoods[ResourceTypeEnum.Workers]);
                 Assert.Equal(coverage, CityManager.CityStats.SatisfactionTracker.CoverageValue);
             }
             finally

@@ -235,7 +235,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
 
             if (TutorialManager.Instance.IsTutorialCompleted || BaseSingleton<CardInventoryManager>.Instance.CanUpgradeCard(entity.StaticData.CardData))
             {
-                Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(View.CardUpgradeView, entity.StaticData.CardData);
+                Copper.Module.ViewManagerSystem.ViewManager.Instance.AddView(View.CardDetailsView, entity.StaticData.CardData);
                 EventRelay.Dispatch<CityStateEvent>(CityStateEvent.ChangeState, InputModeId.WorldLocked);
             }
         }
