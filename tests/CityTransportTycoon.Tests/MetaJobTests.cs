@@ -17,6 +17,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.VideoServices;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MessageOfTheDay;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -41,6 +42,16 @@ namespace CityTransportTycoon.Tests
             int coins = Player.Wallet.GetCoinBalance();
             int credits = Player.Wallet.GetCreditBalance();
             OpenStore();
+
+            Player.Wallet.SpendCredits(credits);
+            UnityEngine.Object.FindObjectsOfType<StoreCardButton>().Single(b => b.GetComponentsInChildren<Text>().Any(t => t.text == "Premium pack"))
+                .GetComponent<Button>().onClick.Invoke();
+            Assert.True(GameHost.RunUntil(() => IsOpen(View.GameDialog), 30));
+            Assert.Contains("Message: Not enough credit", GameHost.Screen());
+            Assert.Equal(0, Player.Wallet.GetCreditBalance());
+            Assert.False(IsOpen(View.CardOpening));
+            Assert.True(GameHost.Click("GameDialogView/CloseButton"));
+            Player.Wallet.AddCredits(credits, false);
 
             Assert.True(GameHost.Click("StoreView/tabs/coinButton"));
             Assert.Contains("title: 1000 coins", GameHost.Screen());

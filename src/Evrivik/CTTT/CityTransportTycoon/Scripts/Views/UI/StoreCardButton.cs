@@ -1,4 +1,6 @@
 using Evrivik.Core.Singleton;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,7 +9,7 @@ using UPool;
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
 {
     /// <summary>
-    /// A store article; pressing it buys the article through the <see cref="Store"/>.
+    /// A store article; pressing it buys the article through the <see cref="Store"/> when the wallet can pay its price.
     /// </summary>
     [RequireComponent(typeof(Button))]
     public class StoreCardButton : MonoBehaviour, IPoolable
@@ -42,7 +44,20 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI
 
         private void OnClick()
         {
-            if (storeItem != null)
+            if (storeItem == null)
+            {
+                return;
+            }
+
+            if (storeItem.PriceType == CurrencyTypeEnum.Coin && !Player.Wallet.CheckCoinSolvency((int)storeItem.Price))
+            {
+                Player.Wallet.ShowNotEnoughCoins();
+            }
+            else if (storeItem.PriceType == CurrencyTypeEnum.Credit && !Player.Wallet.CheckCreditSolvency((int)storeItem.Price))
+            {
+                Player.Wallet.ShowNotEnoughCredits();
+            }
+            else
             {
                 BaseSingleton<Store>.Instance.PurchaseItem(storeItem);
             }
