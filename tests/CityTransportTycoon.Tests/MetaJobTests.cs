@@ -5,11 +5,14 @@ using System.Linq;
 using CityTransportTycoon.Example;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.Audio;
-using Evrivik.Core.Events;
 using Evrivik.Core.L10N;
 using Evrivik.Core.Social.Playfab;
+using Evrivik.Core.Types;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Audio;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Entities;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Social;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
@@ -193,11 +196,18 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void GameSoundsPlayOnTheirEventsAndTheirMuteFromSettingsIsKept()
+        public void CollectingADepotsCoinsPlaysTheirSoundAndTheSoundMuteFromSettingsIsKept()
         {
             StartInOverview();
-            EventRelay.Dispatch(AudioEvents.Error);
-            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == SoundBank.LoadedSoundBank.Error);
+            Depot depot = (Depot)CityUtils.CreateEntity(GameDatabase.Instance.GetEntityDataByUID<DepotData>(1101), new Point(12, 100));
+            City.Instance.EntityCollection.AddNewEntity(depot);
+            depot.SaveData.CurrentCoinCount = 50f;
+            City.Instance.SelectionManager.SelectEntity(depot);
+            GameHost.RunFrames(2);
+            Assert.True(GameHost.Click("DepotInfoPanelView/coinSliderFillButton"));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == SoundBank.LoadedSoundBank.CoinsCollectShort);
+            City.Instance.EntityCollection.RemoveEntity(depot);
+            City.Instance.SelectionManager.DeselectEntity();
             OpenSettings();
             Assert.True(GameHost.Click("SettingsView/optionsButton"));
 

@@ -60,7 +60,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule
             BaseSingleton<PlayfabManager>.Instance.AddCurrency(CurrencyType.CO, amount, onComplete, OnModifyCurrencyFailure);
             if (playSfx)
             {
-                AudioEvents etCollectEvent = amount < 1000 ? AudioEvents.CoinsCollectNormal : AudioEvents.CoinsCollectBig;
+                AudioEvents etCollectEvent = amount < 1000 ? AudioEvents.CoinsCollectShort : AudioEvents.CoinsCollectLong;
                 EventRelay.Dispatch(etCollectEvent);
             }
         }
