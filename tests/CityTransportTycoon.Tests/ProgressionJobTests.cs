@@ -29,6 +29,7 @@ namespace CityTransportTycoon.Tests
     public class ProgressionJobTests
     {
         private const int OpenPackMissionId = 3;
+        private const int SpendMissionId = 8;
         private const int ResidentialSmallCard = 101;
 
         private readonly GameFixture game;
@@ -39,15 +40,18 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void AnOpenPackMissionIsCompletedByOpeningAPackThenClaimedForItsRewardAndReplaced()
+        public void OpenPackAndSpendMissionsAreCompletedByBuyingAPackAndTheOpenPackOneIsClaimedAndReplaced()
         {
             game.ReturnToOverview();
             MissionSystem missions = MissionSystem.Instance;
             Mission openPack = missions.GetMission(OpenPackMissionId);
+            Mission spend = missions.GetMission(SpendMissionId);
             missions.SetMissionActive(openPack);
+            missions.SetMissionActive(spend);
 
             BuyBasicPack();
             Assert.True(openPack.HasCompleted);
+            Assert.True(spend.HasCompleted);
 
             int credits = Player.Wallet.GetCreditBalance();
             int xp = TotalXp();
