@@ -176,6 +176,8 @@ namespace CityTransportTycoon.Tests
             Assert.True(GameHost.Click("CardDetailsView/upgradeButton"), GameHost.Screen());
             string ceremonies = FinishPayoffs();
             Assert.True(GameHost.Click("CardDetailsView/closeButton"));
+            City.Instance.SelectionManager.DeselectEntity();
+            game.ReturnToOverview();
 
             Assert.Contains("[CardUpgradeView]", ceremonies);
             Assert.Equal(ResidentialSmallCard + 1, house.StaticData.uid);

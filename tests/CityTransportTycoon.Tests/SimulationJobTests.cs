@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using CityTransportTycoon.Example;
 using Copper.Module.ViewManagerSystem;
+using Evrivik.Core.Events;
 using Evrivik.Core.Time;
 using Evrivik.Core.Types;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Bubbles;
@@ -12,6 +13,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Stats;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Vehicles;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Entities;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
@@ -64,7 +66,6 @@ namespace CityTransportTycoon.Tests
             int shoppers = homes.ProducedGoods[ResourceTypeEnum.Shoppers];
             int jobs = industry.ConsumedGoods[ResourceTypeEnum.Workers];
             int customers = shops.ConsumedGoods[ResourceTypeEnum.Shoppers];
-            int coverage = CityManager.CityStats.SatisfactionTracker.CoverageValue;
             Depot depot = DrawBusLineWithTwoBuses();
             try
             {
@@ -78,7 +79,8 @@ namespace CityTransportTycoon.Tests
 
                 Assert.True(GameHost.Click("DepotInfoPanelView/editButton"));
                 Assert.True(GameHost.Click("InfoPanelView/buildDeleteToggleButton"));
-                GameHost.Drag(TileOnScreen(new Point(6, 88)), TileOnScreen(new Point(6, depot.GridPos.y - 1)), 40);
+                Vector2 cut = TileOnScreen(new Point(6, depot.GridPos.y - 1));
+                GameHost.Drag(cut, cut, 1);
                 Assert.True(GameHost.Click("InfoPanelView/confirmButton"), GameHost.Screen());
                 GameHost.RunFrames(30);
                 Assert.Equal(0, depot.TransportLine.CurrentLoad);
@@ -86,11 +88,12 @@ namespace CityTransportTycoon.Tests
                 Assert.Equal(customers, shops.ConsumedGoods[ResourceTypeEnum.Shoppers]);
                 Assert.Equal(workers, homes.ProducedGoods[ResourceTypeEnum.Workers]);
                 Assert.Equal(jobs, industry.ConsumedGoods[ResourceTypeEnum.Workers]);
-                Assert.Equal(coverage, CityManager.CityStats.SatisfactionTracker.CoverageValue);
+                Assert.Equal(0, CityManager.CityStats.SatisfactionTracker.CoverageValue);
             }
             finally
             {
                 CloseLine(depot);
+                EventRelay.Dispatch(CityEvent.BuildingRemoved, depot);
             }
         }
 
