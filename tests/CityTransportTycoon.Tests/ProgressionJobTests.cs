@@ -31,6 +31,7 @@ namespace CityTransportTycoon.Tests
         private const int OpenPackMissionId = 3;
         private const int SpendMissionId = 8;
         private const int ResidentialSmallCard = 101;
+        private const int CommercialSmallCard = 201;
 
         private readonly GameFixture game;
 
@@ -158,19 +159,19 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void UpgradingAHouseFromItsInfoPanelMergesItsCardsForCoinsAndXpAndRaisesIt()
+        public void UpgradingAShopFromItsInfoPanelMergesItsCardsForCoinsAndXpAndRaisesIt()
         {
             game.ReturnToOverview();
             CompleteTheTutorial();
-            CardData card = GameDatabase.Instance.GetCardByUid(ResidentialSmallCard);
+            CardData card = GameDatabase.Instance.GetCardByUid(CommercialSmallCard);
             CardInventoryManager.Instance.AddCard(card, 4);
-            RCITBuilding house = City.Instance.EntityCollection.GetEntities().OfType<RCITBuilding>().First(b => b.StaticData.uid == ResidentialSmallCard);
-            int owned = Owned(ResidentialSmallCard);
-            int serverOwned = ServerOwned(ResidentialSmallCard);
+            RCITBuilding shop = City.Instance.EntityCollection.GetEntities().OfType<RCITBuilding>().First(b => b.StaticData.uid == CommercialSmallCard);
+            int owned = Owned(CommercialSmallCard);
+            int serverOwned = ServerOwned(CommercialSmallCard);
             int coins = Player.Wallet.GetCoinBalance();
             int xp = TotalXp();
 
-            Vector2 point = Camera.main.WorldToScreenPoint(house.transform.position);
+            Vector2 point = Camera.main.WorldToScreenPoint(shop.transform.position);
             GameHost.Drag(point, point, 1);
             Assert.True(GameHost.Click("RCITInfoPanelView/upgradeButton"), GameHost.Screen());
             Assert.True(GameHost.Click("CardDetailsView/upgradeButton"), GameHost.Screen());
@@ -180,11 +181,11 @@ namespace CityTransportTycoon.Tests
             game.ReturnToOverview();
 
             Assert.Contains("[CardUpgradeView]", ceremonies);
-            Assert.Equal(ResidentialSmallCard + 1, house.StaticData.uid);
-            Assert.Equal(owned - 4, Owned(ResidentialSmallCard));
+            Assert.Equal(CommercialSmallCard + 1, shop.StaticData.uid);
+            Assert.Equal(owned - 4, Owned(CommercialSmallCard));
             Assert.Equal(coins - card.UpgradeCost, Player.Wallet.GetCoinBalance());
             Assert.Equal(xp + 40, TotalXp());
-            Assert.Equal(serverOwned - 4, ServerOwned(ResidentialSmallCard));
+            Assert.Equal(serverOwned - 4, ServerOwned(CommercialSmallCard));
         }
 
         #region Playing
@@ -267,6 +268,7 @@ namespace CityTransportTycoon.Tests
         private static void TapCardInBuildingsHud(int cardId)
         {
             Assert.True(GameHost.Click("OverviewHUDView/buildingsButton"));
+            Assert.True(GameHost.Click("DepotsAndBuildingsHUDView/rcitButton"));
             CardButton card = Object.FindObjectsOfType<CardButton>().Single(c => c.CardData != null && c.CardData.uid == cardId);
             card.GetComponent<Button>().onClick.Invoke();
             GameHost.RunFrames(2);
