@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CityTransportTycoon.Example;
 using Copper.Module.ViewManagerSystem;
 using Evrivik.Core.Audio;
@@ -8,8 +9,13 @@ using Evrivik.Core.Events;
 using Evrivik.Core.HelpshiftImplementation;
 using Evrivik.Core.L10N;
 using Evrivik.Core.Social.Playfab;
+using Evrivik.Core.Types;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Audio;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.World.Entities;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Social;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule;
@@ -17,6 +23,7 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.VideoServices;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.MessageOfTheDay;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -41,6 +48,16 @@ namespace CityTransportTycoon.Tests
             int coins = Player.Wallet.GetCoinBalance();
             int credits = Player.Wallet.GetCreditBalance();
             OpenStore();
+
+            Player.Wallet.SpendCredits(credits);
+            UnityEngine.Object.FindObjectsOfType<StoreCardButton>().Single(b => b.GetComponentsInChildren<Text>().Any(t => t.text == "Premium pack"))
+                .GetComponent<Button>().onClick.Invoke();
+            Assert.True(GameHost.RunUntil(() => IsOpen(View.GameDialog), 30));
+            Assert.Contains("Message: Not enough credit", GameHost.Screen());
+            Assert.Equal(0, Player.Wallet.GetCreditBalance());
+            Assert.False(IsOpen(View.CardOpening));
+            Assert.True(GameHost.Click("GameDialogView/CloseButton"));
+            Player.Wallet.AddCredits(credits, false);
 
             Assert.True(GameHost.Click("StoreView/tabs/coinButton"));
             Assert.Contains("title: 1000 coins", GameHost.Screen());
@@ -171,11 +188,18 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void GameSoundsPlayOnTheirEventsAndTheirMuteFromSettingsIsKept()
+        public void CollectingADepotsCoinsPlaysTheirSoundAndTheSoundMuteFromSettingsIsKept()
         {
             StartInOverview();
-            EventRelay.Dispatch(AudioEvents.Error);
-            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == SoundBank.LoadedSoundBank.Error);
+            Depot depot = (Depot)CityUtils.CreateEntity(GameDatabase.Instance.GetEntityDataByUID<DepotData>(1101), new Point(12, 100));
+            City.Instance.EntityCollection.AddNewEntity(depot);
+            depot.SaveData.CurrentCoinCount = 50f;
+            City.Instance.SelectionManager.SelectEntity(depot);
+            GameHost.RunFrames(2);
+            Assert.True(GameHost.Click("DepotInfoPanelView/coinSliderFillButton"));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == SoundBank.LoadedSoundBank.CoinsCollectShort);
+            City.Instance.EntityCollection.RemoveEntity(depot);
+            City.Instance.SelectionManager.DeselectEntity();
             OpenSettings();
             Assert.True(GameHost.Click("SettingsView/optionsButton"));
 

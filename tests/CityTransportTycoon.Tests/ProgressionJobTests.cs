@@ -6,6 +6,8 @@ using Copper.Module.ViewManagerSystem;
 using Evrivik.Core;
 using Evrivik.Core.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
+using Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Data.StaticData.Card;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.GeneratedEnums;
@@ -30,7 +32,9 @@ namespace CityTransportTycoon.Tests
     public class ProgressionJobTests
     {
         private const int OpenPackMissionId = 3;
+        private const int SpendMissionId = 8;
         private const int ResidentialSmallCard = 101;
+        private const int CommercialSmallCard = 201;
 
         private readonly GameFixture game;
 
@@ -40,16 +44,19 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void AnOpenPackMissionIsCompletedByOpeningAPackThenClaimedForItsRewardAndReplaced()
+        public void OpenPackAndSpendMissionsAreCompletedByBuyingAPackAndTheOpenPackOneIsClaimedAndReplaced()
         {
             game.ReturnToOverview();
             CompleteTheTutorial();
             MissionSystem missions = MissionSystem.Instance;
             Mission openPack = missions.GetMission(OpenPackMissionId);
+            Mission spend = missions.GetMission(SpendMissionId);
             missions.SetMissionActive(openPack);
+            missions.SetMissionActive(spend);
 
             BuyBasicPack();
             Assert.True(openPack.HasCompleted);
+            Assert.True(spend.HasCompleted);
 
             int credits = Player.Wallet.GetCreditBalance();
             int xp = TotalXp();
@@ -157,31 +164,33 @@ namespace CityTransportTycoon.Tests
         }
 
         [Fact]
-        public void UpgradingACardMergesItsCopiesIntoTheNextLevelForCoinsAndXp()
+        public void UpgradingAShopFromItsInfoPanelMergesItsCardsForCoinsAndXpAndRaisesIt()
         {
             game.ReturnToOverview();
             CompleteTheTutorial();
-            CardData card = GameDatabase.Instance.GetCardByUid(ResidentialSmallCard);
+            CardData card = GameDatabase.Instance.GetCardByUid(CommercialSmallCard);
             CardInventoryManager.Instance.AddCard(card, 4);
-            int owned = Owned(ResidentialSmallCard);
-            int nextLevel = Owned(ResidentialSmallCard + 1);
-            int serverOwned = ServerOwned(ResidentialSmallCard);
-            int serverNextLevel = ServerOwned(ResidentialSmallCard + 1);
+            RCITBuilding shop = City.Instance.EntityCollection.GetEntities().OfType<RCITBuilding>().First(b => b.StaticData.uid == CommercialSmallCard);
+            int owned = Owned(CommercialSmallCard);
+            int serverOwned = ServerOwned(CommercialSmallCard);
             int coins = Player.Wallet.GetCoinBalance();
             int xp = TotalXp();
 
-            TapCardInBuildingsHud(ResidentialSmallCard);
-            Assert.True(GameHost.Click("CardDetailsView/upgradeButton"));
+            Vector2 point = Camera.main.WorldToScreenPoint(shop.transform.position);
+            GameHost.Drag(point, point, 1);
+            Assert.True(GameHost.Click("RCITInfoPanelView/upgradeButton"), GameHost.Screen());
+            Assert.True(GameHost.Click("CardDetailsView/upgradeButton"), GameHost.Screen());
             string ceremonies = FinishPayoffs();
             Assert.True(GameHost.Click("CardDetailsView/closeButton"));
+            City.Instance.SelectionManager.DeselectEntity();
+            game.ReturnToOverview();
 
             Assert.Contains("[CardUpgradeView]", ceremonies);
-            Assert.Equal(owned - 4, Owned(ResidentialSmallCard));
-            Assert.Equal(nextLevel + 1, Owned(ResidentialSmallCard + 1));
+            Assert.Equal(CommercialSmallCard + 1, shop.StaticData.uid);
+            Assert.Equal(owned - 4, Owned(CommercialSmallCard));
             Assert.Equal(coins - card.UpgradeCost, Player.Wallet.GetCoinBalance());
             Assert.Equal(xp + 40, TotalXp());
-            Assert.Equal(serverOwned - 4, ServerOwned(ResidentialSmallCard));
-            Assert.Equal(serverNextLevel + 1, ServerOwned(ResidentialSmallCard + 1));
+            Assert.Equal(serverOwned - 4, ServerOwned(CommercialSmallCard));
         }
 
         #region Playing
@@ -273,6 +282,7 @@ namespace CityTransportTycoon.Tests
         private static void TapCardInBuildingsHud(int cardId)
         {
             Assert.True(GameHost.Click("OverviewHUDView/buildingsButton"));
+            Assert.True(GameHost.Click("DepotsAndBuildingsHUDView/rcitButton"));
             CardButton card = Object.FindObjectsOfType<CardButton>().Single(c => c.CardData != null && c.CardData.uid == cardId);
             card.GetComponent<Button>().onClick.Invoke();
             GameHost.RunFrames(2);
