@@ -36,13 +36,7 @@ namespace DG.Tweening
         InOutBack,
         InBounce,
         OutBounce,
-        InOutBounce,
-        Flash,
-        InFlash,
-        OutFlash,
-        InOutFlash,
-        INTERNAL_Zero,
-        INTERNAL_Custom
+        InOutBounce
     }
 
     public enum RotateMode

@@ -6,8 +6,7 @@ namespace PlayFab.ClientModels
 {
     public enum UserDataPermission
     {
-        Private,
-        Public
+        Private
     }
 
     public class GetPlayerCombinedInfoRequestParams

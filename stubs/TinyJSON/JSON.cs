@@ -15,7 +15,6 @@ namespace TinyJSON
     {
         None = 0,
         PrettyPrint = 1,
-        NoTypeHints = 2,
         EnforceHScroll = 16,
         NoTrailingNewline = 32
     }

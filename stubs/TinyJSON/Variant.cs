@@ -22,19 +22,9 @@ namespace TinyJSON
             get { throw new System.InvalidCastException("Cannot index a " + GetType().Name + " by string."); }
         }
 
-        public virtual Variant this[int index]
-        {
-            get { throw new System.InvalidCastException("Cannot index a " + GetType().Name + " by int."); }
-        }
-
         public T Make<T>()
         {
             return Token.ToObject<T>(JSON.Serializer);
-        }
-
-        public void Make<T>(out T item)
-        {
-            item = Make<T>();
         }
 
         public override string ToString()
@@ -98,16 +88,6 @@ namespace TinyJSON
             jObject = token;
         }
 
-        public int Count
-        {
-            get { return jObject.Count; }
-        }
-
-        public IEnumerable<string> Keys
-        {
-            get { return jObject.Properties().Select(p => p.Name); }
-        }
-
         public override Variant this[string key]
         {
             get
@@ -145,16 +125,6 @@ namespace TinyJSON
         internal ProxyArray(JArray token) : base(token)
         {
             jArray = token;
-        }
-
-        public int Count
-        {
-            get { return jArray.Count; }
-        }
-
-        public override Variant this[int index]
-        {
-            get { return Wrap(jArray[index]); }
         }
 
         public IEnumerator<Variant> GetEnumerator()

@@ -36,7 +36,7 @@ namespace CityTransportTycoon.Tests
             game.ReturnToOverview();
             Vector3 start = CameraTarget.position;
             float startZoom = ZoomDistance;
-            float startPitch = CameraTarget.eulerAngles.x;
+            float startPitch = CameraTarget.rotation.eulerAngles.x;
 
             GameHost.Drag(Centre + new Vector2(300f, 0f), Centre - new Vector2(300f, 0f), 20);
             GameHost.RunFrames(60);
@@ -69,7 +69,7 @@ namespace CityTransportTycoon.Tests
             Park park = city.EntityCollection.GetEntities().OfType<Park>().First();
             Vector3 start = CameraTarget.position;
             float startZoom = ZoomDistance;
-            float startPitch = CameraTarget.eulerAngles.x;
+            float startPitch = CameraTarget.rotation.eulerAngles.x;
 
             Tap(house);
             Assert.Same(house, city.SelectionManager.SelectedEntity);

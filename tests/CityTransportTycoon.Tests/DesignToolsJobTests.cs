@@ -80,9 +80,9 @@ namespace CityTransportTycoon.Tests
             }
 
             Assert.Equal(QualitySetting.Low, GraphicsSettings.currentQualitySetting);
-            Assert.Equal(7, QualitySettings.GetQualityLevel());
+            Assert.Equal(1, QualitySettings.maximumLODLevel);
             FPSGuard.InstantiateAndCreate();
-            Assert.Equal(7, QualitySettings.GetQualityLevel());
+            Assert.Equal(1, QualitySettings.maximumLODLevel);
         }
 
         /// <summary>Focuses a field of the design tools, types the text and leaves the field.</summary>

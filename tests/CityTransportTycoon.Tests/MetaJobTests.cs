@@ -110,7 +110,7 @@ namespace CityTransportTycoon.Tests
         public void OpeningTheStoresFreePackIsRecordedForAnalytics()
         {
             StartInOverview();
-            PlayerPrefs.DeleteKey("BetaButtonCooldownTimeStamp");
+            PlayerPrefs.SetString("BetaButtonCooldownTimeStamp", DateTime.MinValue.ToString());
             OpenStore();
             using (LogRecorder log = new LogRecorder())
             {
@@ -120,7 +120,7 @@ namespace CityTransportTycoon.Tests
             }
             GameHost.Click("StoreView/closeButton");
             Assert.True(GameHost.RunUntil(GameFixture.IsInOverview, 60));
-            PlayerPrefs.DeleteKey("BetaButtonCooldownTimeStamp");
+            PlayerPrefs.SetString("BetaButtonCooldownTimeStamp", DateTime.MinValue.ToString());
         }
 
         [Fact]

@@ -6,16 +6,10 @@ namespace UnityEngine
         private float _aliveUntil = float.NegativeInfinity;
         private float _startLifetime = 5f;
         private float _simulationSpeed = 1f;
-        private float _duration = 5f;
-        private bool _loop = true;
         private bool _emissionEnabled = true;
 
         public bool isPlaying { get; private set; }
-        public bool isStopped { get { return !isPlaying && !IsAlive(); } }
         public bool isPaused { get; private set; }
-        public bool isEmitting { get { return isPlaying && _emissionEnabled; } }
-        public float time { get; set; }
-        public int particleCount { get { return 0; } }
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
@@ -54,12 +48,6 @@ namespace UnityEngine
             }
         }
 
-        public void Pause()
-        {
-            isPaused = isPlaying;
-            isPlaying = false;
-        }
-
         public void Clear()
         {
             Clear(true);
@@ -75,11 +63,6 @@ namespace UnityEngine
             {
                 ForChildren(p => p.Clear(false));
             }
-        }
-
-        public void Simulate(float t)
-        {
-            time += t;
         }
 
         public bool IsAlive()
@@ -124,11 +107,6 @@ namespace UnityEngine
                 constantMax = constant;
             }
 
-            public float Evaluate(float time)
-            {
-                return constant;
-            }
-
             public static implicit operator MinMaxCurve(float constant)
             {
                 return new MinMaxCurve(constant);
@@ -144,8 +122,6 @@ namespace UnityEngine
                 _system = system;
             }
 
-            public float duration { get { return _system._duration; } set { _system._duration = value; } }
-            public bool loop { get { return _system._loop; } set { _system._loop = value; } }
             public float simulationSpeed { get { return _system._simulationSpeed; } set { _system._simulationSpeed = value; } }
             public MinMaxCurve startLifetime { get { return new MinMaxCurve(_system._startLifetime); } set { _system._startLifetime = value.constant; } }
         }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's asset classes: TextAsset holds its file; art assets are blank placeholders.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -76,33 +75,6 @@ namespace UnityEngine
         {
             return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
-        }
-
-        public Color32[] GetPixels32()
-        {
-            return pixels.Select(c => (Color32)c).ToArray();
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height)
-            {
-                pixels[y * width + x] = color;
-            }
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-        }
-
-        public void Apply()
-        {
-        }
     }
 
     public class Sprite : Object
@@ -113,19 +85,9 @@ namespace UnityEngine
 
         public Vector2 pivot { get; private set; }
 
-        public Bounds bounds
-        {
-            get { return new Bounds(Vector3.zero, new Vector3(rect.width, rect.height, 0f)); }
-        }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return Create(texture, rect, pivot);
         }
 
         internal static Sprite Blank(string name)
@@ -137,27 +99,9 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        private static readonly List<string> propertyNames = new List<string>();
-
         public static Shader Find(string name)
         {
             return new Shader { name = name };
-        }
-
-        public static int PropertyToID(string name)
-        {
-            int index = propertyNames.IndexOf(name);
-            if (index < 0)
-            {
-                propertyNames.Add(name);
-                index = propertyNames.Count - 1;
-            }
-            return index;
-        }
-
-        internal static string NameOf(int id)
-        {
-            return propertyNames[id];
         }
     }
 
@@ -184,23 +128,10 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public int renderQueue { get; set; } = -1;
-
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Texture mainTexture
         {
             get { return GetTexture("_MainTex"); }
             set { SetTexture("_MainTex", value); }
-        }
-
-        public bool HasProperty(string name)
-        {
-            return properties.ContainsKey(name);
         }
 
         public void SetColor(string name, Color value)
@@ -208,39 +139,9 @@ namespace UnityEngine
             properties[name] = value;
         }
 
-        public void SetColor(int nameID, Color value)
-        {
-            SetColor(Shader.NameOf(nameID), value);
-        }
-
-        public Color GetColor(string name)
-        {
-            return properties.TryGetValue(name, out object value) ? (Color)value : Color.white;
-        }
-
         public void SetFloat(string name, float value)
         {
             properties[name] = value;
-        }
-
-        public void SetFloat(int nameID, float value)
-        {
-            SetFloat(Shader.NameOf(nameID), value);
-        }
-
-        public float GetFloat(string name)
-        {
-            return properties.TryGetValue(name, out object value) ? (float)value : 0f;
-        }
-
-        public void SetInt(string name, int value)
-        {
-            SetFloat(name, value);
-        }
-
-        public int GetInt(string name)
-        {
-            return (int)GetFloat(name);
         }
 
         public void SetTexture(string name, Texture value)
@@ -254,28 +155,9 @@ namespace UnityEngine
         }
     }
 
-    public class Font : Object
-    {
-    }
-
     public class AudioClip : Object
     {
         public float length { get; internal set; } = 1f;
-
-        public int samples
-        {
-            get { return (int)(length * frequency); }
-        }
-
-        public int frequency
-        {
-            get { return 44100; }
-        }
-
-        public int channels
-        {
-            get { return 2; }
-        }
     }
 
     public class Mesh : Object
@@ -294,13 +176,6 @@ namespace UnityEngine
     public class AnimationClip : Motion
     {
         public float length { get; set; } = 1f;
-
-        public bool legacy { get; set; }
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
 }
 
@@ -311,22 +186,11 @@ namespace UnityEngine.Audio
         public AudioMixer audioMixer { get; internal set; }
     }
 
-    public class AudioMixerSnapshot : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-
-        public void TransitionTo(float timeToReach)
-        {
-        }
-    }
-
     /// <summary>A mixer holding its exposed parameters and creating a group for each name asked for.</summary>
     public class AudioMixer : Object
     {
         private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         private readonly Dictionary<string, AudioMixerGroup> groups = new Dictionary<string, AudioMixerGroup>();
-
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         public bool SetFloat(string name, float value)
         {
@@ -339,11 +203,6 @@ namespace UnityEngine.Audio
             return parameters.TryGetValue(name, out value);
         }
 
-        public bool ClearFloat(string name)
-        {
-            return parameters.Remove(name);
-        }
-
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
         {
             string key = string.IsNullOrEmpty(subPath) ? "Master" : subPath;
@@ -353,11 +212,6 @@ namespace UnityEngine.Audio
                 groups[key] = group;
             }
             return new[] { group };
-        }
-
-        public AudioMixerSnapshot FindSnapshot(string name)
-        {
-            return new AudioMixerSnapshot { name = name, audioMixer = this };
         }
     }
 }

@@ -41,10 +41,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -67,11 +63,6 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         private float waitUntilTime = -1f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
 
         public float waitTime { get; set; }
 
@@ -98,36 +89,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         private bool allowActivation = true;
@@ -136,8 +97,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
 
         public float progress { get; internal set; }
-
-        public int priority { get; set; }
 
         public bool allowSceneActivation
         {
@@ -186,11 +145,6 @@ namespace UnityEngine
             {
                 Finish(coroutine);
             }
-        }
-
-        internal static void Clear()
-        {
-            running.Clear();
         }
 
         /// <summary>Resumes the coroutines waiting for this point of the frame.</summary>

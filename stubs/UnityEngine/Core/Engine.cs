@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -59,38 +58,6 @@ namespace UnityEngine
             }
             gameObjects.RemoveAll(go => go.isDestroyed);
             Input.EndFrame();
-        }
-
-        /// <summary>Destroys every object and clears the runtime state, so that a game can start again in this process.</summary>
-        public static void Reset()
-        {
-            foreach (GameObject go in LiveGameObjects().Where(go => go.transform.parent == null).ToArray())
-            {
-                DestroyNow(go);
-            }
-            gameObjects.Clear();
-            pendingDestroys.Clear();
-            deferred.Clear();
-            Coroutines.Clear();
-            SceneManager.ResetState();
-            Resources.ClearCache();
-            Time.ResetState();
-            PlayerPrefs.ResetCache();
-        }
-
-        /// <summary>The phone going to the background (true) or coming back (false): OnApplicationFocus and OnApplicationPause.</summary>
-        public static void SetPaused(bool paused)
-        {
-            if (paused)
-            {
-                BroadcastApplication("OnApplicationFocus", false);
-                BroadcastApplication("OnApplicationPause", true);
-            }
-            else
-            {
-                BroadcastApplication("OnApplicationPause", false);
-                BroadcastApplication("OnApplicationFocus", true);
-            }
         }
 
         #endregion

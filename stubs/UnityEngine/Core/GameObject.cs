@@ -52,13 +52,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public bool isStatic { get; set; }
-
-        public Scene scene
-        {
-            get { return new Scene(transform.root.gameObject.sceneHandle); }
-        }
-
         public bool activeSelf
         {
             get { return activeSelfValue; }
@@ -107,25 +100,9 @@ namespace UnityEngine
             return components.FirstOrDefault(type.IsInstanceOfType);
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return components.OfType<T>().ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return components.Where(type.IsInstanceOfType).ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
         }
 
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -133,43 +110,9 @@ namespace UnityEngine
             return SelfAndDescendants(includeInactive).SelectMany(go => go.components.OfType<T>()).FirstOrDefault();
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return SelfAndDescendants(includeInactive).SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return SelfAndDescendants(includeInactive).SelectMany(go => go.components.OfType<T>()).ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            result.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentsInParent<T>(false).FirstOrDefault();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> result = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    result.AddRange(t.gameObject.components.OfType<T>());
-                }
-            }
-            return result.ToArray();
         }
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
@@ -186,38 +129,6 @@ namespace UnityEngine
                     yield return go;
                 }
             }
-        }
-
-        #endregion
-
-        #region Find
-
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                return Engine.LiveGameObjects()
-                    .Where(go => go.transform.parent == null && go.name == parts[0] && go.activeInHierarchy)
-                    .Select(go => go.transform.Find(parts[1]))
-                    .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
-            }
-            return Engine.LiveGameObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveGameObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
         }
 
         #endregion

@@ -57,10 +57,5 @@ namespace UnityEngine
         {
             Coroutines.Stop(this, c => true);
         }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

@@ -67,11 +67,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();
@@ -83,13 +78,6 @@ namespace UnityEngine
             {
                 File.WriteAllText(loadedPath, JsonConvert.SerializeObject(values, Formatting.Indented));
             }
-        }
-
-        /// <summary>Writes the values as on quitting, then forgets them so the next use reads the file again.</summary>
-        internal static void ResetCache()
-        {
-            Save();
-            values = null;
         }
 
         private static void Set(string key, JToken value)

@@ -137,11 +137,6 @@ namespace UnityEngine
             return operation;
         }
 
-        internal static void ClearCache()
-        {
-            cache.Clear();
-        }
-
         private static Object Cached(string key, Func<Object> create)
         {
             if (!cache.TryGetValue(key, out Object asset) || asset == null)

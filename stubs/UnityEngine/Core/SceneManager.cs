@@ -30,29 +30,9 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.Data(handle)?.name; }
         }
 
-        public string path
-        {
-            get { return name; }
-        }
-
         public bool isLoaded
         {
             get { return SceneManager.Data(handle)?.loaded ?? false; }
-        }
-
-        public int buildIndex
-        {
-            get { return SceneManager.Data(handle)?.buildIndex ?? -1; }
-        }
-
-        public int rootCount
-        {
-            get { return GetRootGameObjects().Length; }
-        }
-
-        public bool IsValid()
-        {
-            return SceneManager.Data(handle) != null;
         }
 
         public GameObject[] GetRootGameObjects()
@@ -108,11 +88,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount
-        {
-            get { return scenes.Count(s => s.Key > 0 && s.Value.loaded); }
-        }
-
         internal static SceneData Data(int handle)
         {
             if (handle == DontDestroyOnLoadHandle && !scenes.ContainsKey(handle))
@@ -165,24 +140,9 @@ namespace UnityEngine.SceneManagement
             return new Scene(scenes.FirstOrDefault(s => s.Key > 0 && s.Value.loaded && s.Value.name == name).Key);
         }
 
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(scenes.Where(s => s.Key > 0 && s.Value.loaded).ElementAt(index).Key);
-        }
-
         public static void LoadScene(string sceneName)
         {
             LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            LoadSceneAsync(sceneName, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
         }
 
         /// <summary>Builds the scene at the start of the next frame with the builder registered for its name.</summary>
@@ -278,14 +238,6 @@ namespace UnityEngine.SceneManagement
                 activeHandle = scenes.Keys.FirstOrDefault(h => h > 0 && scenes[h].loaded);
             }
             sceneUnloaded?.Invoke(new Scene(handle));
-        }
-
-        internal static void ResetState()
-        {
-            scenes.Clear();
-            nextHandle = 0;
-            activeHandle = 0;
-            loadingHandle = 0;
         }
     }
 }

@@ -25,11 +25,6 @@ namespace UnityEngine
             get { return "Stand-in Phone"; }
         }
 
-        public static string deviceName
-        {
-            get { return Environment.MachineName; }
-        }
-
         public static string operatingSystem
         {
             get { return "Android OS 10 / API-29"; }
@@ -39,31 +34,12 @@ namespace UnityEngine
         {
             get { return 4096; }
         }
-
-        public static int graphicsMemorySize
-        {
-            get { return 1024; }
-        }
-
-        public static int processorCount
-        {
-            get { return Environment.ProcessorCount; }
-        }
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
         public const int SystemSetting = -2;
-    }
-
-    public enum ScreenOrientation
-    {
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5
     }
 
     public static class Screen
@@ -80,19 +56,7 @@ namespace UnityEngine
             get { return Setting("CTT_SCREEN_HEIGHT", 1920); }
         }
 
-        public static float dpi
-        {
-            get { return 420f; }
-        }
-
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-
-        public static Rect safeArea
-        {
-            get { return new Rect(0f, 0f, width, height); }
-        }
 
         private static int Setting(string name, int defaultValue)
         {

@@ -13,16 +13,9 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup { get; private set; }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time; }
-        }
-
         public static int frameCount { get; private set; }
 
         public static float timeScale { get; set; } = 1f;
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float delta)
         {
@@ -32,14 +25,6 @@ namespace UnityEngine
             unscaledTime += delta;
             realtimeSinceStartup += delta;
             time += deltaTime;
-        }
-
-        internal static void ResetState()
-        {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
-            frameCount = 0;
-            timeScale = 1f;
-            fixedDeltaTime = 0.02f;
         }
     }
 }

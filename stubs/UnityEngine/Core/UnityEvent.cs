@@ -10,10 +10,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
-
     /// <summary>A listener set in a prefab: a parameterless method (or, in mode 3, a method taking the stored int) of the target, or of the target's component of the named type.</summary>
     [Serializable]
     internal class PersistentCall
@@ -59,11 +55,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             listeners.Clear();
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return m_PersistentCalls.Count;
         }
 
         protected void InvokePersistentCalls()
@@ -135,50 +126,6 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> call in Calls<UnityAction<T0>>())
             {
                 call(arg0);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            Remove(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> call in Calls<UnityAction<T0, T1>>())
-            {
-                call(arg0, arg1);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call)
-        {
-            Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call)
-        {
-            Remove(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (UnityAction<T0, T1, T2> call in Calls<UnityAction<T0, T1, T2>>())
-            {
-                call(arg0, arg1, arg2);
             }
         }
     }

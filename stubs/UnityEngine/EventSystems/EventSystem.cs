@@ -20,13 +20,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject firstSelectedGameObject { get; set; }
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
-        public bool alreadySelecting { get { return _selecting; } }
         public GameObject currentSelectedGameObject { get { return _currentSelected; } }
-        public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
-        public bool isFocused { get { return true; } }
 
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -46,21 +40,6 @@ namespace UnityEngine.EventSystems
             _selecting = false;
         }
 
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return false;
-        }
-
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -72,28 +51,5 @@ namespace UnityEngine.EventSystems
             Systems.Remove(this);
             base.OnDisable();
         }
-    }
-
-    public abstract class BaseInputModule : UIBehaviour
-    {
-    }
-
-    public class StandaloneInputModule : BaseInputModule
-    {
-        public string horizontalAxis { get; set; } = "Horizontal";
-        public string verticalAxis { get; set; } = "Vertical";
-        public string submitButton { get; set; } = "Submit";
-        public string cancelButton { get; set; } = "Cancel";
-        public bool forceModuleActive { get; set; }
-    }
-
-    public abstract class BaseRaycaster : UIBehaviour
-    {
-        public abstract Camera eventCamera { get; }
-
-        public virtual int sortOrderPriority { get { return int.MinValue; } }
-        public virtual int renderOrderPriority { get { return int.MinValue; } }
-
-        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine.U2D
     {
         private readonly Dictionary<string, Sprite> _sprites = new Dictionary<string, Sprite>();
 
-        public int spriteCount { get { return _sprites.Count; } }
-
         public Sprite GetSprite(string name)
         {
             if (!_sprites.TryGetValue(name, out Sprite sprite))
@@ -18,11 +16,6 @@ namespace UnityEngine.U2D
                 _sprites[name] = sprite;
             }
             return sprite;
-        }
-
-        public bool CanBindTo(Sprite sprite)
-        {
-            return sprite != null;
         }
     }
 }

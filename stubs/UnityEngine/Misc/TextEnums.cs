@@ -1,61 +1,9 @@
-// Stand-in for UnityEngine's text settings: TextAnchor, FontStyle, wrap modes and RectOffset.
-using System;
-
+// Stand-in for UnityEngine's text settings: FontStyle.
 namespace UnityEngine
 {
-    public enum TextAnchor
-    {
-        UpperLeft = 0,
-        UpperCenter = 1,
-        UpperRight = 2,
-        MiddleLeft = 3,
-        MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8
-    }
-
     public enum FontStyle
     {
         Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        BoldAndItalic = 3
-    }
-
-    public enum HorizontalWrapMode
-    {
-        Wrap = 0,
-        Overflow = 1
-    }
-
-    public enum VerticalWrapMode
-    {
-        Truncate = 0,
-        Overflow = 1
-    }
-
-    [Serializable]
-    public class RectOffset
-    {
-        public RectOffset()
-        {
-        }
-
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
-
-        public int left { get; set; }
-        public int right { get; set; }
-        public int top { get; set; }
-        public int bottom { get; set; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
+        Bold = 1
     }
 }

@@ -5,27 +5,12 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class InputField : Selectable, ISubmitHandler
+    public class InputField : Selectable
     {
         public enum ContentType
         {
-            Standard = 0,
-            Autocorrected = 1,
-            IntegerNumber = 2,
-            DecimalNumber = 3,
-            Alphanumeric = 4,
-            Name = 5,
-            EmailAddress = 6,
             Password = 7,
-            Pin = 8,
-            Custom = 9
-        }
-
-        public enum LineType
-        {
-            SingleLine = 0,
-            MultiLineSubmit = 1,
-            MultiLineNewline = 2
+            Pin = 8
         }
 
         [Serializable]
@@ -47,23 +32,11 @@ namespace UnityEngine.UI
         [SerializeField]
         private ContentType m_ContentType;
 
-        [SerializeField]
-        private LineType m_LineType;
-
-        [SerializeField]
-        private bool m_ReadOnly;
-
         private Text _textComponent;
         private SubmitEvent _onEndEdit = new SubmitEvent();
         private OnChangeEvent _onValueChanged = new OnChangeEvent();
 
-        public Text textComponent { get { return _textComponent; } set { _textComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get; set; }
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); } }
-        public ContentType contentType { get { return m_ContentType; } set { m_ContentType = value; } }
-        public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
-        public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
-        public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
         public bool isFocused { get; private set; }
         public int caretPosition { get; set; }
         public SubmitEvent onEndEdit { get { return _onEndEdit; } set { _onEndEdit = value; } }
@@ -73,11 +46,6 @@ namespace UnityEngine.UI
         {
             get { return m_Text; }
             set { SetText(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
         }
 
         public void ActivateInputField()
@@ -107,18 +75,6 @@ namespace UnityEngine.UI
         {
             DeactivateInputField();
             base.OnDeselect(eventData);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (isFocused)
-            {
-                DeactivateInputField();
-            }
-            else
-            {
-                ActivateInputField();
-            }
         }
 
         protected override void OnDisable()

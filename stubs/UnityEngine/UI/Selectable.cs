@@ -7,62 +7,16 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    [Serializable]
-    public struct ColorBlock
-    {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
-
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = new Color32(255, 255, 255, 255),
-                    highlightedColor = new Color32(245, 245, 245, 255),
-                    pressedColor = new Color32(200, 200, 200, 255),
-                    selectedColor = new Color32(245, 245, 245, 255),
-                    disabledColor = new Color32(200, 200, 200, 128),
-                    colorMultiplier = 1f,
-                    fadeDuration = 0.1f
-                };
-            }
-        }
-    }
-
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition
-        {
-            None = 0,
-            ColorTint = 1,
-            SpriteSwap = 2,
-            Animation = 3
-        }
-
         [SerializeField]
         private bool m_Interactable = true;
-
-        [SerializeField]
-        private Transition m_Transition = Transition.ColorTint;
-
-        [SerializeField]
-        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
 
         private Graphic _targetGraphic;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
-        public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
         public Graphic targetGraphic { get { return _targetGraphic; } set { _targetGraphic = value; } }
         public Image image { get { return _targetGraphic as Image; } set { _targetGraphic = value; } }
-        public Animator animator { get { return GetComponent<Animator>(); } }
 
         protected bool isPointerInside { get; private set; }
         protected bool isPointerDown { get; private set; }
@@ -90,14 +44,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null && !EventSystem.current.alreadySelecting)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject);
-            }
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -150,7 +96,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -170,11 +116,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Press();
-        }
-
         private void Press()
         {
             if (IsActive() && IsInteractable())
@@ -184,14 +125,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition
-        {
-            None = 0,
-            Fade = 1
-        }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
@@ -203,7 +138,6 @@ namespace UnityEngine.UI
         private ToggleGroup _group;
         private ToggleEvent _onValueChanged = new ToggleEvent();
 
-        public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
         public Graphic graphic { get; set; }
         public ToggleEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
 
@@ -245,11 +179,6 @@ namespace UnityEngine.UI
             {
                 InternalToggle();
             }
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            InternalToggle();
         }
 
         protected override void OnEnable()
@@ -343,34 +272,6 @@ namespace UnityEngine.UI
             return _toggles.Any(t => t.isOn);
         }
 
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return _toggles.Where(t => t.isOn);
-        }
-
-        public Toggle GetFirstActiveToggle()
-        {
-            return ActiveToggles().FirstOrDefault();
-        }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle toggle in _toggles.ToArray())
-            {
-                if (sendCallback)
-                {
-                    toggle.isOn = false;
-                }
-                else
-                {
-                    toggle.SetIsOnWithoutNotify(false);
-                }
-            }
-            m_AllowSwitchOff = oldAllowSwitchOff;
-        }
-
         public void EnsureValidState()
         {
             if (!m_AllowSwitchOff && !AnyTogglesOn() && _toggles.Count != 0)
@@ -389,14 +290,6 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight = 0,
-            RightToLeft = 1,
-            BottomToTop = 2,
-            TopToBottom = 3
-        }
-
         [Serializable]
         public class SliderEvent : UnityEvent<float>
         {
@@ -414,16 +307,10 @@ namespace UnityEngine.UI
         [SerializeField]
         private float m_Value;
 
-        [SerializeField]
-        private Direction m_Direction;
-
         private SliderEvent _onValueChanged = new SliderEvent();
 
-        public RectTransform fillRect { get; set; }
         public RectTransform handleRect { get; set; }
-        public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
         public SliderEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 
@@ -431,17 +318,6 @@ namespace UnityEngine.UI
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         private void Set(float input, bool sendCallback)
@@ -463,16 +339,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler
+    public class Scrollbar : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight = 0,
-            RightToLeft = 1,
-            BottomToTop = 2,
-            TopToBottom = 3
-        }
-
         [Serializable]
         public class ScrollEvent : UnityEvent<float>
         {
@@ -487,15 +355,10 @@ namespace UnityEngine.UI
         [SerializeField]
         private int m_NumberOfSteps;
 
-        [SerializeField]
-        private Direction m_Direction;
-
         private ScrollEvent _onValueChanged = new ScrollEvent();
 
         public RectTransform handleRect { get; set; }
-        public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
         public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-        public int numberOfSteps { get { return m_NumberOfSteps; } set { m_NumberOfSteps = value; Set(m_Value, true); } }
         public ScrollEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
 
         public float value
@@ -515,14 +378,6 @@ namespace UnityEngine.UI
         public virtual void SetValueWithoutNotify(float input)
         {
             Set(input, false);
-        }
-
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
         }
 
         private void Set(float input, bool sendCallback)
