@@ -115,6 +115,19 @@ namespace UnityEngine
             return SelfAndDescendants(includeInactive).SelectMany(go => go.components.OfType<T>()).ToArray();
         }
 
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            List<T> result = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                if (includeInactive || t.gameObject.activeInHierarchy)
+                {
+                    result.AddRange(t.gameObject.components.OfType<T>());
+                }
+            }
+            return result.ToArray();
+        }
+
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy)
