@@ -37,31 +37,6 @@ namespace TinyJSON
             return variant?.ToString();
         }
 
-        public static implicit operator bool(Variant variant)
-        {
-            return variant.Make<bool>();
-        }
-
-        public static implicit operator int(Variant variant)
-        {
-            return variant.Make<int>();
-        }
-
-        public static implicit operator long(Variant variant)
-        {
-            return variant.Make<long>();
-        }
-
-        public static implicit operator float(Variant variant)
-        {
-            return variant.Make<float>();
-        }
-
-        public static implicit operator double(Variant variant)
-        {
-            return variant.Make<double>();
-        }
-
         internal static Variant Wrap(JToken token)
         {
             switch (token.Type)

@@ -106,11 +106,6 @@ namespace UnityEngine
                 constantMin = constant;
                 constantMax = constant;
             }
-
-            public static implicit operator MinMaxCurve(float constant)
-            {
-                return new MinMaxCurve(constant);
-            }
         }
 
         public struct MainModule

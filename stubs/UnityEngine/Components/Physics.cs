@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine physics queries: colliders, rigidbodies, layer masks and ray casts computed against the colliders of active objects.
+// Stand-in for UnityEngine physics queries: colliders and ray casts computed against the colliders of active objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,17 +17,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-    }
-
-    [Serializable]
-    public struct LayerMask
-    {
-        private int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
     }
 
     public class Collider : Component
@@ -112,77 +101,6 @@ namespace UnityEngine
         internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
         {
             return IntersectLocalBox(transform, center, size, ray, out distance, out normal);
-        }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
-        private float WorldRadius
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return radius * Mathf.Max(Math.Abs(s.x), Mathf.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            }
-        }
-
-        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * WorldRadius * 2f); } }
-
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
-        {
-            Vector3 worldCenter = transform.TransformPoint(center);
-            float r = WorldRadius;
-            Vector3 m = ray.origin - worldCenter;
-            float b = Vector3.Dot(m, ray.direction);
-            float c = Vector3.Dot(m, m) - r * r;
-            float discriminant = b * b - c;
-            distance = 0f;
-            normal = Vector3.zero;
-            if ((c > 0f && b > 0f) || discriminant < 0f)
-            {
-                return false;
-            }
-            distance = Math.Max(0f, -b - (float)Math.Sqrt(discriminant));
-            normal = (ray.GetPoint(distance) - worldCenter).normalized;
-            return true;
-        }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
-
-        private Vector3 LocalSize
-        {
-            get
-            {
-                Vector3 s = new Vector3(radius * 2f, radius * 2f, radius * 2f);
-                s[direction] = Mathf.Max(height, radius * 2f);
-                return s;
-            }
-        }
-
-        public override Bounds bounds { get { return WorldBounds(transform, center, LocalSize); } }
-
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
-        {
-            return IntersectLocalBox(transform, center, LocalSize, ray, out distance, out normal);
-        }
-    }
-
-    public class MeshCollider : Collider
-    {
-        public override Bounds bounds { get { return WorldBounds(transform, Vector3.zero, Vector3.one); } }
-
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
-        {
-            return IntersectLocalBox(transform, Vector3.zero, Vector3.one, ray, out distance, out normal);
         }
     }
 

@@ -65,13 +65,6 @@ namespace UnityEngine
         public override Bounds bounds { get { return Collider.WorldBounds(transform, Vector3.zero, Vector3.one); } }
     }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Bounds localBounds { get; set; }
-
-        public override Bounds bounds { get { return Collider.WorldBounds(transform, localBounds.center, localBounds.size); } }
-    }
-
     public class LineRenderer : Renderer
     {
         private Vector3[] _positions = new Vector3[0];

@@ -6,8 +6,7 @@ namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Russian = 30, Spanish = 34, Swedish = 35,
-        Unknown = 42
+        Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Russian = 30, Spanish = 34, Swedish = 35
     }
 
     public static class Application

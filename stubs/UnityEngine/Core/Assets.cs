@@ -175,7 +175,6 @@ namespace UnityEngine
 
     public class AnimationClip : Motion
     {
-        public float length { get; set; } = 1f;
     }
 }
 

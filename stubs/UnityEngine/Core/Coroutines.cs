@@ -41,54 +41,6 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private float waitUntilTime = -1f;
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (waitUntilTime < 0f)
-                {
-                    waitUntilTime = Time.realtimeSinceStartup + waitTime;
-                }
-                bool wait = Time.realtimeSinceStartup < waitUntilTime;
-                if (!wait)
-                {
-                    Reset();
-                }
-                return wait;
-            }
-        }
-
-        public override void Reset()
-        {
-            waitUntilTime = -1f;
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         private bool allowActivation = true;

@@ -55,16 +55,6 @@ namespace UnityEngine.SceneManagement
         {
             return handle;
         }
-
-        public static bool operator ==(Scene lhs, Scene rhs)
-        {
-            return lhs.handle == rhs.handle;
-        }
-
-        public static bool operator !=(Scene lhs, Scene rhs)
-        {
-            return lhs.handle != rhs.handle;
-        }
     }
 
     public static class SceneManager

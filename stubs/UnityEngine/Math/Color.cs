@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Color and Color32: RGBA colours as Unity's.
+// Stand-in for UnityEngine.Color: RGBA colours as Unity's.
 using System;
 using System.Globalization;
 
@@ -44,7 +44,6 @@ namespace UnityEngine
         public static bool operator ==(Color lhs, Color rhs) { return (Vector4)lhs == (Vector4)rhs; }
         public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
         public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
-        public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
 
         public bool Equals(Color other) { return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a); }
         public override bool Equals(object other) { return other is Color c && Equals(c); }
@@ -55,35 +54,5 @@ namespace UnityEngine
             CultureInfo c = CultureInfo.InvariantCulture;
             return "RGBA(" + r.ToString("F3", c) + ", " + g.ToString("F3", c) + ", " + b.ToString("F3", c) + ", " + a.ToString("F3", c) + ")";
         }
-    }
-
-    [Serializable]
-    public struct Color32
-    {
-        public byte r;
-        public byte g;
-        public byte b;
-        public byte a;
-
-        public Color32(byte r, byte g, byte b, byte a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
-
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(
-                (byte)Mathf.Round(Mathf.Clamp01(c.r) * 255f),
-                (byte)Mathf.Round(Mathf.Clamp01(c.g) * 255f),
-                (byte)Mathf.Round(Mathf.Clamp01(c.b) * 255f),
-                (byte)Mathf.Round(Mathf.Clamp01(c.a) * 255f));
-        }
-
-        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-
-        public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
     }
 }

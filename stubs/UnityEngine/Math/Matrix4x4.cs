@@ -145,9 +145,6 @@ namespace UnityEngine
             return res;
         }
 
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) { return lhs.Equals(rhs); }
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !lhs.Equals(rhs); }
-
         public bool Equals(Matrix4x4 other)
         {
             for (int i = 0; i < 16; i++)

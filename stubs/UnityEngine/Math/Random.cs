@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private static System.Random _random = new System.Random();
 
-        public static float value { get { return (float)_random.NextDouble(); } }
-
         public static float Range(float minInclusive, float maxInclusive)
         {
             return minInclusive + (float)_random.NextDouble() * (maxInclusive - minInclusive);

@@ -12,10 +12,6 @@ namespace UnityEngine
         Ended = 3
     }
 
-    public enum TouchType
-    {
-    }
-
     public enum KeyCode
     {
         Escape = 27
@@ -29,7 +25,6 @@ namespace UnityEngine
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public TouchType type { get; set; }
     }
 
     public static class Input
