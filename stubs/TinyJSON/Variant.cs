@@ -22,19 +22,9 @@ namespace TinyJSON
             get { throw new System.InvalidCastException("Cannot index a " + GetType().Name + " by string."); }
         }
 
-        public virtual Variant this[int index]
-        {
-            get { throw new System.InvalidCastException("Cannot index a " + GetType().Name + " by int."); }
-        }
-
         public T Make<T>()
         {
             return Token.ToObject<T>(JSON.Serializer);
-        }
-
-        public void Make<T>(out T item)
-        {
-            item = Make<T>();
         }
 
         public override string ToString()
@@ -45,31 +35,6 @@ namespace TinyJSON
         public static implicit operator string(Variant variant)
         {
             return variant?.ToString();
-        }
-
-        public static implicit operator bool(Variant variant)
-        {
-            return variant.Make<bool>();
-        }
-
-        public static implicit operator int(Variant variant)
-        {
-            return variant.Make<int>();
-        }
-
-        public static implicit operator long(Variant variant)
-        {
-            return variant.Make<long>();
-        }
-
-        public static implicit operator float(Variant variant)
-        {
-            return variant.Make<float>();
-        }
-
-        public static implicit operator double(Variant variant)
-        {
-            return variant.Make<double>();
         }
 
         internal static Variant Wrap(JToken token)
@@ -96,16 +61,6 @@ namespace TinyJSON
         internal ProxyObject(JObject token) : base(token)
         {
             jObject = token;
-        }
-
-        public int Count
-        {
-            get { return jObject.Count; }
-        }
-
-        public IEnumerable<string> Keys
-        {
-            get { return jObject.Properties().Select(p => p.Name); }
         }
 
         public override Variant this[string key]
@@ -145,16 +100,6 @@ namespace TinyJSON
         internal ProxyArray(JArray token) : base(token)
         {
             jArray = token;
-        }
-
-        public int Count
-        {
-            get { return jArray.Count; }
-        }
-
-        public override Variant this[int index]
-        {
-            get { return Wrap(jArray[index]); }
         }
 
         public IEnumerator<Variant> GetEnumerator()

@@ -36,7 +36,7 @@ namespace CityTransportTycoon.Tests
             game.ReturnToOverview();
             Vector3 start = CameraTarget.position;
             float startZoom = ZoomDistance;
-            float startPitch = CameraTarget.eulerAngles.x;
+            float startPitch = CameraTarget.rotation.eulerAngles.x;
 
             GameHost.Drag(Centre + new Vector2(300f, 0f), Centre - new Vector2(300f, 0f), 20);
             GameHost.RunFrames(60);
@@ -57,15 +57,15 @@ namespace CityTransportTycoon.Tests
             GameHost.RunFrames(30);
             Assert.Equal(zoomIn, ZoomDistance, 1);
 
-            float yaw = CameraTarget.eulerAngles.y;
+            float yaw = CameraTarget.rotation.eulerAngles.y;
             Vector2 across = new Vector2(200f, 0f);
             Vector2 along = new Vector2(0f, 200f);
             GameHost.TwoFingers(Centre - across, Centre + across, Centre - along, Centre + along, 10);
-            Assert.NotEqual(yaw, CameraTarget.eulerAngles.y, 0);
+            Assert.NotEqual(yaw, CameraTarget.rotation.eulerAngles.y, 0);
             GameHost.TwoFingers(Centre - along, Centre + along, Centre - across, Centre + across, 10);
-            float pitch = CameraTarget.eulerAngles.x;
+            float pitch = CameraTarget.rotation.eulerAngles.x;
             GameHost.TwoFingers(Centre - across, Centre + across, Centre - across - 2f * along, Centre + across - 2f * along, 10);
-            Assert.NotEqual(pitch, CameraTarget.eulerAngles.x, 0);
+            Assert.NotEqual(pitch, CameraTarget.rotation.eulerAngles.x, 0);
 
             Restore(start, startPitch, startZoom);
         }
@@ -79,7 +79,7 @@ namespace CityTransportTycoon.Tests
             Park park = city.EntityCollection.GetEntities().OfType<Park>().First();
             Vector3 start = CameraTarget.position;
             float startZoom = ZoomDistance;
-            float startPitch = CameraTarget.eulerAngles.x;
+            float startPitch = CameraTarget.rotation.eulerAngles.x;
 
             Tap(house);
             Assert.Same(house, city.SelectionManager.SelectedEntity);
