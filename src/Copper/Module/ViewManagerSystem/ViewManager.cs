@@ -122,9 +122,6 @@ namespace Copper.Module.ViewManagerSystem
             }
         }
 
-        /// <summary>
-        /// Closes every open view but those registered as kept on remove all, such as a dialog shown before a reset.
-        /// </summary>
         public void RemoveAllViews()
         {
             foreach (IComparable id in activeViews.Keys.Where(key => !registry[key].keepOnRemoveAll).ToList())

@@ -15,10 +15,6 @@ using UnityEngine.UI;
 
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 {
-    /// <summary>
-    /// Assigns vehicles to the selected depot: its vehicle slots and the vehicle cards that fit it.
-    /// Opened with the depot, or with a vehicle card to add to the selected depot.
-    /// </summary>
     public class TransportVehicleConfigView : BaseView
     {
         public const int VIEW_ID = Constants.View.VehiclesHUDView;
@@ -143,9 +139,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             RefreshSlots();
         }
 
-        /// <summary>
-        /// Cards of this vehicle left in the inventory, counting the changes not confirmed yet.
-        /// </summary>
         private int GetAvailableAmount(CardData cardData)
         {
             var ownedCard = CardInventoryManager.Instance.GetOwnedCardById(cardData.uid);
