@@ -331,9 +331,9 @@ namespace CityTransportTycoon.Example
         private static List<KeyValuePair<string, Selectable>> Buttons()
         {
             List<Selectable> shown = Panels().SelectMany(p => p.GetComponentsInChildren<Selectable>()).Where(s => s is Button || s is Toggle || s is InputField).ToList();
-            ILookup<string, Selectable> byPath = shown.ToLookup(s => PathOf(s.transform));
-            return shown.Select(s => new KeyValuePair<string, Selectable>(PathOf(s.transform)
-                + (byPath[PathOf(s.transform)].Count() > 1 ? "#" + (byPath[PathOf(s.transform)].ToList().IndexOf(s) + 1) : string.Empty), s)).ToList();
+            List<string> paths = shown.Select(s => PathOf(s.transform)).ToList();
+            return shown.Select((s, i) => new KeyValuePair<string, Selectable>(paths[i]
+                + (paths.Count(p => p == paths[i]) > 1 ? "#" + (paths.Take(i).Count(p => p == paths[i]) + 1) : string.Empty), s)).ToList();
         }
 
         /// <summary>The shown object at a path, or at the end of one ("General/reloadGame"); "PATH#n" is the n-th of several.</summary>

@@ -202,7 +202,7 @@ namespace CityTransportTycoon.Tests
             return CardInventoryManager.Instance.GetOwnedCardById(uid).AmountAvailable;
         }
 
-        private static void ClickCard(int uid)
+        internal static void ClickCard(int uid)
         {
             CardButton card = Object.FindObjectsOfType<CardButton>().First(c => c.gameObject.activeInHierarchy && c.CardData != null && c.CardData.uid == uid);
             card.GetComponent<Button>().onClick.Invoke();
@@ -231,7 +231,7 @@ namespace CityTransportTycoon.Tests
         }
 
         /// <summary>Where the finger goes to drop a building of that size onto the tile, or, for size 1, to touch the tile.</summary>
-        private static Vector2 TileOnScreen(Point tile, int size)
+        internal static Vector2 TileOnScreen(Point tile, int size = 1)
         {
             return UnityEngine.Camera.main.WorldToScreenPoint(CityUtils.GridToWorld(tile, size, size) + (size == 1 ? new Vector3(5f, 0f, 5f) : Vector3.zero));
         }

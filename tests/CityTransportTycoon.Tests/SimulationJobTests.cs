@@ -21,7 +21,6 @@ using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.PlayerModule;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants;
-using Evrivik.CTTT.CityTransportTycoon.Scripts.Views.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -79,7 +78,7 @@ namespace CityTransportTycoon.Tests
 
                 Assert.True(GameHost.Click("DepotInfoPanelView/edit/editButton"));
                 Assert.True(GameHost.Click("InfoPanelView/buildDelete/buildDeleteToggleButton"));
-                Vector2 cut = TileOnScreen(new Point(6, depot.GridPos.y - 1));
+                Vector2 cut = DepotJobTests.TileOnScreen(new Point(6, depot.GridPos.y - 1));
                 GameHost.Drag(cut, cut, 1);
                 Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"), GameHost.Screen());
                 GameHost.RunFrames(30);
@@ -206,15 +205,15 @@ namespace CityTransportTycoon.Tests
             Point spot = FreeSpotBesideTheRoad();
             Assert.True(GameHost.Click("OverviewHUDView/depotsAndBuildingsButton"));
             Assert.True(GameHost.Click("DepotsAndBuildingsHUDView/goodsButton"));
-            ClickCard(BusDepot);
+            DepotJobTests.ClickCard(BusDepot);
             Assert.True(GameHost.Click("CardDetailsView/buildParent/buildButton"));
-            GameHost.Drag(new Vector2(Screen.width / 2f, Screen.height / 2f), TileOnScreen(spot, 2), 10);
+            GameHost.Drag(new Vector2(Screen.width / 2f, Screen.height / 2f), DepotJobTests.TileOnScreen(spot, 2), 10);
             Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"));
             GameHost.RunFrames(30);
-            GameHost.Drag(TileOnScreen(new Point(6, spot.y + 1)), TileOnScreen(new Point(6, 88)), 40);
+            GameHost.Drag(DepotJobTests.TileOnScreen(new Point(6, spot.y + 1)), DepotJobTests.TileOnScreen(new Point(6, 88)), 40);
             Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"), GameHost.Screen());
-            ClickCard(Bus);
-            ClickCard(Bus);
+            DepotJobTests.ClickCard(Bus);
+            DepotJobTests.ClickCard(Bus);
             Assert.True(GameHost.Click("TransportVehicleConfigView/confirmButton"), GameHost.Screen());
             return (Depot)CityUtils.GetEntityAtPos(spot);
         }
@@ -276,19 +275,6 @@ namespace CityTransportTycoon.Tests
             City city = City.Instance;
             return new[] { 4, 7 }.SelectMany(x => Enumerable.Range(88, 16).Reverse().Select(y => new Point(x, y)))
                 .First(p => Enumerable.Range(0, 4).All(i => city.EntityCollection.GetEntityOnTile(city.TileCollection[p.x + i % 2, p.y + i / 2]) == null));
-        }
-
-        private static void ClickCard(int uid)
-        {
-            CardButton card = UnityEngine.Object.FindObjectsOfType<CardButton>().First(c => c.gameObject.activeInHierarchy && c.CardData != null && c.CardData.uid == uid);
-            card.GetComponent<Button>().onClick.Invoke();
-            GameHost.RunFrames(2);
-        }
-
-        /// <summary>Where the finger goes to drop a building of that size onto the tile, or, for size 1, to touch the tile.</summary>
-        private static Vector2 TileOnScreen(Point tile, int size = 1)
-        {
-            return UnityEngine.Camera.main.WorldToScreenPoint(CityUtils.GridToWorld(tile, size, size) + (size == 1 ? new Vector3(5f, 0f, 5f) : Vector3.zero));
         }
 
         private static Sector SectorAt(Point tile)
