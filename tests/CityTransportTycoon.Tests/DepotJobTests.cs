@@ -64,9 +64,7 @@ namespace CityTransportTycoon.Tests
             DrawLine();
 
             Assert.Equal(17, depot.TransportLine.GetCityTiles().Count);
-            JToken saved = JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "SaveFolder", "World-Entities.gd")))["DepotSaveData"]
-                .Single(entry => (int)entry["entityInstanceID"] == depot.SaveData.entityInstanceID);
-            Assert.NotEmpty(saved["transportLine"]["Segments"]);
+            Assert.NotEmpty(SavedDepot(depot)["transportLine"]["Segments"]);
             Assert.True(ViewManager.Instance.IsActiveView(View.VehiclesHUDView));
             LeaveToOverview();
         }
@@ -228,6 +226,13 @@ namespace CityTransportTycoon.Tests
         private static bool IsFree(CityTile tile)
         {
             return tile != null && tile.IsValid && !tile.HasInfrastructure && City.Instance.EntityCollection.GetEntityOnTile(tile) == null;
+        }
+
+        /// <summary>The depot as the game last saved it.</summary>
+        internal static JToken SavedDepot(Depot depot)
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "SaveFolder", "World-Entities.gd")))["DepotSaveData"]
+                .Single(entry => (int)entry["entityInstanceID"] == depot.SaveData.entityInstanceID);
         }
 
         /// <summary>Where the finger goes to drop a building of that size onto the tile, or, for size 1, to touch the tile.</summary>

@@ -181,12 +181,14 @@ namespace CityTransportTycoon.Tests
             Assert.True(GameHost.Click("RCITInfoPanelView/upgradeButton"), GameHost.Screen());
             Assert.True(GameHost.Click("CardDetailsView/upgradeButton"), GameHost.Screen());
             string ceremonies = FinishPayoffs();
+            string details = GameHost.Screen();
             Assert.True(GameHost.Click("CardDetailsView/closeButton"));
             City.Instance.SelectionManager.DeselectEntity();
             game.ReturnToOverview();
 
             Assert.Contains("[CardUpgradeView]", ceremonies);
             Assert.Equal(CommercialSmallCard + 1, shop.StaticData.uid);
+            Assert.Contains("gaugeText: " + Owned(CommercialSmallCard + 1), details.Split('\n').Select(line => line.Trim()));
             Assert.Equal(owned - 4, Owned(CommercialSmallCard));
             Assert.Equal(coins - card.UpgradeCost, Player.Wallet.GetCoinBalance());
             Assert.Equal(xp + 40, TotalXp());

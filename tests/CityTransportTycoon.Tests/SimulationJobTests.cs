@@ -78,10 +78,18 @@ namespace CityTransportTycoon.Tests
 
                 Assert.True(GameHost.Click("DepotInfoPanelView/edit/editButton"));
                 Assert.True(GameHost.Click("InfoPanelView/buildDelete/buildDeleteToggleButton"));
-                Vector2 cut = DepotJobTests.TileOnScreen(new Point(6, depot.GridPos.y - 1));
+                Vector2 cut = DepotJobTests.TileOnScreen(new Point(6, 98));
                 GameHost.Drag(cut, cut, 1);
-                Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"), GameHost.Screen());
-                GameHost.RunFrames(30);
+                using (MetaJobTests.LogRecorder log = new MetaJobTests.LogRecorder())
+                {
+                    Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"), GameHost.Screen());
+                    GameHost.RunFrames(30);
+                    Assert.DoesNotContain(log.Lines, line => line.Contains("Did not visit Node"));
+                }
+                Assert.All(DepotJobTests.SavedDepot(depot)["transportLine"]["Segments"], segment => Assert.True((bool)segment["IsConnectedToDepot"]));
+                Vector3[] busesBefore = depot.TransportVehicles.Select(bus => bus.transform.position).ToArray();
+                GameHost.RunFrames(10);
+                Assert.Equal(2, depot.TransportVehicles.Count(bus => bus.gameObject.activeSelf && !busesBefore.Contains(bus.transform.position)));
                 Assert.Equal(0, depot.TransportLine.CurrentLoad);
                 Assert.Equal(shoppers, homes.ProducedGoods[ResourceTypeEnum.Shoppers]);
                 Assert.Equal(customers, shops.ConsumedGoods[ResourceTypeEnum.Shoppers]);

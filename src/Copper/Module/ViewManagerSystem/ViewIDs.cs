@@ -2,6 +2,6 @@ namespace Copper.Module.ViewManagerSystem
 {
     public enum ViewIDs
     {
-        Animation
+        Animation = Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Constants.View.CardDetailsView
     }
 }

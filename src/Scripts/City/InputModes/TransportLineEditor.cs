@@ -193,6 +193,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
         public void RemoveDisconnectedTiles()
         {
             tilesBeingEdited.RemoveWhere(tile => allConnectedTiles.Contains(tile) == false);
+            SelectedDepot.TransportLine.Segments.RemoveAll(segment => segment.IsConnectedToDepot == false);
         }
 
         public void UpdateTransportLineConnectionStatus()
