@@ -311,6 +311,7 @@ namespace UnityEngine.UI
 
         public RectTransform handleRect { get; set; }
         public SliderEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
+        public float minValue { get { return m_MinValue; } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 
@@ -318,6 +319,11 @@ namespace UnityEngine.UI
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value, true); }
+        }
+
+        public virtual void SetValueWithoutNotify(float input)
+        {
+            Set(input, false);
         }
 
         private void Set(float input, bool sendCallback)

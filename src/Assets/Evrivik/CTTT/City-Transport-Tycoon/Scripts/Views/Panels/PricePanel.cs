@@ -159,8 +159,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Panels
         private void InitializePriceSlider()
         {
             priceSlider.wholeNumbers = true;
+            priceSlider.SetValueWithoutNotify(priceSlider.minValue);
             priceSlider.maxValue = maxTicketValue;
-            priceSlider.value = currentTicketValue;
+            priceSlider.SetValueWithoutNotify(currentTicketValue);
         }
                
         private void UpdateUI()
