@@ -41,6 +41,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines
                 network.ResourceCarried = resource;
                 networks = new List<TransportationNetwork>() { network };
                 transportLineToNetwork.Add(transportLine, networks);
+                transportationNetworks.Add(network);
             }
             return networks.Find(network => network.ResourceCarried == resource);
         }
@@ -232,10 +233,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines
                 {
                     if (intersectingPathKeys[i] == intersectingPathKeys[j])
                         continue;
-                    if (uniqueNetworks[intersectingPathKeys[i]].Contains(intersectingPathKeys[j]))
+                    if (uniqueNetworks[intersectingPathKeys[i]].Overlaps(uniqueNetworks[intersectingPathKeys[j]]))
                     {
-                        uniqueNetworks[intersectingPathKeys[i]].UnionWith( uniqueNetworks[intersectingPathKeys[j]]);
-                        keysToRemove.Add(intersectingPathKeys[j]);
+                        uniqueNetworks[intersectingPathKeys[j]].UnionWith( uniqueNetworks[intersectingPathKeys[i]]);
+                        keysToRemove.Add(intersectingPathKeys[i]);
+                        break;
                     }
                 }
             }
@@ -250,7 +252,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines
                 var newNetwork = CreateTransportationNetwork(entry.Key, network.ResourceCarried);
                 foreach (var otherTransportLine in entry.Value)
                 {
-                    AddTransportLine(otherTransportLine, newNetwork);
+                    if (otherTransportLine != entry.Key)
+                        AddTransportLine(otherTransportLine, newNetwork);
                 }
             }
 
