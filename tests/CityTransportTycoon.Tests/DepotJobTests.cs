@@ -39,7 +39,7 @@ namespace CityTransportTycoon.Tests
         [Fact]
         public void APlayerPlacesABuildingFromItsCard()
         {
-            Prepare(ResidentialCard);
+            Prepare(ResidentialCard, BusDepotCard);
             int coins = Player.Wallet.GetCoinBalance();
             int copies = Copies(ResidentialCard);
             int entities = City.Instance.EntityCollection.GetEntities().Count;
@@ -53,6 +53,9 @@ namespace CityTransportTycoon.Tests
             Assert.Equal(copies - 1, Copies(ResidentialCard));
             Assert.False(ViewManager.Instance.IsActiveView(View.CardDetailsView));
             Assert.True(GameFixture.IsInOverview());
+
+            PlaceFromCard("OverviewHUDView/depotsAndBuildingsButton", "DepotsAndBuildingsHUDView/goodsButton", BusDepotCard, FreeSpot(true), "InfoPanelView/cancel/cancelButton");
+            Assert.Null(TransportLineEditor.Instance.SelectedDepot);
         }
 
         [Fact]
@@ -176,8 +179,8 @@ namespace CityTransportTycoon.Tests
             }
         }
 
-        /// <summary>Opens the card list, shows the card's details, builds it, drags it onto the tile and confirms.</summary>
-        private void PlaceFromCard(string hudButton, string tab, int uid, Point tile)
+        /// <summary>Opens the card list, shows the card's details, builds it, drags it onto the tile and confirms, or presses the given info panel button.</summary>
+        private void PlaceFromCard(string hudButton, string tab, int uid, Point tile, string infoPanelButton = "InfoPanelView/confirm/confirmButton")
         {
             Assert.True(GameHost.Click(hudButton));
             GameHost.RunFrames(5);
@@ -191,7 +194,7 @@ namespace CityTransportTycoon.Tests
             GameHost.Drag(new Vector2(Screen.width / 2f, Screen.height / 2f), TileOnScreen(tile, 2), 10);
             Assert.Equal(new[] { "(InfoPanelView/cancel/cancelButton)", "(InfoPanelView/confirm/confirmButton)", "(InfoPanelView/rotate/rotateButton)" },
                 GameHost.Screen().Split('\n').Select(line => line.Trim()).Where(line => line.StartsWith("(InfoPanelView/")));
-            Assert.True(GameHost.Click("InfoPanelView/confirm/confirmButton"), GameHost.Screen());
+            Assert.True(GameHost.Click(infoPanelButton), GameHost.Screen());
             GameHost.RunFrames(5);
         }
 

@@ -439,7 +439,6 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             if (isNewEntity)
             {
                 UnityEngine.Object.Destroy(editingBuilding.gameObject);
-                editingBuilding = null;
             }
             else
             {
@@ -449,6 +448,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.InputModes
             if (editingBuilding is Depot)
             {
                 BaseSingleton<TransportLineEditor>.Instance.ClearDataAndUnselectDepot();
+            }
+
+            if (isNewEntity)
+            {
+                editingBuilding = null;
             }
         }
 
