@@ -43,9 +43,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Paths
         {
             unchecked
             {
-                var hashCode = FirstNode != null ? FirstNode.GetHashCode() : 0;
-                hashCode = (hashCode * 397) ^ (SecondNode != null ? SecondNode.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ Length.GetHashCode();
+                var hashCode = FirstNode != null ? FirstNode.NodePosition.GetHashCode() : 0;
+                hashCode = hashCode + (SecondNode != null ? SecondNode.NodePosition.GetHashCode() : 0);
                 return hashCode;
             }
         }
