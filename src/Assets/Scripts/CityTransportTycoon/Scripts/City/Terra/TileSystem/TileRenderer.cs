@@ -47,12 +47,14 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra.TileSystem {
             }
 
             isValid = true;
+            meshRenderer.enabled = true;
             meshRenderer.sharedMaterial = cityTileUVManager.AvailableMaterial;
             SetupUV(cityTileUVManager.GetUVTilePattern(compositeType, connection));
         }
 
         public void ApplyGroundPathUV(GroundType type) {
             isValid = type != GroundType.Invalid;
+            meshRenderer.enabled = true;
           
             meshRenderer.sharedMaterial = isValid ? cityTileUVManager.AvailableMaterial : cityTileUVManager.LockedMaterial;
                 
