@@ -151,9 +151,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra.TileSystem {
             if (prevRect.left != newRect.left) {
                 leftRect.rect.left = Mathf.Min(prevRect.left, newRect.left);
                 leftRect.rect.right = overlapRect.left;
-                leftRect.rect.bottom = Mathf.Min(prevRect.bottom, newRect.bottom);
-                leftRect.rect.top = Mathf.Max(prevRect.top, newRect.top);
                 leftRect.isNew = leftRect.rect.left == newRect.left;
+                leftRect.rect.bottom = leftRect.isNew ? newRect.bottom : prevRect.bottom;
+                leftRect.rect.top = leftRect.isNew ? newRect.top : prevRect.top;
 
                 diffRects.Add(leftRect);
             }
@@ -162,31 +162,31 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Terra.TileSystem {
             if (prevRect.right != newRect.right) {
                 rightRect.rect.left = overlapRect.right;
                 rightRect.rect.right = Mathf.Max(prevRect.right, newRect.right);
-                rightRect.rect.bottom = Mathf.Min(prevRect.bottom, newRect.bottom);
-                rightRect.rect.top = Mathf.Max(prevRect.top, newRect.top);
                 rightRect.isNew = rightRect.rect.right == newRect.right;
+                rightRect.rect.bottom = rightRect.isNew ? newRect.bottom : prevRect.bottom;
+                rightRect.rect.top = rightRect.isNew ? newRect.top : prevRect.top;
 
                 diffRects.Add(rightRect);
             }
 
             DifferenceRect topRect;
             if (prevRect.top != newRect.top) {
-                topRect.rect.left = Mathf.Min(prevRect.left, newRect.left);
-                topRect.rect.right = Mathf.Max(prevRect.right, newRect.right);
                 topRect.rect.bottom = overlapRect.top;
                 topRect.rect.top = Mathf.Max(prevRect.top, newRect.top);
                 topRect.isNew = topRect.rect.top == newRect.top;
+                topRect.rect.left = topRect.isNew ? newRect.left : prevRect.left;
+                topRect.rect.right = topRect.isNew ? newRect.right : prevRect.right;
 
                 diffRects.Add(topRect);
             }
 
             DifferenceRect bottomRect;
             if (prevRect.bottom != newRect.bottom) {
-                bottomRect.rect.left = Mathf.Min(prevRect.left, newRect.left);
-                bottomRect.rect.right = Mathf.Max(prevRect.right, newRect.right);
                 bottomRect.rect.bottom = Mathf.Min(prevRect.bottom, newRect.bottom);
                 bottomRect.rect.top = overlapRect.bottom;
                 bottomRect.isNew = bottomRect.rect.bottom == newRect.bottom;
+                bottomRect.rect.left = bottomRect.isNew ? newRect.left : prevRect.left;
+                bottomRect.rect.right = bottomRect.isNew ? newRect.right : prevRect.right;
 
                 diffRects.Add(bottomRect);
             }
