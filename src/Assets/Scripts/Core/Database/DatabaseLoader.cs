@@ -154,6 +154,7 @@ namespace Evrivik.Core.Database
             if (allSuccess)
             {
                 yield return CoroutineRunner.RunCoroutine(InitializeDatabaseComponents(databaseMap, dispatchLoadCompleteOnSuccess: false, dispatchLoadCompleteOnFail: false));
+                allSuccess &= databaseComponentsSucessfulyInitialized;
             }
 
             EventRelay.Dispatch(DatabaseEvent.LocalLoadComplete, allSuccess);
@@ -218,6 +219,11 @@ namespace Evrivik.Core.Database
                 DatabaseVersion newVersion = TryConvertVersionStrings (databaseService.DatabaseVersionMap [DATABASE_VERSION],
                     databaseService.DatabaseVersionMap [PLATFORM_MIN_VERSION],
                     databaseService.DatabaseVersionMap [VERSION_INFO]);
+                if (newVersion == null)
+                {
+                    EventRelay.Dispatch(DatabaseEvent.ServiceVersionLoadComplete, false);
+                    return;
+                }
                 cachedDatabaseVersion = newVersion;
                 List<string> filesToUpdate = new List<string> ();
                 foreach (KeyValuePair<string, BaseDatabaseComponent> kvp in databaseComponentMap) {
@@ -444,6 +450,14 @@ namespace Evrivik.Core.Database
                         EventRelay.Dispatch(DatabaseEvent.JsonServiceLoadComplete, true);
                     }
                 }
+                else
+                {
+                    EventRelay.Dispatch(DatabaseEvent.JsonServiceLoadComplete, false);
+                }
+            }
+            else
+            {
+                EventRelay.Dispatch(DatabaseEvent.ServiceVersionLoadComplete, false);
             }
 		}
 		#endregion
@@ -486,6 +500,12 @@ namespace Evrivik.Core.Database
 
         private static void OnGetAllDatabaseFilesComplete(bool success)
         {
+            if (!success)
+            {
+                PlayfabManager.Instance.ShowPlayFabErrorPopupAndResetGame();
+                return;
+            }
+
             databaseMap = databaseService.DatabaseMap;
             
             SaveDatabaseToLocalStorage();
