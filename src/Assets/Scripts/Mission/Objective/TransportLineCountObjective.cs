@@ -90,7 +90,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission.Objective
             // 1. Set prerequisite
             InitializeCurrentAmount(
                 BaseSingleton<City.City>.Instance.EntityCollection.Depots
-                    .Count(depot => Compatible(depot.StaticData.TransportFamily))
+                    .Count(depot => Compatible(depot.StaticData.TransportFamily) && depot.TransportLine.Segments.Count > 0)
                 );
             
             // 2. let super change it to prerequisite + amount, if the mission wasn't completed
