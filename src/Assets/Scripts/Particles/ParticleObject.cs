@@ -98,15 +98,19 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Particles
 
         IEnumerator CompletionMonitor()
         {
-            yield return null;
-
-            bool allDead = true;
-            foreach (ParticleSystem particleSystem in particleSystems)
+            bool allDead = false;
+            while (!allDead)
             {
-                if (particleSystem.IsAlive())
+                yield return null;
+
+                allDead = true;
+                foreach (ParticleSystem particleSystem in particleSystems)
                 {
-                    allDead = false;
-                    break;
+                    if (particleSystem.IsAlive())
+                    {
+                        allDead = false;
+                        break;
+                    }
                 }
             }
         
