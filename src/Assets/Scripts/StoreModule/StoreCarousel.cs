@@ -129,7 +129,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule
             float smallestDistance = float.MaxValue;
             for (int i = 0; i < promotionContent.childCount; i++)
             {
-                float promotionPercentage = (float)i / itemCount;
+                float promotionPercentage = (float)i / (itemCount - 1);
 
                 float percentageDistance = Mathf.Abs(promotionPercentage - promotionScrollRect.horizontalScrollbar.value);
 
@@ -155,6 +155,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule
         public void OnNextPromotion()
         {
             currentPromotionSpeed = SPEED_LERP;
+            if (currentPromotionIndex >= itemCount - 1)
+            {
+                promotionScrollRect.horizontalScrollbar.value--;
+                currentPromotionIndex = 0;
+            }
             SetPromotionIndex(currentPromotionIndex + 1);
         }
 
