@@ -43,8 +43,15 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule
                 if (catalogBundle != null)
                 {
                     Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule.StoreItem item = this.ConvertJsonToObject<Evrivik.CTTT.CityTransportTycoon.Scripts.StoreModule.StoreItem>(catalogBundle.CustomData);
-                    item.ItemId = catalogBundle.ItemId;
-                    items.Add(item);
+                    if (item != null)
+                    {
+                        item.ItemId = catalogBundle.ItemId;
+                        items.Add(item);
+                    }
+                    else
+                    {
+                        DebugTools.LogError("No custom data for Bundle ID: {0}", catalogBundle.ItemId);
+                    }
                 }
                 else
                 {
