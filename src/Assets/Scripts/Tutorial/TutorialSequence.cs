@@ -14,6 +14,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial
 
         private ITutorialStep currentStep = null;
 
+        private Coroutine stepCoroutine = null;
+
         private string lastStepId = null;
 
         public virtual Action<string> OnSequenceCompleted { get; set; }
@@ -44,12 +46,16 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial
             if (tutorialStepMap.ContainsKey(stepId))
             {
                 currentStep = tutorialStepMap[stepId];
-                TutorialManager.Instance.StartCoroutine(WaitAndExecuteNextStep(currentStep));
+                stepCoroutine = TutorialManager.Instance.StartCoroutine(WaitAndExecuteNextStep(currentStep));
             }
         }
 
         protected virtual void OnStepCompleted(string stepId)
         {
+            if (currentStep == null || currentStep.Id != stepId)
+            {
+                return;
+            }
             lastStepId = stepId;
             ExecuteNextStep();
             Analytics.TutorialPayload payload;
@@ -103,6 +109,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Tutorial
 
         public void Skip()
         {
+            if (stepCoroutine != null)
+            {
+                TutorialManager.Instance.StopCoroutine(stepCoroutine);
+                stepCoroutine = null;
+            }
+            currentStep = null;
             OnSequenceCompleted.SafeInvoke(Id);
         }
 
