@@ -168,6 +168,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
         {
             cardsList = new List<CardData>(cardsDictionary.Keys);
             deckRotation = MAX_CARD_DECK_ROTATION/cardsList.Count;
+            nbUnrevealedCards = 0;
             InstantiateCardParent();
         }
 
@@ -418,6 +419,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             {
                 cardParentsPool.Recycle(pair.Value);
             }
+
+            openingSequenceCardParents.Clear();
         }
 
         private void OnCloseButtonPressed()
