@@ -95,8 +95,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         private void Reset()
         {
-            transform.DOKill();
-            transform.localPosition = startPosition;
+            mainPanel.transform.DOKill();
+            mainPanel.transform.localPosition = startPosition;
 
             levelStar.gameObject.transform.DOKill();
             levelStar.gameObject.transform.localScale = Vector3.zero;
