@@ -40,7 +40,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views.Utils
                 var cardData = GameDatabase.Instance.GetCardByUid(objectiveData.SetSpecific);
                 if (cardData != null)
                 {
-                    cardName = cardData.Name;
+                    cardName = Localization.Instance.GetLocalizedString(cardData.Name);
                 }
 
                 missionObjectiveText = Localization.Instance.GetLocalizedString(objectiveData.LocalizationId, cardName);
