@@ -67,7 +67,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Camera {
 
         private Vector3 panDestination;
 
-        private bool inputEnabled = true;
+        private bool inputAllowed = true;
+        private bool isPaused;
+        private bool inputEnabled { get { return inputAllowed && !isPaused; } set { inputAllowed = value; } }
         private bool isPanning;
         private bool isRotating;
         private bool isPitching;
@@ -192,6 +194,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Camera {
 
             CameraSettings.onMinPitchChanged -= OnPitchSettingsChanged;
             CameraSettings.onMaxPitchChanged -= OnPitchSettingsChanged;
+
+            CameraSettings.onAreaMaxXChanged -= OnAreaMaxBoundsChanged;
+            CameraSettings.onAreaMaxYChanged -= OnAreaMaxBoundsChanged;
+
+            PauseSystem.onPause -= OnPause;
+            PauseSystem.onResume -= OnResume;
 
             EventRelay.Unregister(this, relayEventTypes);
 
@@ -601,11 +609,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Camera {
         }
 
         private void OnPause() {
-            inputEnabled = false;
+            isPaused = true;
         }
 
         private void OnResume() {
-            inputEnabled = true;
+            isPaused = false;
         }
 
         #region Helpers
