@@ -267,13 +267,19 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors {
         }
 
         public void ClearAllHighlights(bool includeSelectedSector = true) {
+            SectorHighlight keptHighlight = null;
             foreach (var keyValuePair in sectorHighlightMap) {
                 if (keyValuePair.Key != SelectedSector || includeSelectedSector) {
                     keyValuePair.Value.Recycle();
+                } else {
+                    keptHighlight = keyValuePair.Value;
                 }
             }
 
             sectorHighlightMap.Clear();
+            if (keptHighlight != null) {
+                sectorHighlightMap[SelectedSector] = keptHighlight;
+            }
         }
 
         public void AddToSector(RCITBuilding entity) {
@@ -426,6 +432,15 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Sectors {
                     DeselectSector();
                 }
 
+                foreach (TransportLine line in GetTransportLinesForSector(sector)) {
+                    AddTransportLineToSector(line, mergedSector);
+                    line.AdjacentSectors.Remove(sector);
+                    if (!line.AdjacentSectors.Contains(mergedSector)) {
+                        line.AdjacentSectors.Add(mergedSector);
+                    }
+                }
+
+                sectorTransportLineMap.Remove(sector);
                 DestroySector(sector);
             }
 
