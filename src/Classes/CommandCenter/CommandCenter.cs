@@ -82,7 +82,7 @@ namespace Evrivik.Core.Command
                     }
                 }
 
-                if (this.commands[gameEvent].Count == 0)
+                if (this.commands[gameEvent].Count == 0 && !this.HasCommandsForType(gameEvent.GetType()))
                 {
                     EventRelay.Unregister(this, gameEvent.GetType());
                 }
@@ -105,7 +105,10 @@ namespace Evrivik.Core.Command
                 }
                 this.commands[gameEvent].Clear();
 
-                EventRelay.Unregister(this, gameEvent.GetType());
+                if (!this.HasCommandsForType(gameEvent.GetType()))
+                {
+                    EventRelay.Unregister(this, gameEvent.GetType());
+                }
             }
         }
 
@@ -126,6 +129,18 @@ namespace Evrivik.Core.Command
         private void OnCommandExecuted(ICommand command)
         {
             EventRelay.Dispatch(CommandCenterEvents.CommandExecutionCompleted, command);
+        }
+
+        private bool HasCommandsForType(Type eventType)
+        {
+            foreach (KeyValuePair<IComparable, List<ICommand>> entry in this.commands)
+            {
+                if (entry.Key.GetType() == eventType && entry.Value.Count > 0)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }
