@@ -304,6 +304,10 @@ namespace Evrivik.Core.Audio
                 audioObject.source.dopplerLevel = 0;
                 audioObject.source.rolloffMode = AudioRolloffMode.Linear;
             }
+            else
+            {
+                audioObject.source.spatialBlend = 0;
+            }
         }
 
         private void DestroyPool()
