@@ -181,6 +181,10 @@ namespace CityTransportTycoon.Tests
             Assert.Equal((int)Localization.Language.French, PlayerPrefs.GetInt(Localization.LANGUAGE_SETTING_KEY));
             Assert.Equal("Not enough coin", Localization.Instance.GetLocalizedString("generic__error__not_enough_coin"));
 
+            Select("SettingsView/languagesMenu/langToggleItalian");
+            Assert.True(GameHost.RunUntil(() => Localization.Instance.CurrentLanguage == Localization.Language.Italian, 10));
+            Assert.Equal((int)Localization.Language.Italian, PlayerPrefs.GetInt(Localization.LANGUAGE_SETTING_KEY));
+
             Select("SettingsView/languagesMenu/langToggleEnglish");
             Assert.True(GameHost.RunUntil(() => Localization.Instance.GetLocalizedString("infrastructurehud_road") == "Road", 10));
             Assert.Equal(Localization.Language.English, Localization.Instance.CurrentLanguage);

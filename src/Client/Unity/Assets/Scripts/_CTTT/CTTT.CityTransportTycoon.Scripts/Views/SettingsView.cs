@@ -210,6 +210,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             this.langToggleEnglish.onValueChanged.AddListener(this.OnEnglishSelected);
             this.langToggleFrench.onValueChanged.AddListener(this.OnFrenchSelected);
             this.langTogglePortugueseBR.onValueChanged.AddListener(this.OnPortugueseBRSelected);
+            this.langToggleItalian.onValueChanged.AddListener(this.OnItalianSelected);
+            this.langToggleGerman.onValueChanged.AddListener(this.OnGermanSelected);
+            this.langToggleSpanish.onValueChanged.AddListener(this.OnSpanishSelected);
+            this.langToggleDutch.onValueChanged.AddListener(this.OnDutchSelected);
+            this.langToggleRussian.onValueChanged.AddListener(this.OnRussianSelected);
+            this.langToggleSwedish.onValueChanged.AddListener(this.OnSwedishSelected);
             this.privacyPolicyButton.onClick.AddListener(this.OnPrivacyPolicyButtonPressed);
             this.termsOfServiceButton.onClick.AddListener(this.OnTermsOfServiceButtonPressed);
             this.creditsButton.onClick.AddListener(this.OnCreditsButtonPressed);
@@ -232,6 +238,12 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             this.langToggleEnglish.onValueChanged.RemoveListener(this.OnEnglishSelected);
             this.langToggleFrench.onValueChanged.RemoveListener(this.OnFrenchSelected);
             this.langTogglePortugueseBR.onValueChanged.RemoveListener(this.OnPortugueseBRSelected);
+            this.langToggleItalian.onValueChanged.RemoveListener(this.OnItalianSelected);
+            this.langToggleGerman.onValueChanged.RemoveListener(this.OnGermanSelected);
+            this.langToggleSpanish.onValueChanged.RemoveListener(this.OnSpanishSelected);
+            this.langToggleDutch.onValueChanged.RemoveListener(this.OnDutchSelected);
+            this.langToggleRussian.onValueChanged.RemoveListener(this.OnRussianSelected);
+            this.langToggleSwedish.onValueChanged.RemoveListener(this.OnSwedishSelected);
             this.privacyPolicyButton.onClick.RemoveListener(this.OnPrivacyPolicyButtonPressed);
             this.termsOfServiceButton.onClick.RemoveListener(this.OnTermsOfServiceButtonPressed);
             this.creditsButton.onClick.RemoveListener(this.OnCreditsButtonPressed);
