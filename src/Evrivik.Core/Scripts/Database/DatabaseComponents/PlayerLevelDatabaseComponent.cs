@@ -19,7 +19,7 @@ namespace Evrivik.Core.Database
 
         public override SaveSystem.LoadType LoadType { get { return SaveSystem.LoadType.JSON; } }
 
-        protected override Type DataType { get { return typeof(List<PlayerLevelData>); } }
+        protected override Type DataType { get { return typeof(PlayerLevelDatabaseFile); } }
 
         public PlayerLevelDatabaseComponent() : base(true)
         {
