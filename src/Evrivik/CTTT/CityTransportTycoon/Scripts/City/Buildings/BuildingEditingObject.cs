@@ -33,7 +33,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 
         public void SetPosition(Vector3 position, bool snapToGrid = false)
         {
-            footprintPosition = snapToGrid ? FootprintGridPos.GridToWorld(footprintWidth, footprintLength) : position;
+            footprintPosition = snapToGrid ? position.WorldToGrid(footprintWidth, footprintLength, true).GridToWorld(footprintWidth, footprintLength) : position;
         }
 
         public void UpdateFootprint()
