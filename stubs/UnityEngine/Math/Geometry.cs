@@ -52,5 +52,10 @@ namespace UnityEngine
             enter = ndot / vdot;
             return enter > 0f;
         }
+
+        public Vector3 ClosestPointOnPlane(Vector3 point)
+        {
+            return point - m_Normal * (Vector3.Dot(m_Normal, point) + m_Distance);
+        }
     }
 }

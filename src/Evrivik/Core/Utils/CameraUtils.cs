@@ -9,7 +9,11 @@ namespace Evrivik.Core.Utils
 		public static Vector3 ScreenToGround(Vector2 screenPos, Camera cam = null, float height = 0f)
 		{
 			Ray ray = ScreenRay(screenPos, cam);
-			new Plane(Vector3.up, new Vector3(0f, height, 0f)).Raycast(ray, out float distance);
+			Plane plane = new Plane(Vector3.up, new Vector3(0f, height, 0f));
+			if (!plane.Raycast(ray, out float distance))
+			{
+				return plane.ClosestPointOnPlane(ray.GetPoint(Mathf.Abs(distance)));
+			}
 			return ray.GetPoint(distance);
 		}
 
