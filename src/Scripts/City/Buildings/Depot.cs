@@ -272,8 +272,14 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 
 		public void UpdateCoinCount()
 		{
-			if (SaveData == null || SaveData.CurrentRevenue == 0)
+			if (SaveData == null)
 				return;
+
+			if (SaveData.CurrentRevenue == 0)
+			{
+				UpdateLastCoinUpdatedTime();
+				return;
+			}
 
 			var elapsed = TimeManager.Instance.CurrentTime - SaveData.LastCoinUpdateTime;
 			var val = SaveData.CurrentCoinCount + SaveData.CurrentRevenue * (float)elapsed.TotalSeconds;
@@ -701,6 +707,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Buildings
 			var spawnTile = GetClosestTileToDepot();
 			if (spawnTile != null)
 			{
+				if (spawnCoroutine != null)
+					CoroutineRunner.StopCoroutine(spawnCoroutine);
 				spawnCoroutine = SpawnVehicles(createIndexList, spawnTile);
 				CoroutineRunner.RunCoroutine(spawnCoroutine);
 			}
