@@ -82,7 +82,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.Infrastructure
         /// <returns>The default stats for infrastructure.</returns>
         private InfrastructureStatsData GetDefaultStatsForInfrastructure(InfrastructureCompositeType type)
         {
-            if (!allStats.ContainsKey(type) || allStats[type] == null)
+            if (!allStats.ContainsKey(type) || allStats[type] == null || allStats[type].Count == 0)
                 return null;
 
             List<InfrastructureStatsData> data = allStats[type];
