@@ -160,6 +160,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines
             while (findingCorner)
             {
                 endOfLineNeighbour = endOfLineNeighbour.GetNeighbour(directionType);
+                if (endOfLineNeighbour == null)
+                {
+                    return null;
+                }
+
                 if (IsEndOfLine(transportLineRouteTiles, endOfLineNeighbour) &&
                     endOfLineNeighbour.InfrastructureConnectionType.IsCorner())
                 {
