@@ -89,6 +89,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Database
                 DebugTools.LogError($"Got a catalog item with an ID that's not an int");
                 return false;
             }
+            if (data == null)
+            {
+                DebugTools.LogError($"Got a catalog item with missing or invalid custom data");
+                return false;
+            }
             data.uid = id;
             
             TypedData.Items.Add(id, data);
