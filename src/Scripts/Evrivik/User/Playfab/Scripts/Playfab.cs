@@ -404,7 +404,13 @@ namespace Evrivik.Core.Social.Playfab
                 PlayerPrefs.SetString(DEVICE_ID_KEY, deviceId);
             }
 
+#if UNITY_ANDROID
             this.LoginAndroid(deviceId);
+#elif UNITY_IOS
+            this.LoginIOS(deviceId);
+#else
+            this.LoginOther(deviceId);
+#endif
         }
 
         public void ShowPlayFabErrorPopupAndResetGame()
