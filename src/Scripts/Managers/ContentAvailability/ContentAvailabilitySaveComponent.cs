@@ -53,6 +53,7 @@ namespace Evrivik.Core.ContentAvailabilityManager
             else
             {
                 supposedDefault.isUnlocked = true;
+                contentUnlockedList[contentUnlockedList.FindIndex(c => c.Equals(contentStruct))] = supposedDefault;
             }
 
             SaveSystem.SaveSystem.Save(SaveType);
