@@ -171,7 +171,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission
                 {
                     DebugTools.LogError($"Corrupted Save for Missions with ID {missionSaveData.ID}");
 
-                    return;
+                    continue;
                 }
 
                 Mission mission = missions[missionSaveData.ID];
@@ -194,7 +194,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Mission
             // If we don't have data saved for this difficulty, just exit
             if (!missionsByDifficulty.ContainsKey(difficulty) || missionsByDifficulty[difficulty].Count <= 0) return;
 
-            if (completedMission != null)
+            if (completedMission != null && !completedMission.HasFailed)
                 CompletedMissions.Add(completedMission.StaticData.Id);
             
             UpdatePotentialMissionList(difficulty, completedMission);
