@@ -558,6 +558,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
             }
 
             endValue = Player.PlayerLevel.CurrentLevelData.currentXP;
+            lastXPNeeded = Player.PlayerLevel.LevelData.xpNeeded;
 
             while (timeElapsed < totalTime)
             {
