@@ -13,7 +13,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J2 camera navigation, J3 selecting and inspecting what is built, J29 the heatmap mode.</summary>
+    /// <summary>Camera navigation, selecting and inspecting what is built, the heatmap mode.</summary>
     [Collection("Game")]
     public class CameraAndSelectionTests
     {

@@ -21,7 +21,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J5, J7, J8, J9: placing a building or depot from its card, drawing the depot's line, assigning its vehicles and pricing its tickets.</summary>
+    /// <summary>Placing a building or depot from its card, drawing the depot's line, assigning its vehicles and pricing its tickets.</summary>
     [Collection("Game")]
     public class DepotJobTests
     {

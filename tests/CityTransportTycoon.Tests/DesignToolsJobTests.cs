@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J32 (the design tools) and J33 (the performance guard).</summary>
+    /// <summary>The design tools and the performance guard.</summary>
     [Collection("Game")]
     public class DesignToolsJobTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J1: the game starts from GameInit, reaches Overview with the city, starts again from the saved city and reloads.</summary>
+    /// <summary>The game starts from GameInit, reaches Overview with the city, starts again from the saved city and reloads.</summary>
     [Collection("Game")]
     public class GameBootTests
     {
@@ -29,7 +29,7 @@ namespace CityTransportTycoon.Tests
             Assert.DoesNotContain("[InterstitialLoadingView]", screen);
         }
 
-        /// <summary>J23, J25: the language and the message of the day's "don't show" chosen before quitting are kept too.</summary>
+        /// <summary>The language and the message of the day's "don't show" chosen before quitting are kept too.</summary>
         [Fact]
         public void TheProgramQuitsAndStartsAgainFromTheSavedCityAndSettings()
         {

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J4: roads drawn and erased through the infrastructure HUD; J6: an existing building moved, rotated and deleted.</summary>
+    /// <summary>Roads drawn and erased through the infrastructure HUD; an existing building moved, rotated and deleted.</summary>
     [Collection("Game")]
     public class InfrastructureJobTests
     {

@@ -30,7 +30,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J20-J28, J34, J35: store, video ads, tutorial, message of the day, settings, language, audio, Facebook, analytics, support, dialogs.</summary>
+    /// <summary>Store, video ads, tutorial, message of the day, settings, language, audio, Facebook, analytics, support, dialogs.</summary>
     [Collection("Game")]
     public class MetaJobTests
     {

@@ -27,7 +27,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>J14-J19: missions, XP and level-up, content unlocking, the card collection, card packs and card upgrades.</summary>
+    /// <summary>Missions, XP and level-up, content unlocking, the card collection, card packs and card upgrades.</summary>
     [Collection("Game")]
     public class ProgressionJobTests
     {

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>The running game's database and saves (J30: save, autosave and reset).</summary>
+    /// <summary>The running game's database and saves: save, autosave and reset.</summary>
     [Collection("Game")]
     public class SaveAndDatabaseTests
     {

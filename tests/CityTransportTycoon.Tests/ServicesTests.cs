@@ -15,7 +15,7 @@ using Xunit;
 
 namespace CityTransportTycoon.Tests
 {
-    /// <summary>The running game's store purchase check and connection watchdog (J31).</summary>
+    /// <summary>The running game's store purchase check and connection watchdog.</summary>
     [Collection("Game")]
     public class ServicesTests
     {
@@ -53,7 +53,7 @@ namespace CityTransportTycoon.Tests
             Assert.True(GameHost.Click("GameDialogView/AcceptButton"));
         }
 
-        /// <summary>J31: the watchdog notices the lost connection, resets the game and shows "No Internet" until the connection is back and the player taps Retry.</summary>
+        /// <summary>The watchdog notices the lost connection, resets the game and shows "No Internet" until the connection is back and the player taps Retry.</summary>
         [Fact]
         public void LosingTheConnectionResetsTheGameBehindNoInternetUntilRetryBringsTheCityBack()
         {

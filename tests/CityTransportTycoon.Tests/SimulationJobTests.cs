@@ -28,7 +28,7 @@ using Xunit;
 namespace CityTransportTycoon.Tests
 {
     /// <summary>
-    /// J10-J13: a bus line the player draws along the starting road carries the homes' workers and shoppers until it is cut
+    /// A bus line the player draws along the starting road carries the homes' workers and shoppers until it is cut
     /// away; a truck depot with a line along that road and one truck earns coins the player collects, drives along its line,
     /// and moves the city's satisfaction in the HUD.
     /// </summary>
