@@ -1,16 +1,15 @@
 namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Enums
 {
-    /// <summary>
-    /// Infrastructure types.
-    /// </summary>
-    public static class InfrastructureTypeExtensions
+    public enum InfrastructureType
     {
-        public static bool IsGround(this InfrastructureType type)
-        {
-            return (
-                type == InfrastructureType.Ground ||
-                type == InfrastructureType.Invalid ||
-                type == InfrastructureType.None);
-        }
+        None,
+        Ground,
+        Invalid,
+        Road2Lane,
+        Road4Lane,
+        Road6Lane,
+        RoadBus,
+        RoadTram,
+        Rail
     }
 }
