@@ -121,7 +121,11 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory
                 {
                     var rarity = GetWeightedRarityForFillerCard();
                     filler_card = GetRandomCardOfRarity( rarity, true);
-                    if (filler_card == null) { fillerAttemptCount--; continue; }
+                    if (filler_card == null)
+                    {
+                        fillerAttemptCount--;
+                        continue;
+                    }
                     cardRarityMultiplier = rarityMultipliers[(int) filler_card.CardRarity];
                     AddCard(filler_card, cardRarityMultiplier);
                     filler -= cardRarityMultiplier;

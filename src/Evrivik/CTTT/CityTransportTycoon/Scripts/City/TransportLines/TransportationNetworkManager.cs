@@ -253,7 +253,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.City.TransportLines
                 foreach (var otherTransportLine in entry.Value)
                 {
                     if (otherTransportLine != entry.Key)
+                    {
                         AddTransportLine(otherTransportLine, newNetwork);
+                    }
                 }
             }
 
