@@ -9,6 +9,7 @@ namespace Evrivik.Core.Social.Playfab
     using Evrivik.Core.Dispatcher;
     using Evrivik.Core.Events;
     using Evrivik.Core.Singleton;
+    using Evrivik.Core.Utils;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.City;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Social;
@@ -23,6 +24,8 @@ namespace Evrivik.Core.Social.Playfab
         public const string StoreID = "Dev_Store";
 
         private const string DEVICE_ID_KEY = "DeviceId";
+        private const float LOGIN_RETRY_FIRST_DELAY = 1f;
+        private const float LOGIN_RETRY_MAX_DELAY = 60f;
 
         public string PlayFabId { get; private set; }
         public bool IsNewPlayer { get; private set; }
@@ -37,6 +40,7 @@ namespace Evrivik.Core.Social.Playfab
 
         private BaseRequestDispatcher dispatcher; 
         private GetPlayerCombinedInfoRequestParams infoRequestParams;
+        private float loginRetryDelay = LOGIN_RETRY_FIRST_DELAY;
 
         public void Initialize(BaseRequestDispatcher dispatcher)
         {
@@ -550,6 +554,7 @@ namespace Evrivik.Core.Social.Playfab
         private void OnLoginSuccess(LoginResult result)
         {
             this.IsAttemptingLogin = false;
+            this.loginRetryDelay = LOGIN_RETRY_FIRST_DELAY;
 
             this.PlayFabId = result.PlayFabId;
             this.IsNewPlayer = result.NewlyCreated;
@@ -572,7 +577,8 @@ namespace Evrivik.Core.Social.Playfab
             {
                 DebugTools.LogError("Something went wrong when logging into Playfab.\n {0}",
                     error.GenerateErrorReport());
-                this.DeviceLogin();
+                CoroutineRunner.DelayedInvokation(this.DeviceLogin, this.loginRetryDelay);
+                this.loginRetryDelay = Mathf.Min(this.loginRetryDelay * 2f, LOGIN_RETRY_MAX_DELAY);
             }
             else
             {

@@ -10,6 +10,7 @@ using Evrivik.Core.Events;
 using Evrivik.Core.SaveSystem;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Common.Events;
 using Evrivik.CTTT.CityTransportTycoon.Scripts.Enums;
+using TinyJSON;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -33,6 +34,25 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory
         {
             cards = new Dictionary<CardData, int>(srcPack.cards);
             data = srcPack.data;
+        }
+
+        private CardPack()
+        {
+            cards = new Dictionary<CardData, int>();
+        }
+
+        [Include]
+        private int PackUid
+        {
+            get { return data.uid; }
+            set { data = GameDatabase.Instance.GetCardPackDataByUid(value); }
+        }
+
+        [Include]
+        private Dictionary<int, int> CardUids
+        {
+            get { return cards.ToDictionary(pair => pair.Key.uid, pair => pair.Value); }
+            set { cards = value.ToDictionary(pair => GameDatabase.Instance.GetCardByUid(pair.Key), pair => pair.Value); }
         }
 
         public Dictionary<CardData, int> CardsDictionary => cards;

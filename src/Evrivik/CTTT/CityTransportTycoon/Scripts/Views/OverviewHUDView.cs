@@ -140,8 +140,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
 			if (timedPackData != null)
 			{
-				packButton.gameObject.SetActive(false);
-				watchVideoButton.gameObject.SetActive(true);
+				packButton.gameObject.SetActive(PackInventoryManager.Instance.HasPack());
+				watchVideoButton.gameObject.SetActive(!PackInventoryManager.Instance.HasPack());
 				videoPackCooldown = watchVideoButton.GetComponent<ButtonCooldown>();
 				if (videoPackCooldown != null)
 				{

@@ -3,6 +3,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Card.Pack
     using System.Collections.Generic;
     using Evrivik.Core.SaveSystem;
     using Evrivik.CTTT.CityTransportTycoon.Scripts.Inventory;
+    using TinyJSON;
 
     public class PackInventorySaveData : ISerializedData
 	{
@@ -11,6 +12,7 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Data.SaveData.Card.Pack
             Packs = new Queue<CardPack>();
         }
 
+        [Include]
         public Queue<CardPack> Packs
         {
             get;
