@@ -222,9 +222,16 @@ namespace CityTransportTycoon.Tests
         {
             StartInOverview();
             OpenSettings();
-            EventRelay.Dispatch(SocialPlatformEvents.FacebookDisconnected); // what the game sends when a Facebook session ends, which offers the login
+            Assert.False(SettingsPage("generalMenu/facebookLogoutGroup").activeSelf);
+            int attemptsComplete = 0;
+            Action countAttempt = () => attemptsComplete++;
+            SocialPlatformManager.Instance.OnLoginAttemptComplete += countAttempt;
+            SocialPlatformManager.Instance.Login(); // as the login button does, but with the settings still open to hear the answer
+            Assert.False(SettingsPage("generalMenu/facebookLogoutGroup").activeSelf);
             Assert.True(GameHost.Click("SettingsView/generalMenu/facebookLoginGroup/facebookLoginButton"));
+            SocialPlatformManager.Instance.OnLoginAttemptComplete -= countAttempt;
             Assert.True(GameHost.RunUntil(() => !IsOpen(View.SettingsView), 60));
+            Assert.Equal(2, attemptsComplete);
             Assert.False(SocialPlatformManager.Instance.IsLoggedIn);
             Assert.False(SocialPlatformManager.Instance.IsAttemptingLogin);
             Assert.False(IsOpen(View.GameDialog));

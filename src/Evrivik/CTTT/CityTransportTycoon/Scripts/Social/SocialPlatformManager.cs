@@ -69,9 +69,9 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Social
         {
             base.Initialize();
             fbController = new FacebookController();
+            fbController.onLoginAttemptComplete += OnFacebookLoginAttemptComplete;
             if (fbController.AuthenticatedEarlier)
             {
-                fbController.onLoginAttemptComplete += OnFacebookLoginAttemptComplete;
                 Login();
             }
         }

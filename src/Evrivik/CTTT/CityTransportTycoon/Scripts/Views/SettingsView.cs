@@ -368,8 +368,14 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Views
 
         private void Initialize()
         {
-            this.facebookLoginGroup.SetActive(false);
-            this.facebookLogoutGroup.SetActive(false);
+            if (BaseSingleton<Evrivik.CTTT.CityTransportTycoon.Scripts.Social.SocialPlatformManager>.Instance.IsLoggedIn)
+            {
+                this.SetupFBLogoutButton();
+            }
+            else
+            {
+                this.SetupFBLoginButton();
+            }
 
             this.OnSfxToggle(!AudioManager.Instance.IsSfxMuted);
             this.OnMusicToggled(!AudioManager.Instance.IsMusicMuted);

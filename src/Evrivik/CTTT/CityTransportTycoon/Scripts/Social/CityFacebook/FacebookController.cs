@@ -129,8 +129,8 @@ namespace Evrivik.CTTT.CityTransportTycoon.Scripts.Social.CityFacebook
                 PlayerPrefsX.SetBool(EARLIER_LOGIN_KEY, true);
                 PlayerPrefs.Save();
                 FB.API("me?fields=id,name", HttpMethod.GET, OnUserDataLoaded);
+                EventRelay.Dispatch(SocialPlatformEvents.FacebookConnected);
             }
-            EventRelay.Dispatch(SocialPlatformEvents.FacebookConnected);
         }
 
         private void OnUserDataLoaded(IGraphResult result)
